@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class GameOptionData
+{
+	public string optionID;
+
+	public string optionValue;
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class Life
+{
+	public int iid;
+
+	public int life_cnt;
+
+	public int price;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+[ExecuteInEditMode]
+public class UIBase : MonoBehaviour
+{
+    void OnEnable()
+    {
+        this.gameObject.hideFlags = HideFlags.DontSaveInEditor;
+    }
+}

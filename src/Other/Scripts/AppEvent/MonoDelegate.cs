@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace AppEvents
+{
+    public class MonoDelegate : MonoBehaviour { }
+}
