@@ -74,7 +74,7 @@ public class CoppaGDPRChecker : Singleton<CoppaGDPRChecker>
 		GetGDPR().Subscribe(delegate(GDPR_ACTIVATE_TYPE activateType)
 		{
 			GetGDPRResult(activateType);
-		}, delegate
+		}, delegate(System.Exception e)
 		{
 			GetGDPRResult(GDPR_ACTIVATE_TYPE.OFF);
 		});

@@ -1383,7 +1383,7 @@ public class DestroyManager : Singleton<DestroyManager>
         GameGlobalData.isDropStart = true;
     }
 
-    public void DestroyBlocks_All_Drop(List<HexaObject> matchList, List<Data_SpecialMatch> specialMatchList, bool isAround, bool isNotDrop = false)
+    public void DestroyBlocks_All_Drop(List<HexaObject> matchList, List<Data_SpecialMatch> specialMatchList = null, bool isAround = false, bool isNotDrop = false)
     {
         TimelineManager.Instance.SetEventType(TimelineManager.EventType.Destroy_Start);
 

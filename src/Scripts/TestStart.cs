@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class TestStart : MonoBehaviour
 {
     
-    private string serverURL = "https://game-server.example/api.php";
+    private string serverURL = System.Environment.GetEnvironmentVariable("HEXA_SERVER_URL") ?? "https://game-server.example/api.php";
 
     private void Start()
     {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using HexaObjectDefine;
+using static HexaObjectDefine;
 using AppEventParam;
 using DG.Tweening;
 public class ShuffleManager : Singleton<ShuffleManager>

@@ -7,6 +7,19 @@ using UnityEngine.UI;
 
 public partial class NetworkManager : Singleton<NetworkManager> {
 
+	// Item ids (iid) of the server's item table
+	public enum ItemID
+	{
+		GLOVE = 2,		// punch gun
+		SHOVEL = 3,		// sand shovel
+		DART = 4,		// cross dart
+		NET = 5,		// net gun
+		UFO = 6,		// start booster
+		TURTLE = 7,		// start booster
+		MOVE5M = 8,		// start booster: +3 moves
+		SCISSORS = 15,
+	}
+
 	public bool GetTutorialFlag(GameConstant.FlagType type, out int flag)
 	{
 		if (dicFlag.ContainsKey (type)) {

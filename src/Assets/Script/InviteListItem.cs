@@ -19,7 +19,7 @@ public class InviteListItem : MonoBehaviour
     public string userID;
 
     int messageType = 0;
-    public void SetItem(FB_Friends_Data fbFriensData,System.Action<string, bool> onValueChanged, bool defaultToggleValue, int type)
+    public void SetItem(FB_Friends_Data fbFriensData,System.Action<string, bool> onValueChanged, bool defaultToggleValue, int type = 0)
     {
         messageType = type;
         if (type == 0)

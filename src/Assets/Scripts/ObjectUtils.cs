@@ -108,14 +108,14 @@ public class ObjectUtils : Singleton<ObjectUtils>
         return new Vector3(x2, y2, -350f);
     }
 
-    public Vector3 GetPosFX_TilePaper(int x, int y, float offsetY)
+    public Vector3 GetPosFX_TilePaper(int x, int y, float offsetY = 0f)
     {
         float x2 = (float)x * Singleton<GlobalDataManager>.Instance.TileWidth - Singleton<GlobalDataManager>.Instance.TilePosAnchor_X;
         float y2 = (float)y * -Singleton<GlobalDataManager>.Instance.TileHeight + Singleton<GlobalDataManager>.Instance.TilePosAnchor_Y + offsetY;
         return new Vector3(x2, y2, -300f);
     }
 
-    public Vector3 GetPosFX(int x, int y, float offsetY)
+    public Vector3 GetPosFX(int x, int y, float offsetY = 0f)
     {
         float x2 = (float)x * Singleton<GlobalDataManager>.Instance.TileWidth - Singleton<GlobalDataManager>.Instance.TilePosAnchor_X;
         float y2 = (float)y * -Singleton<GlobalDataManager>.Instance.TileHeight + Singleton<GlobalDataManager>.Instance.TilePosAnchor_Y + offsetY;
@@ -129,7 +129,7 @@ public class ObjectUtils : Singleton<ObjectUtils>
         return new Vector3(x2, y2, -800f);
     }
 
-    public Vector3 GetPosFXTuto(int x, int y, float offsetX, float offsetY)
+    public Vector3 GetPosFXTuto(int x, int y, float offsetX = 0f, float offsetY = 0f)
     {
         float x2 = (float)x * Singleton<GlobalDataManager>.Instance.TileWidth - Singleton<GlobalDataManager>.Instance.TilePosAnchor_X + offsetX;
         float y2 = (float)y * -Singleton<GlobalDataManager>.Instance.TileHeight + Singleton<GlobalDataManager>.Instance.TilePosAnchor_Y + offsetY;
@@ -143,7 +143,7 @@ public class ObjectUtils : Singleton<ObjectUtils>
         return new Vector3(x2, y2, -1401f);
     }
 
-    public Vector3 GetPosCollectFX(int x, int y, float offsetY)
+    public Vector3 GetPosCollectFX(int x, int y, float offsetY = 0f)
     {
         float x2 = (float)x * Singleton<GlobalDataManager>.Instance.TileWidth - Singleton<GlobalDataManager>.Instance.TilePosAnchor_X;
         float y2 = (float)y * -Singleton<GlobalDataManager>.Instance.TileHeight + Singleton<GlobalDataManager>.Instance.TilePosAnchor_Y + offsetY;
@@ -1663,6 +1663,7 @@ public class ObjectUtils : Singleton<ObjectUtils>
         RightDown,
         RightTop,
         LeftDown,
-        LeftTop
+        LeftTop,
+        Up = Top
     }
 }

@@ -601,4 +601,86 @@ public partial class FacebookManager : Singleton<FacebookManager>
 		dictionary["scene"] = scene;
 		SendAppEvent("FB_Add_Friends_Rejected_M", 0f, dictionary);
 	}
+
+	public void SendAppEventPolicyUpdate(string step)
+	{
+		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLAYER_UID);
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLATFORM);
+		dictionary["STEP"] = step;
+		float? revenuAmount = 0f;
+		SendAppEvent("PRIVACY_POLICY_UPDATE_M", revenuAmount, dictionary);
+	}
+
+	// step 0: the COPPA (age) popup is shown, 1: the player confirmed the birth year and month
+	public void SendAppEventCoppa(int step)
+	{
+		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLAYER_UID);
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLATFORM);
+		dictionary["STEP"] = (step == 0) ? "Popup Opened" : "Accepted";
+		float? revenuAmount = 0f;
+		SendAppEvent("COPPA_POPUP_M", revenuAmount, dictionary);
+	}
+
+	// step 0: the GDPR popup is shown, 1: the player accepted it
+	public void SendAppEventGDPR(string locale, bool isNRU, int step)
+	{
+		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLAYER_UID);
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLATFORM);
+		dictionary["GDPR_LOCALE"] = locale;
+		dictionary["IS_NEW_USER"] = isNRU ? "YES" : "NO";
+		dictionary["STEP"] = (step == 0) ? "Popup Opened" : "Accepted";
+		float? revenuAmount = 0f;
+		SendAppEvent("GDPR_POPUP_M", revenuAmount, dictionary);
+	}
+
+	public void SendAppEventLeagueIconClick()
+	{
+		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLAYER_UID);
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLAYER_WHICH_LEAGUE);
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLAYER_LEVEL_HIGHEST_PLAYABLE);
+		dictionary["LEAGUE_RANK"] = Singleton<NetworkManager>.Instance.userInfo.leagueRank;
+		dictionary["ICON_CLICK_COUNT"] = AppEventInfo.leagueFinished.IconClickCount() + 1;
+		float? revenuAmount = 0f;
+		SendAppEvent("LEAGUE_ICON_CLICK_M", revenuAmount, dictionary);
+	}
+
+	// The league saved on the device by LeagueResultPopup, sent when the next league starts
+	public void SendAppeventLeagueFinished()
+	{
+		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLAYER_UID);
+		dictionary["FINISHED_LEAGUE"] = AppEventInfo.leagueFinished.FinishedLeague;
+		dictionary["LEAGUE_RANK"] = AppEventInfo.leagueFinished.LeagueRank;
+		dictionary["MEDAL"] = AppEventInfo.leagueFinished.Medal;
+		dictionary["ICON_CLICK_COUNT"] = AppEventInfo.leagueFinished.IconClickCount();
+		float? revenuAmount = 0f;
+		SendAppEvent("LEAGUE_FINISHED_M", revenuAmount, dictionary);
+	}
+
+	public void SendAppEventIosPushSystem()
+	{
+		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLAYER_UID);
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLATFORM);
+		dictionary["STEP"] = "System Popup Asked";
+		float? revenuAmount = 0f;
+		SendAppEvent("IOS_PUSH_SYSTEM_M", revenuAmount, dictionary);
+	}
+
+	public void SendAppEventIosPush(IosPushManager.AppEvtInfo info)
+	{
+		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		AppEventParam.AppEventParameters.SetParam(dictionary, AppEventParam.ParamType.PLAYER_UID);
+		dictionary["NID"] = info.nid;
+		dictionary["LEVEL_NUMBER"] = info.levelNumber;
+		dictionary["LOCATION"] = info.location;
+		dictionary["VIEW_COUNT"] = info.viewCount;
+		dictionary["ALLOWED"] = (info.allowed == 1) ? "YES" : "NO";
+		float? revenuAmount = 0f;
+		SendAppEvent("IOS_PUSH_ASK_M", revenuAmount, dictionary);
+	}
 }

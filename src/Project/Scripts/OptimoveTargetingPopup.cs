@@ -18,7 +18,7 @@ public class OptimoveTargetingPopup : PopupSingleton<OptimoveTargetingPopup>
     [SerializeField]
     private PopupTween tween = null;
     [SerializeField]
-    private UI.UIOptimovePopup ui = null;
+    private UIOptimovePopup ui = null;
 
     private static int popupID = 85;
 
@@ -51,7 +51,7 @@ public class OptimoveTargetingPopup : PopupSingleton<OptimoveTargetingPopup>
 
     bool isTween = false;
     private OptimoveTargeting.Manager optiManager = null;
-    private OptimoveTargeting.PackageList_Json packageInfo = null;
+    private PackageList_Json packageInfo = null;
     private float popupOpenTime = 0.0f;
     private int nPurchaseClickCount = 0;
     

@@ -12,7 +12,15 @@ public class HexaObjectDefine {
     Purple,
     Pink,
 
-    COLOR_MAX
+    COLOR_MAX,
+
+    Colorless,
+    M_1,
+    ColorLock,
+    NeedCheck,
+    TNT,
+    All,
+    NONE
   };
 
   public enum BlockType {
@@ -57,6 +65,17 @@ public class HexaObjectDefine {
     Jandi_4 = 11,
     Jandi_5 = 12,
     Clay_3 = 13,
-    Clay_4 = 14
+    Clay_4 = 14,
+    UpLayer = 15,     // a layer lying over the block
+    Normal = None     // no layer
   };
+
+  // The layer names some scripts use for ObstacleLayerType values
+  public static class ObstacleLayer {
+    public const ObstacleLayerType Top = ObstacleLayerType.UpLayer;
+  }
+
+  public static class obstacleLayerTypes {
+    public const ObstacleLayerType none = ObstacleLayerType.None;
+  }
 }

@@ -9,6 +9,7 @@ public class HexaObjectMoveController : MonoBehaviour {
     WaitForMove, // move command event receive, yet move
     Moving,
     MovingEnd,
+    Sit = None, // at rest, same as None
   }
 
   HexaObjectAttribute hexaObjectAttribute;
@@ -72,7 +73,7 @@ public class HexaObjectMoveController : MonoBehaviour {
     int rand = UnityEngine.Random.Range(0, 2);
     if (rand == 0) {
       // 왼쪽 대각선 아래
-      DataPos _pos = ObjectUtils.Instance.GetPositionType(hexaObjectAttribute.x, hexaObjectAttribute.y, ObjectUtils.PositionType.LeftDown);
+      _pos = ObjectUtils.Instance.GetPositionType(hexaObjectAttribute.x, hexaObjectAttribute.y, ObjectUtils.PositionType.LeftDown);
       TileObject _tmpTile = null;
       if (_pos != null) {
         HexaObject _go = CreateManager.Instance.SelectBlockData(_pos.x, _pos.y);
@@ -120,7 +121,7 @@ public class HexaObjectMoveController : MonoBehaviour {
       }
     }
     else {
-      DataPos _pos = null;
+      _pos = null;
       // 오른쪽 대각선 아래
       _pos = ObjectUtils.Instance.GetPositionType(hexaObjectAttribute.x, hexaObjectAttribute.y, ObjectUtils.PositionType.RightDown);
       if (_pos != null) {

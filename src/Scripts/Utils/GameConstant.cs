@@ -42,6 +42,14 @@ public class GameConstant
         R_QUEST_REWARD_MULTIPLE = 10, //퀘스트 아이템 보상 n배
     }
 
+    // Start boosters by item id (iid)
+    public enum ItemType
+    {
+        UFO_BONUS = 6,
+        TURTLE_BONUS = 7,
+        MOVE_3MORE = 8,
+    }
+
     public static readonly char[] SEPARATOR_COMMA = new char[] { ',' };
     public static readonly int ONE_DAY = 60 * 60 * 24;              //24h
     public static readonly int ONE_HOUR = 60 * 60;                  //1h
@@ -104,8 +112,8 @@ public class GameConstant
     public static readonly float LOCALE_DOWNLOAD_TIMEOUT = 10.0f;
     public static readonly int LOCALE_DOWNLOAD_RETRY_COUNT = 2;
 
-    public static readonly string LOCALE_LANGUAGE_PACK_PATH_DEV_FORAMT = "https://cdn.game-assets.example/magiccat/language/dev/{0}.txt";
-    public static readonly string LOCALE_LANGUAGE_PACK_PATH_REAL_FORAMT = "https://cdn.game-assets.example/magiccat/language/real/{0}.txt";
+    public static readonly string LOCALE_LANGUAGE_PACK_PATH_DEV_FORAMT = (System.Environment.GetEnvironmentVariable("HEXA_SERVER_URL") is string url ? url.Substring(0, url.LastIndexOf('/') + 1) : "https://cdn.game-assets.example/magiccat/") + "language/dev/{0}.txt";
+    public static readonly string LOCALE_LANGUAGE_PACK_PATH_REAL_FORAMT = (System.Environment.GetEnvironmentVariable("HEXA_SERVER_URL") is string url ? url.Substring(0, url.LastIndexOf('/') + 1) : "https://cdn.game-assets.example/magiccat/") + "language/real/{0}.txt";
 
     public static readonly string OPTION_ID_RETRY = "network_retry";
     public static readonly string OPTION_ID_CONNECTION_TIMEOUT = "connection_timeout";

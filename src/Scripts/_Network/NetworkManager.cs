@@ -51,9 +51,9 @@ public partial class NetworkManager : Singleton<NetworkManager>
     /// <summary>
     ///  로딩시 blocker 처리하기
     /// </summary>
-    /// <param name="isActive"></param>
-    public void ShowLoadingAnimation(bool isActive, bool isShowBlocker = false) {
-        if (isActive) {
+    /// <param name="value"></param>
+    public void ShowLoadingAnimation(bool value, bool isShowBlocker = false) {
+        if (value) {
             if (GameGlobalData.CURRENT_SCENE == GameGlobalData.LOBBY_SCENE) {
                 isNetWorking = true;
 
@@ -205,6 +205,7 @@ public partial class NetworkManager : Singleton<NetworkManager>
         {
             serverURL = "https://live.game-api.example/magiccat/api.php";
         }
+        serverURL = Environment.GetEnvironmentVariable("HEXA_SERVER_URL") ?? serverURL;
 
         initFirebaseAction = implInitFirebaseAndorid;
     }

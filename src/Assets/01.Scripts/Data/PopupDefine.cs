@@ -264,4 +264,163 @@ public class POPUP_DEFINE
     public const int POPUP_SUCCESS_SHARE = 90;
 
     public const int POPUP_LEAGUE_NOTICE = 91;
+
+    public const int POPUP_XMAS_TUTORIAL = 92; // Christmas tutorial
+    public const int POPUP_XMAS_EVENT_TUTORIAL = 93; // Christmas event tutorial
+
+    // Names the popups use for the ids above (0 = no popup shown)
+    public const int NONE = 0;
+    public const int None = 0;
+    public const int InHouse = 0;
+    public const int POPUP_DEFAULT = 0;
+    public const int POPUP_TYPE_EMPTY = 0;
+    public const int POPUPSTATE_NONE = 0;
+    public const int LevelInfo = POPUP_LEVELINFO;
+    public const int HOME_ON = POPUP_LEVELINFO;
+    public const int LevelInfo_StartItem = POPUP_ITEMRECOMMEND;
+    public const int CoinShop = POPUP_COINSHOP;
+    public const int COIN_SHOP = POPUP_COINSHOP;
+    public const int BuyCoin = POPUP_COINSHOP;
+    public const int ConnectionLost = POPUP_CONNECTION;
+    public const int ServerConnectPopup = POPUP_CONNECTION;
+    public const int POPUPSTATE_CONNECTION_POPUP = POPUP_CONNECTION;
+    public const int NETWORK_FAIL = POPUP_CONNECTION;
+    public const int Error = POPUP_CONNECTION;
+    public const int POPUP_AdFail = POPUP_CONNECTION;
+    public const int UnlockedTool = POPUP_ITEMUNLOCK;
+    public const int InfiniteLivePopup = POPUP_LIFESHOP;
+    public const int POPUP_PlusLifePopup = POPUP_LIFESHOP;
+    public const int LobbyItemShop = POPUP_LOBBYITEMSHOP;
+    public const int POPUP_LobbyItemShop = POPUP_LOBBYITEMSHOP;
+    public const int MessageAlert = POPUP_MESSAGE;
+    public const int POPUPSTATE_RANKING = POPUP_RANKING;
+    public const int SendHeartPopup = POPUP_SENDLIFE;
+    public const int POPUPSTATE_SEND_LIFE = POPUP_SENDLIFE;
+    public const int POPUP_ItemShop = POPUP_INGAMEITEMSHOP;
+    public const int EVENT_FAIL_POPUP = POPUP_LEVELFAIL;
+    public const int FBLogInFinish = POPUP_FACEBOOKSUCCESS;
+    public const int FBLogInPopup = POPUP_FACEBOOKLOGIN;
+    public const int POPUP_ZeroLife = POPUP_FREELIFE;
+    public const int League = POPUP_LEAGUERANKING;
+    public const int League_Bg = POPUP_LEAGUESTARTINFORM;
+    public const int BeginnerLeagueBeforeStart = POPUP_LEAGUEREWARDINFORM;
+    public const int LeagueInfo = POPUP_LEAGUETIERSTEPINFORM;
+    public const int League_Reward = POPUP_LEAGUEREWARD;
+    public const int LeagueQuestionPopup = POPUP_LEAGUEREJOIN;
+    public const int LeagueFull = POPUP_LEAGUEREWARDINFROM_NONBEGINNER;
+    public const int LeagueExitResult = POPUP_LEAGUETIERSTEPINFORM_NONBEGINNER;
+    public const int Quest = POPUP_QUEST;
+    public const int RUNNING_POPUP = POPUP_QUEST;
+    public const int CONTINUE_POPUP = POPUP_QUESTCONINUE;
+    public const int BUNNY_QUEST_POPUP = POPUP_BUNNYQUEST;
+    public const int StarterPack = POPUP_STARTERPACK;
+    public const int STARTER_PACK = POPUP_STARTERPACK;
+    public const int Review = POPUP_REVIEW;
+    public const int REVIEW_POP_UP = POPUP_REVIEW;
+    public const int REVIEW_SORRY_POP_UP = POPUP_REVIEW_SORRY;
+    public const int CrossPromotion = POPUP_CROSSPROMOTION;
+    public const int AdRewardPopup = POPUP_AD_REWARD;
+    public const int POPUP_AdReward = POPUP_AD_REWARD;
+    public const int COIN_AD_REWARD = POPUP_AD_REWARD;
+    public const int NoAdPopup = POPUP_AD_EXHAUSTED;
+    public const int POPUP_AdBlock = POPUP_AD_EXHAUSTED;
+    public const int Update = POPUP_FORCEUPDATE;
+    public const int CoinSaleInfo = POPUP_COINSALEINFO;
+    public const int COIN_SALE_INFO_POPUP = POPUP_COINSALEINFO;
+    public const int POPUP_TreausreLevelInfo = POPUP_TREASURELEVELINFO;
+    public const int TreasureReward = POPUP_TREASUREREWARD;
+    public const int COIN_AD = POPUP_COINSHOP_AD;
+    public const int WelcomebackPopup = POPUP_WELCOMEBACK;
+    public const int TreasureContinue = POPUP_TREASURECONTINUE;
+    public const int OneClearPopup = POPUP_ONE_CLEAR;
+    public const int NewNoticePopup = POPUP_NOTICE;
+    public const int GachaPopup = POPUP_GACHA;
+    public const int ClosetPopup = POPUP_COSTUME;
+    public const int GachaTutorialPopup = POPUP_GACHA_TUTORIAL;
+    public const int Over7daysWelcomebackPopup = POPUP_WELCOMEBACK_OVER7DAYS_REWARD;
+    public const int Over7daysAlreadyReceiveReward = POPUP_WELCOMEBACK_OVER7DAYS_INFORM;
+    public const int SharePopup = POPUP_SHAREINTRO;
+    public const int AmazonChallengeInformPoup = POPUP_AWS_CHALLENGE_INFO;
+    public const int AWS_CHALLENGE_INFO_ON = POPUP_AWS_CHALLENGE_INFO;
+    public const int AWS_CHALLENGE_PROGRESS_ON = POPUP_AWS_CHALLENGE_PROGRESS;
+    public const int AmazonChallengeRewardPopup = POPUP_AWS_CHALLENGE_REWARD;
+    public const int AWS_CHALLENGE_REWARD_ON = POPUP_AWS_CHALLENGE_REWARD;
+    public const int EventSale = POPUP_EVENT_SALE;
+    public const int EventSaleStarterPack = POPUP_EVENT_SALE;
+    public const int OptimoveCuration = POPUP_OPTIMOVE_TARGETING;
+    public const int XmasTutorial = POPUP_XMAS_TUTORIAL;
+    public const int Xmas_Event_Tutorial = POPUP_XMAS_EVENT_TUTORIAL;
+
+    public static class Popup
+    {
+        public const int None = 0;
+        public const int InGameStartPopup = POPUP_INGAMESTART;
+    }
+
+    public static class PopupStates
+    {
+        public const int None = 0;
+    }
+
+    public static class POPUP_STATES
+    {
+        public const int IDLE = 0;
+    }
+
+    public static class PopupInformation
+    {
+        public const int AutoStart = POPUP_LEVELINFO;
+        public const int TreasureBoxStart = POPUP_TREASUREOPEN;
+        public const int EventSaleCurtain = POPUP_EVENT_SALE;
+    }
+
+    public static class STATE
+    {
+        public const int NONE = 0;
+        public const int POPUP_LOADING = POPUP_DEFINE.POPUP_LOADING;
+        public const int POPUP_NOTICE = POPUP_DEFINE.POPUP_NOTICE;
+        public const int POPUP_ONE_CLEAR = POPUP_DEFINE.POPUP_ONE_CLEAR;
+    }
+
+    public static class POP
+    {
+        public const int NONE = 0;
+        public const int OFFLINE = POPUP_CONNECTION;
+        public const int STORY = POPUP_SHAREINTRO;
+    }
+
+    public static class Define
+    {
+        public const int NONE = 0;
+        public const int SELECT_POPUP = POPUP_LEVELINFO;
+        public const int SHOP_POPUP = POPUP_COINSHOP;
+        public const int NETWORK_ERROR_POPUP = POPUP_CONNECTION;
+        public const int GACHA_POPUP = POPUP_GACHA;
+        public const int COSTUME_POPUP = POPUP_COSTUME;
+    }
+
+    public enum POPUP
+    {
+        NONE = 0,
+        CoinShop = POPUP_COINSHOP,
+        NotOnline = POPUP_CONNECTION,
+        ContinuePopup = POPUP_CONTINUE,
+        Block = POPUP_CONTINUE,
+        DeadlineExtensionPopup = POPUP_CONTINUE,
+        QuestContinuePopup = POPUP_QUESTCONINUE,
+        TreasureContinuePopup = POPUP_TREASURECONTINUE,
+    }
+
+    public enum POPUP_TYPE
+    {
+        FAIL_PLEASE_RETRY = POPUP_CONNECTION,
+        WELCOMEBACK = POPUP_WELCOMEBACK,
+        WELCOMEBACK_OVER_7_DAYS_REFWARD = POPUP_WELCOMEBACK_OVER7DAYS_REWARD,
+        WELCOMEBACK_OVER_7_DAYS_INFORM = POPUP_WELCOMEBACK_OVER7DAYS_INFORM,
+    }
+
+    public enum POP_TYPE
+    {
+        LevelInfoPopup = POPUP_LEVELINFO,
+    }
 }

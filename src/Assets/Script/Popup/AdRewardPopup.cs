@@ -27,7 +27,9 @@ public class AdRewardPopup : PopupSingleton<AdRewardPopup>
 		BOOMERANG,
 		ROCKET,
 		TNT,
-        COIN
+        COIN,
+        MEGABLOCK,
+        RELOADING
 	}
 
     public enum ADLocation

@@ -520,9 +520,9 @@ public partial class FacebookManager : Singleton<FacebookManager>
 
     #region Quest Event
 
-    public void SendAppEventQuestInfo(string qid, int orderId, int goalType, int progressNum, int goalNum, int reward, int rewardNum, bool isClickReward = false, bool isCancel = false)
+    public void SendAppEventQuestInfo(string qid, int orderId, int goalType, int progressNum, int goalNum, int reward, int rewardNum, bool claim = false, bool isCancel = false)
     {
-        if(isClickReward)
+        if(claim)
             Singleton<LocalDataManager>.Instance.SetClaimedQuestNumber();
         else
         {
@@ -534,7 +534,7 @@ public partial class FacebookManager : Singleton<FacebookManager>
 
         Dictionary<string, object> dic = new Dictionary<string, object>();
 
-        if(isClickReward)
+        if(claim)
         {
             dic["QUEST_STATUS"] = "Claim Reward";
             dic["QUEST_REWARD_TYPE"] = "Claim Reward";
@@ -727,6 +727,22 @@ public partial class FacebookManager : Singleton<FacebookManager>
 
         float eventMoney = 0f;
         SendAppEvent("QUEST_PROCESS_SLIDE_A_M", eventMoney, dic);
+    }
+
+    public void SendAppEventQuestIconClick()
+    {
+        Dictionary<string, object> dic = new Dictionary<string, object>();
+
+        AppEventParam.AppEventParameters.SetParam(dic, AppEventParam.ParamType.PLAYER_UID);
+        AppEventParam.AppEventParameters.SetParam(dic, AppEventParam.ParamType.PLATFORM);
+        AppEventParam.AppEventParameters.SetParam(dic, AppEventParam.ParamType.PLAYER_LEVEL_HIGHEST_PLAYABLE);
+        AppEventParam.AppEventParameters.SetParam(dic, AppEventParam.ParamType.DID_PLAYER_EVER_PAY);
+
+        dic["QUEST_CLAIM_COUNT"] = Singleton<LocalDataManager>.Instance.GetClaimQuestOneNumber();
+        dic["QUEST_CLAIM_COUNT_ALL"] = Singleton<LocalDataManager>.Instance.GetClaimQuestNumber();
+
+        float eventMoney = 0f;
+        SendAppEvent("QUEST_ICON_CLICK_M", eventMoney, dic);
     }
 
     #endregion

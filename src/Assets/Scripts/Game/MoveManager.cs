@@ -231,12 +231,12 @@ public class MoveManager : Singleton<MoveManager>
 		this.lastConvertDstPos.x = dstHexaObject.hexaObjectAttribute.x;
 		this.lastConvertDstPos.y = dstHexaObject.hexaObjectAttribute.y;
 		Singleton<CreateManager>.Instance.ConvertBlockData(srcHexaObject.hexaObjectAttribute.x, srcHexaObject.hexaObjectAttribute.y, dstHexaObject.hexaObjectAttribute.x, dstHexaObject.hexaObjectAttribute.y);
-		if ((srcHexaObject.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.UFO && srcHexaObject.hexaObjectAttribute.obstacleLayerType == HexaObjectDefine.BlockType.Normal && dstHexaObject.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.Normal) || (dstHexaObject.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.UFO && dstHexaObject.hexaObjectAttribute.obstacleLayerType == HexaObjectDefine.BlockType.Normal && srcHexaObject.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.Normal))
+		if ((srcHexaObject.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.UFO && srcHexaObject.hexaObjectAttribute.obstacleLayerType == HexaObjectDefine.ObstacleLayerType.Normal && dstHexaObject.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.Normal) || (dstHexaObject.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.UFO && dstHexaObject.hexaObjectAttribute.obstacleLayerType == HexaObjectDefine.ObstacleLayerType.Normal && srcHexaObject.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.Normal))
 		{
 			this.BlockMovePosition(srcHexaObject.hexaObjectAttribute.x, srcHexaObject.hexaObjectAttribute.y, MoveManager.BlockMovePositionType.RainBowSwap, true);
 			this.BlockReturnPosition(dstHexaObject.hexaObjectAttribute.x, dstHexaObject.hexaObjectAttribute.y, MoveManager.BlockMovePositionType.RainBowSwap);
 		}
-		else if (srcHexaObject.hexaObjectAttribute.isSpecialBlock && srcHexaObject.hexaObjectAttribute.obstacleLayerType == HexaObjectDefine.BlockType.Normal && dstHexaObject.hexaObjectAttribute.isSpecialBlock && dstHexaObject.hexaObjectAttribute.obstacleLayerType == HexaObjectDefine.BlockType.Normal)
+		else if (srcHexaObject.hexaObjectAttribute.isSpecialBlock && srcHexaObject.hexaObjectAttribute.obstacleLayerType == HexaObjectDefine.ObstacleLayerType.Normal && dstHexaObject.hexaObjectAttribute.isSpecialBlock && dstHexaObject.hexaObjectAttribute.obstacleLayerType == HexaObjectDefine.ObstacleLayerType.Normal)
 		{
 			this.BlockMovePosition(srcHexaObject.hexaObjectAttribute.x, srcHexaObject.hexaObjectAttribute.y, MoveManager.BlockMovePositionType.SpecialSwap, true);
 			this.BlockMovePosition(dstHexaObject.hexaObjectAttribute.x, dstHexaObject.hexaObjectAttribute.y, MoveManager.BlockMovePositionType.SpecialSwap, false);

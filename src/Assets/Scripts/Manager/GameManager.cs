@@ -640,7 +640,7 @@ public class GameManager : Singleton<GameManager>
         }
     }
 
-    public void SetItemUse(bool isActive, int type)
+    public void SetItemUse(bool isActive = false, int type = -1)
     {
         if (isActive)
         {

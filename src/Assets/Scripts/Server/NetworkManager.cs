@@ -478,7 +478,7 @@ public partial class NetworkManager : Singleton<NetworkManager>
 		RequestSend (testData, null);		}
 
 
-	public void SetAdLog(GameConstant.ADType adType, bool isAdStart, string log1, string log2, string log3)
+	public void SetAdLog(GameConstant.ADType adType, bool isAdStart, string log1 = "", string log2 = "", string log3 = "")
 	{
 		JSONObject jsonCMDRoot = new JSONObject();
 		jsonCMDRoot.AddField("cmd", "set_ad_log");

@@ -223,13 +223,13 @@ public partial class FacebookManager : Singleton<FacebookManager>
         SendAppEvent("COIN_PURCHASED_M_5", valToSum, eventParameters);    // 유료 코인구매 이벤트
     }
 
-    public void SendAppEventCoinEarned(int pluseCoin, string byString, bool isLeagueQuest = false, bool isRealMoney = false)
+    public void SendAppEventCoinEarned(int pluseCoin, string byString, bool isTotalReward = false, bool isRealMoney = false)
     {
         Dictionary<string, object> eventParameters = new Dictionary<string, object>();
 
         eventParameters["PLAYER_UID"] = Singleton<LocalDataManager>.Instance.GetCAUID();
 
-        if (isLeagueQuest)
+        if (isTotalReward)
         {
             eventParameters["PLAYER_COIN_BALANCE_BEFORE_EVENT"] = Singleton<NetworkManager>.Instance.userInfo.coin;
             eventParameters["PLAYER_COIN_BALANCE_AFTER_EVENT"] = Singleton<NetworkManager>.Instance.userInfo.coin + pluseCoin;
@@ -597,4 +597,73 @@ public partial class FacebookManager : Singleton<FacebookManager>
         SendAppEvent("FINALE_SKIP_M", valToSum, eventParameters);
     }
 
+    public void SendAppEventIAPFail(string failReason)
+    {
+        Dictionary<string, object> eventParameters = new Dictionary<string, object>();
+
+        AppEventParameters.SetParam(eventParameters, ParamType.PLAYER_UID);
+        AppEventParameters.SetParam(eventParameters, ParamType.PLATFORM);
+        AppEventParameters.SetParam(eventParameters, ParamType.PLAYER_TOTAL_SPENT_IN_DOLLAR);
+        AppEventParameters.SetParam(eventParameters, ParamType.PLAYER_TOTAL_PURCHASE_COUNT);
+        AppEventParameters.SetParam(eventParameters, ParamType.WHERE);
+        AppEventParameters.SetParam(eventParameters, ParamType.LEVEL_NUMBER);
+
+        eventParameters["FAIL_REASON"] = failReason;                                                                                     // why the purchase failed
+        if (GameGlobalData.coinPurchaseInfo != null)
+        {
+            eventParameters["HOW_MANY_COIN"] = GameGlobalData.coinPurchaseInfo.purchaseCoin;
+            eventParameters["PRICE_IN_DOLLAR"] = GameGlobalData.coinPurchaseInfo.pruchasePriceInDollar;
+            eventParameters["PURCHASE_STEP"] = GameGlobalData.coinPurchaseInfo.purchaseStep;
+        }
+        else
+        {
+            eventParameters["HOW_MANY_COIN"] = "N/A";
+            eventParameters["PRICE_IN_DOLLAR"] = "N/A";
+            eventParameters["PURCHASE_STEP"] = "N/A";
+        }
+
+        float valToSum = 0;
+        SendAppEvent("IAP_FAIL_M", valToSum, eventParameters);
+    }
+
+    public void SendMedalPointEarned(int medalPoint, string byString)
+    {
+        Dictionary<string, object> eventParameters = new Dictionary<string, object>();
+
+        AppEventParameters.SetParam(eventParameters, ParamType.PLAYER_UID);
+        AppEventParameters.SetParam(eventParameters, ParamType.PLATFORM);
+        AppEventParameters.SetParam(eventParameters, ParamType.PLAYER_WHICH_LEAGUE);
+        AppEventParameters.SetParam(eventParameters, ParamType.PLAYER_TOTAL_MEDAL_POINT);
+        AppEventParameters.SetParam(eventParameters, ParamType.IS_TBOX_BUFF_ON);
+        AppEventParameters.SetParam(eventParameters, ParamType.LEVEL_NUMBER);
+
+        eventParameters["HOW_MANY_MEDAL"] = medalPoint;
+        eventParameters["EARNED_BY"] = byString;
+
+        float valToSum = medalPoint;
+        SendAppEvent("MEDAL_POINT_EARNED_M", valToSum, eventParameters);
+    }
+
+    public class CoinPurchaseEventInfo
+    {
+        public int currentCoin;                 // coin balance when the purchase started
+        public int purchaseCoin;                // coins being bought
+        public string pruchasePriceInDollar;    // price in dollars ("#.##")
+        public int productID;
+        public string purchaseStep;             // GameConstant.PURCHASE_COIN_*
+        public bool isSale;
+
+        public CoinPurchaseEventInfo(int coin, string priceInDollar, int id, string step, bool sale)
+        {
+            if (Singleton<NetworkManager>.Instance.userInfo != null)
+            {
+                currentCoin = Singleton<NetworkManager>.Instance.userInfo.coin;
+            }
+            purchaseCoin = coin;
+            pruchasePriceInDollar = string.IsNullOrEmpty(priceInDollar) ? "0.00" : priceInDollar;
+            productID = id;
+            purchaseStep = step;
+            isSale = sale;
+        }
+    }
 }

@@ -55,6 +55,15 @@ public partial class FacebookManager : Singleton<FacebookManager>
 
 	private List<AppEventData> AppEventQueue = new List<AppEventData>();
 
+	private bool isSendToJandi;
+
+	private TempBox m_TempBox = new TempBox();
+
+	public class TempBox
+	{
+		public DateTime dateTimeLoadGame = DateTime.Now;
+	}
+
 	protected FacebookManager()
 	{
 	}
@@ -512,7 +521,7 @@ public partial class FacebookManager : Singleton<FacebookManager>
 		Singleton<NetworkManager>.Instance.ShowLoadingAnimation(value: false);
 	}
 
-	public void CallAPI_AppRequest(string[] friends, string _title, string msg, string _sendType, Action<bool> _callAPI_AppRequest_CallBack)
+	public void CallAPI_AppRequest(string[] friends, string _title, string msg, string _sendType, Action<bool> _callAPI_AppRequest_CallBack = null)
 	{
 		CallAPI_AppRequest_CallBack = _callAPI_AppRequest_CallBack;
 		CallAPI_AppRequest_SendType = _sendType;
@@ -660,5 +669,37 @@ public partial class FacebookManager : Singleton<FacebookManager>
 			dicLoadProfileImages.Remove(targetImage);
 		}
 		isLoadingProfileImage = false;
+	}
+
+	private void InitSendToJandi()
+	{
+		m_TempBox.dateTimeLoadGame = DateTime.Now;
+		timeLastStep = DateTime.Now;
+		isSendToJandi = GameGlobalData.errorJandiSend == 1;
+	}
+
+	public void SendAppEvent(string name, float? valueToSum, Dictionary<string, object> eventParameters)
+	{
+		if (eventParameters == null)
+		{
+			eventParameters = new Dictionary<string, object>();
+		}
+		Singleton<AppEventManager>.Instance.LogFacebookEvent(name, valueToSum, eventParameters);
+		if (isSendToJandi)
+		{
+			AppEventManager.SendAppEventToJandi(name, valueToSum, eventParameters);
+		}
+	}
+
+	public void SendAppEvent(AppEventParam.AF_ACTION_ID actionID, float? valueToSum, Dictionary<string, object> dicParams)
+	{
+		SendAppEvent(actionID.ToString(), valueToSum, dicParams);
+	}
+
+	public void AppsFlyerRetentionEvent(string eventName)
+	{
+		Dictionary<string, string> dictionary = new Dictionary<string, string>();
+		dictionary["PLAYER_UID"] = Singleton<LocalDataManager>.Instance.GetCAUID();
+		Singleton<AppEventManager>.Instance.LogAdTrackerEvent(eventName, dictionary);
 	}
 }

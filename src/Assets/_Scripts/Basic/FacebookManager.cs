@@ -529,5 +529,84 @@ public partial class FacebookManager : Singleton<FacebookManager>
         float currency = 0;
         SendAppEvent("DAILY_PLAYER_SESSION_START_M", currency, parameters);//09 Ingame_Daily_Player_Session_Start_M
     }
+
+    // Start items (boosters) used on this level until it was cleared: Move+3, UFO, Turtle
+    public void SendAppeventBoosterUseHistory(int level)
+    {
+        int[] history = Singleton<LocalDataManager>.Instance.GetStartItemUseHistory(level);
+        if (history[0] + history[1] + history[2] == 0)
+            return;
+
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        AppEventParam.AppEventParameters.SetParam(parameters, AppEventParam.ParamType.PLAYER_UID);
+        AppEventParam.AppEventParameters.SetParam(parameters, AppEventParam.ParamType.PLATFORM);
+        AppEventParam.AppEventParameters.SetParam(parameters, AppEventParam.ParamType.DID_PLAYER_EVER_PAY);
+        parameters[AppEventParam.ParamType.LEVEL_NUMBER.ToString()] = level;
+
+        parameters["MOVE3_USED"] = history[0];
+        parameters["UFO_USED"] = history[1];
+        parameters["TURTLE_USED"] = history[2];
+
+        float currency = history[0] + history[1] + history[2];
+        SendAppEvent("BOOSTER_USE_HISTORY_M", currency, parameters);
+    }
+
+    // In-game items used on this level until it was cleared: Punch gun, Sand shovel, Cross dart, Net gun, Scissors
+    public void SendAppeventInGameItemUseHistory(int level)
+    {
+        int[] history = Singleton<LocalDataManager>.Instance.GetInGameItemUseHistory(level);
+        SendInGameItemHistory("INGAME_ITEM_USE_HISTORY_M", level, history);
+    }
+
+    // In-game items bought on this level until it was cleared, in the same order
+    public void SendAppeventInGameItemPurchaseHistory(int level)
+    {
+        int[] history = Singleton<LocalDataManager>.Instance.GetInGameItemPurchaseHistory(level);
+        SendInGameItemHistory("INGAME_ITEM_PURCHASE_HISTORY_M", level, history);
+    }
+
+    private void SendInGameItemHistory(string eventName, int level, int[] history)
+    {
+        int total = 0;
+        for (int i = 0; i < history.Length; i++)
+            total += history[i];
+        if (total == 0)
+            return;
+
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        AppEventParam.AppEventParameters.SetParam(parameters, AppEventParam.ParamType.PLAYER_UID);
+        AppEventParam.AppEventParameters.SetParam(parameters, AppEventParam.ParamType.PLATFORM);
+        AppEventParam.AppEventParameters.SetParam(parameters, AppEventParam.ParamType.DID_PLAYER_EVER_PAY);
+        parameters[AppEventParam.ParamType.LEVEL_NUMBER.ToString()] = level;
+
+        parameters["PUNCH_GUN"] = history[0];
+        parameters["SAND_SHOVEL"] = history[1];
+        parameters["CROSS_DART"] = history[2];
+        parameters["NET_GUN"] = history[3];
+        parameters["SCISSORS"] = history[4];
+
+        float currency = total;
+        SendAppEvent(eventName, currency, parameters);
+    }
+
+    public void SendAppEventTimeSpent(TimeSpent.WHERE where, int elapsedSec, string level, string stage, string playType, int isUnlimitLife)
+    {
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        AppEventParam.AppEventParameters.SetParam(parameters, AppEventParam.ParamType.PLAYER_UID);
+        AppEventParam.AppEventParameters.SetParam(parameters, AppEventParam.ParamType.PLATFORM);
+
+        parameters[AppEventParam.ParamType.WHERE.ToString()] = where.ToString();
+        parameters[AppEventParam.ParamType.LEVEL_NUMBER.ToString()] = level;
+        parameters[AppEventParam.ParamType.STAGE_NUMBER.ToString()] = stage;
+        parameters[AppEventParam.ParamType.LEVEL_PLAY_TYPE.ToString()] = playType;
+        parameters[AppEventParam.ParamType.IS_UNLIMITED_LIFE_ON.ToString()] = (isUnlimitLife == 1) ? "Yes" : "No";
+        parameters["TIME_SPENT_IN_SECONDS"] = elapsedSec;
+
+        float currency = elapsedSec;
+        SendAppEvent("TIME_SPENT_M", currency, parameters);
+    }
     #endregion
 }

@@ -77,7 +77,7 @@ public class ScoreManager : Singleton<ScoreManager>
         if (GameGlobalData.isChallenge == false)
             return;
 
-        AudioManager.PlayEffect(SoundCommon.INGAME_CRYSTAL_MODE_START, loop: false);
+        AudioManager.PlayEffect(SoundCommon.INGAME_CRYSTAL_MODE_START, false);
         challengeIntroFX.SetActive(true);
         challengeModeFX.SetActive(true);
 

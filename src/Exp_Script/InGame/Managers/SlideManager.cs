@@ -33,14 +33,14 @@ public class SlideManager : Singleton<SlideManager>
         {
             if (GameGlobalData.isTreauseLevel)
             {
-                AudioManager.PlayBGM(SoundCommon.INGAME_BGM_TREASURE, loop: true);
+                AudioManager.PlayBGM(SoundCommon.INGAME_BGM_TREASURE, true);
             }
             else
             {
                 if (Singleton<GamePlay>.Instance.ingameBGMIdx == 0)
-                    AudioManager.PlayBGM(SoundCommon.INGAME_BGM, loop: true);
+                    AudioManager.PlayBGM(SoundCommon.INGAME_BGM, true);
                 else
-                    AudioManager.PlayBGM(SoundCommon.INGAME_BGM_2, loop: true);
+                    AudioManager.PlayBGM(SoundCommon.INGAME_BGM_2, true);
             }
 
             GameGlobalData.isFinale = true;

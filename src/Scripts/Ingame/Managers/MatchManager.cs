@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using HexaObjectDefine;
+using static HexaObjectDefine;
 using DG.Tweening;
 using System.Runtime.InteropServices;
 using System;

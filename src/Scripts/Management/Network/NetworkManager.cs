@@ -11,6 +11,12 @@ using BestHTTP;
 
 public partial class NetworkManager : Singleton<NetworkManager> {
 
+    // userInfo.league_type values (0: beginner, not in a tier league yet)
+    public const int PLAYER_BRONZE_LEAGUE = 1;
+    public const int PLAYER_SILVER_LEAGUE = 2;
+    public const int PLAYER_GOLD_LEAGUE = 3;
+    public const int PLAYER_DIAMOND_LEAGUE = 4;
+
     public void SendLifeBuy() {
         diffItemCoin = Singleton<NetworkManager>.Instance.userInfo.coin;
         

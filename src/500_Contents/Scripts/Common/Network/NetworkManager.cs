@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using System.Linq;
 using BestHTTP;
 
-using Network;
+using static Network;
 
 using UniRx;
 
@@ -1184,7 +1184,5 @@ public partial class NetworkManager : Singleton<NetworkManager> {
 		JSON_PARSING_FAILED	= 3,
 		RESULT_FAILED		= 4
 	}
-
-	public delegate void ResponseImgDelegate(Texture2D img);
 
 }

@@ -62,7 +62,7 @@ public partial class FacebookManager : Singleton<FacebookManager>
 		return JsonUtility.FromJson<FBPermission> (json);
 	}
 
-	public void SendAppEventInitialLaunchFunnel(string stepIndex,InitialLaunchFunnelParameter param,int level = 0)
+	public void SendAppEventInitialLaunchFunnel(string stepIndex,InitialLaunchFunnelParameter param = InitialLaunchFunnelParameter.Null,int level = 0)
 	{
 		if (!isFirstAppEvent)
 			return;

@@ -7,11 +7,11 @@ using UnityRandom = UnityEngine.Random;
 
 public partial class HintManager : Singleton<HintManager>
 {
-	private List<HintManager.HintList> hintLists;
+	private List<HintList> hintLists;
 
 	private bool isHint = true;
 
-	public HintManager.HintList nowHintList;
+	public HintList nowHintList;
 
 	private int forceHintLevel = 0xF;
 
@@ -229,7 +229,7 @@ public partial class HintManager : Singleton<HintManager>
 		{
 			if (this.hintLists == null)
 			{
-				this.hintLists = new List<HintManager.HintList>();
+				this.hintLists = new List<HintList>();
 			}
 			else
 			{
@@ -460,7 +460,7 @@ public partial class HintManager : Singleton<HintManager>
 	{
 		if (this.hintLists == null)
 		{
-			this.hintLists = new List<HintManager.HintList>();
+			this.hintLists = new List<HintList>();
 		}
 		else
 		{
@@ -490,7 +490,7 @@ public partial class HintManager : Singleton<HintManager>
 		}
 	}
 
-	private HintManager.HintList CheckRemoveAbleFor5Line(HexaObject block)
+	private HintList CheckRemoveAbleFor5Line(HexaObject block)
 	{
 		if (block.hexaObjectAttribute.colorType == HexaObjectDefine.ColorType.None)
 		{
@@ -518,7 +518,7 @@ public partial class HintManager : Singleton<HintManager>
 						Singleton<MatchManager>.Instance.allMatched = false;
 						if (data_SpecialMatch.specialMatchType == HexaObjectDefine.BlockType.UFO && list.Count >= 3)
 						{
-							HintManager.HintList hintList = new HintManager.HintList();
+							HintList hintList = new HintList();
 							for (int j = 0; j < list.Count; j++)
 							{
 								hintList.setHintAbleBlock(list[j]);
@@ -558,7 +558,7 @@ public partial class HintManager : Singleton<HintManager>
 						Singleton<MatchManager>.Instance.allMatched = false;
 						if (data_SpecialMatch2.specialMatchType == HexaObjectDefine.BlockType.UFO && list.Count >= 3)
 						{
-							HintManager.HintList hintList2 = new HintManager.HintList();
+							HintList hintList2 = new HintList();
 							for (int l = 0; l < list.Count; l++)
 							{
 								hintList2.setHintAbleBlock(list[l]);
@@ -582,7 +582,7 @@ public partial class HintManager : Singleton<HintManager>
 		return null;
 	}
 
-	private HintManager.HintList CheckRemoveAbleForTXVLine(HexaObject block)
+	private HintList CheckRemoveAbleForTXVLine(HexaObject block)
 	{
 		if (block.hexaObjectAttribute.colorType == HexaObjectDefine.ColorType.None)
 		{
@@ -610,7 +610,7 @@ public partial class HintManager : Singleton<HintManager>
 						Singleton<MatchManager>.Instance.allMatched = false;
 						if (data_SpecialMatch.specialMatchType == HexaObjectDefine.BlockType.TNT && list.Count >= 3)
 						{
-							HintManager.HintList hintList = new HintManager.HintList();
+							HintList hintList = new HintList();
 							for (int j = 0; j < list.Count; j++)
 							{
 								hintList.setHintAbleBlock(list[j]);
@@ -650,7 +650,7 @@ public partial class HintManager : Singleton<HintManager>
 						Singleton<MatchManager>.Instance.allMatched = false;
 						if (data_SpecialMatch2.specialMatchType == HexaObjectDefine.BlockType.TNT && list.Count >= 3)
 						{
-							HintManager.HintList hintList2 = new HintManager.HintList();
+							HintList hintList2 = new HintList();
 							for (int l = 0; l < list.Count; l++)
 							{
 								hintList2.setHintAbleBlock(list[l]);
@@ -674,7 +674,7 @@ public partial class HintManager : Singleton<HintManager>
 		return null;
 	}
 
-	private HintManager.HintList CheckRemoveAbleFor4Line(HexaObject block)
+	private HintList CheckRemoveAbleFor4Line(HexaObject block)
 	{
 		if (block.hexaObjectAttribute.colorType == HexaObjectDefine.ColorType.None)
 		{
@@ -704,7 +704,7 @@ public partial class HintManager : Singleton<HintManager>
 						{
 							if (list.Count >= 3)
 							{
-								HintManager.HintList hintList = new HintManager.HintList();
+								HintList hintList = new HintList();
 								for (int j = 0; j < list.Count; j++)
 								{
 									hintList.setHintAbleBlock(list[j]);
@@ -747,7 +747,7 @@ public partial class HintManager : Singleton<HintManager>
 						{
 							if (list.Count >= 3)
 							{
-								HintManager.HintList hintList2 = new HintManager.HintList();
+								HintList hintList2 = new HintList();
 								for (int l = 0; l < list.Count; l++)
 								{
 									hintList2.setHintAbleBlock(list[l]);
@@ -772,7 +772,7 @@ public partial class HintManager : Singleton<HintManager>
 		return null;
 	}
 
-	private HintManager.HintList CheckRemoveAbleFor2X2Line(HexaObject block)
+	private HintList CheckRemoveAbleFor2X2Line(HexaObject block)
 	{
 		if (block.hexaObjectAttribute.colorType == HexaObjectDefine.ColorType.None)
 		{
@@ -800,7 +800,7 @@ public partial class HintManager : Singleton<HintManager>
 						Singleton<MatchManager>.Instance.allMatched = false;
 						if (data_SpecialMatch.specialMatchType == HexaObjectDefine.BlockType.Boomerang && list.Count >= 3)
 						{
-							HintManager.HintList hintList = new HintManager.HintList();
+							HintList hintList = new HintList();
 							for (int j = 0; j < list.Count; j++)
 							{
 								hintList.setHintAbleBlock(list[j]);
@@ -840,7 +840,7 @@ public partial class HintManager : Singleton<HintManager>
 						Singleton<MatchManager>.Instance.allMatched = false;
 						if (data_SpecialMatch2.specialMatchType == HexaObjectDefine.BlockType.Boomerang && list.Count >= 3)
 						{
-							HintManager.HintList hintList2 = new HintManager.HintList();
+							HintList hintList2 = new HintList();
 							for (int l = 0; l < list.Count; l++)
 							{
 								hintList2.setHintAbleBlock(list[l]);
@@ -864,7 +864,7 @@ public partial class HintManager : Singleton<HintManager>
 		return null;
 	}
 
-	private HintManager.HintList CheckRemoveAbleByNormal(HexaObject block)
+	private HintList CheckRemoveAbleByNormal(HexaObject block)
 	{
 		if (block.hexaObjectAttribute.colorType == HexaObjectDefine.ColorType.None && block.hexaObjectAttribute.obstacleType != HexaObjectDefine.ObstacleType.Shield)
 		{
@@ -891,7 +891,7 @@ public partial class HintManager : Singleton<HintManager>
 						Singleton<MatchManager>.Instance.allMatched = false;
 						if (list.Count >= 3)
 						{
-							HintManager.HintList hintList = new HintManager.HintList();
+							HintList hintList = new HintList();
 							for (int j = 0; j < list.Count; j++)
 							{
 								hintList.setHintAbleBlock(list[j]);
@@ -930,7 +930,7 @@ public partial class HintManager : Singleton<HintManager>
 						Singleton<MatchManager>.Instance.allMatched = false;
 						if (list.Count >= 3)
 						{
-							HintManager.HintList hintList2 = new HintManager.HintList();
+							HintList hintList2 = new HintList();
 							for (int l = 0; l < list.Count; l++)
 							{
 								hintList2.setHintAbleBlock(list[l]);
@@ -955,7 +955,7 @@ public partial class HintManager : Singleton<HintManager>
 		return null;
 	}
 
-	private HintManager.HintList CheckUseSpecialXSpecial(HexaObject block)
+	private HintList CheckUseSpecialXSpecial(HexaObject block)
 	{
 		TileObject tileObject = Singleton<CreateManager>.Instance.SelectTileData(block.hexaObjectAttribute.x, block.hexaObjectAttribute.y);
 		TileObject tileObject2 = null;
@@ -966,7 +966,7 @@ public partial class HintManager : Singleton<HintManager>
 			tileObject2 = Singleton<CreateManager>.Instance.SelectTileData(positionType.x, positionType.y);
 			if (hexaObject != null && hexaObject.hexaObjectAttribute.isSwapAble && hexaObject.hexaObjectAttribute.isSpecialBlock && hexaObject.hexaObjectAttribute.obstacleLayerType == HexaObjectDefine.obstacleLayerTypes.none)
 			{
-				HintManager.HintList hintList = new HintManager.HintList();
+				HintList hintList = new HintList();
 				hintList.setHintAbleBlock(block);
 				hintList.setHintAbleBlock(hexaObject);
 				hintList.moveBlock = block;
@@ -983,7 +983,7 @@ public partial class HintManager : Singleton<HintManager>
 			tileObject2 = Singleton<CreateManager>.Instance.SelectTileData(positionType2.x, positionType2.y);
 			if (hexaObject2 != null && hexaObject2.hexaObjectAttribute.isSwapAble && hexaObject2.hexaObjectAttribute.isSpecialBlock && hexaObject2.hexaObjectAttribute.obstacleLayerType == HexaObjectDefine.obstacleLayerTypes.none)
 			{
-				HintManager.HintList hintList2 = new HintManager.HintList();
+				HintList hintList2 = new HintList();
 				hintList2.setHintAbleBlock(block);
 				hintList2.setHintAbleBlock(hexaObject2);
 				hintList2.moveBlock = block;
@@ -996,7 +996,7 @@ public partial class HintManager : Singleton<HintManager>
 		return null;
 	}
 
-	private HintManager.HintList CheckUseRainBow(HexaObject block)
+	private HintList CheckUseRainBow(HexaObject block)
 	{
 		TileObject tileObject = Singleton<CreateManager>.Instance.SelectTileData(block.hexaObjectAttribute.x, block.hexaObjectAttribute.y);
 		TileObject tileObject2 = null;
@@ -1007,7 +1007,7 @@ public partial class HintManager : Singleton<HintManager>
 			tileObject2 = Singleton<CreateManager>.Instance.SelectTileData(positionType.x, positionType.y);
 			if (hexaObject != null && hexaObject.hexaObjectAttribute.isSwapAble && hexaObject.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.Normal)
 			{
-				HintManager.HintList hintList = new HintManager.HintList();
+				HintList hintList = new HintList();
 				hintList.setHintAbleBlock(block);
 				hintList.setHintAbleBlock(hexaObject);
 				hintList.moveBlock = block;
@@ -1023,7 +1023,7 @@ public partial class HintManager : Singleton<HintManager>
 			tileObject2 = Singleton<CreateManager>.Instance.SelectTileData(positionType2.x, positionType2.y);
 			if (hexaObject2 != null && hexaObject2.hexaObjectAttribute.isSwapAble && hexaObject2.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.Normal)
 			{
-				HintManager.HintList hintList2 = new HintManager.HintList();
+				HintList hintList2 = new HintList();
 				hintList2.setHintAbleBlock(block);
 				hintList2.setHintAbleBlock(hexaObject2);
 				hintList2.moveBlock = block;
@@ -1039,7 +1039,7 @@ public partial class HintManager : Singleton<HintManager>
 			tileObject2 = Singleton<CreateManager>.Instance.SelectTileData(positionType3.x, positionType3.y);
 			if (hexaObject3 != null && hexaObject3.hexaObjectAttribute.isSwapAble && hexaObject3.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.Normal)
 			{
-				HintManager.HintList hintList3 = new HintManager.HintList();
+				HintList hintList3 = new HintList();
 				hintList3.setHintAbleBlock(block);
 				hintList3.setHintAbleBlock(hexaObject3);
 				hintList3.moveBlock = block;
@@ -1055,7 +1055,7 @@ public partial class HintManager : Singleton<HintManager>
 			tileObject2 = Singleton<CreateManager>.Instance.SelectTileData(positionType4.x, positionType4.y);
 			if (hexaObject4 != null && hexaObject4.hexaObjectAttribute.isSwapAble && hexaObject4.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.Normal)
 			{
-				HintManager.HintList hintList4 = new HintManager.HintList();
+				HintList hintList4 = new HintList();
 				hintList4.setHintAbleBlock(block);
 				hintList4.setHintAbleBlock(hexaObject4);
 				hintList4.moveBlock = block;

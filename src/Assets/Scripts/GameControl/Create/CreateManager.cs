@@ -1149,7 +1149,7 @@ public class CreateManager : Singleton<CreateManager> {
         }
     }
 
-    public void MakeSpecialBlock(HexaObjectDefine.ColorType colorType, HexaObjectDefine.BlockType blockType, List<HexaObject> sourceBlocks, int posX, int posY, Action OnComplete) {
+    public void MakeSpecialBlock(HexaObjectDefine.ColorType colorType, HexaObjectDefine.BlockType blockType, List<HexaObject> sourceBlocks, int posX, int posY, Action OnComplete = null) {
         HexaObject srcBlock = Singleton<CreateManager>.Instance.SelectBlockData(posX, posY);
 
         if (srcBlock != null)

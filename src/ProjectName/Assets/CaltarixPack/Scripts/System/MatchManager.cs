@@ -7,8 +7,6 @@ using UnityEngine;
 
 public partial class MatchManager : Singleton<MatchManager>
 {
-    public bool allMatched = false;
-
     private void CheckMatchVType_4(ref List<HexaObject> mainMatchList, DataPos data, ref Data_SpecialMatch resultType)
     {
         if (resultType != null)

@@ -10,6 +10,13 @@ using Dorteria.GDPR;
 public class GameGlobalData
 {
     public static string ca_uid = GameConstant.EMPTY_CA_UID;
+    public const string CAUID_NONE = "none";    // same as GameConstant.EMPTY_CA_UID
+    public const string CAUID_OFF = "off";      // same as GameConstant.OFF_CA_UID
+
+    public enum POPUP_TYPE
+    {
+        POPUP_OPTIMOVE = POPUP_DEFINE.POPUP_OPTIMOVE_TARGETING,
+    }
     public static double NET_RETRY_INTERVAL = 5;
 
     public static int NowPlayLevel                  = 0;
@@ -297,7 +304,8 @@ public class GameGlobalData
         LEGENDARY_BUNDLE,
         LABOR_PACK,
         EXCLUSIVE_PACK,
-        ETC
+        ETC,
+        GENERAL_PACK
     };
 
     public static eProductType productType = eProductType.ETC;

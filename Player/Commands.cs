@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+// The typed commands of the start, one a line:
+//   wait S                 run frames for S virtual seconds
+//   show                   the active objects, the texts of their active Text components, the board's cells
+//   click NAME             press the Button (or flip the Toggle) on the active object NAME
+//   call TYPE.METHOD ARGS  call a public method of the active instance of TYPE, as a button wired in the editor would
+//   tap X Y                a touch at world point X Y
+//   drag X1 Y1 X2 Y2       a touch moved from one world point to another
+//   scene NAME             load a scene
+//   quit
+public class Commands
+{
+    readonly TextWriter output;
+
+    public Commands(TextWriter output)
+    {
+        this.output = output;
+    }
+
+    public bool Run(string line)
+    {
+        string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return true;
+        try
+        {
+            switch (words[0])
+            {
+                case "quit":
+                case "exit":
+                    return false;
+                case "wait":
+                    EngineLoop.RunFor(words.Length > 1 ? Number(words[1]) : 1f);
+                    output.WriteLine("time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture));
+                    break;
+                case "show":
+                    output.Write(Show());
+                    break;
+                case "click":
+                    output.WriteLine(Click(string.Join(" ", words.Skip(1))));
+                    EngineLoop.RunFor(0.5f);
+                    break;
+                case "call":
+                    output.WriteLine(Call(words[1], words.Skip(2).ToArray()));
+                    EngineLoop.RunFor(0.5f);
+                    break;
+                case "tap":
+                    Touch(new Vector3(Number(words[1]), Number(words[2])), new Vector3(Number(words[1]), Number(words[2])));
+                    output.WriteLine("tapped");
+                    break;
+                case "drag":
+                    Touch(new Vector3(Number(words[1]), Number(words[2])), new Vector3(Number(words[3]), Number(words[4])));
+                    output.WriteLine("dragged");
+                    break;
+                case "scene":
+                    SceneManager.LoadScene(words[1]);
+                    EngineLoop.RunFor(1f);
+                    output.WriteLine("scene " + SceneManager.ActiveSceneName);
+                    break;
+                case "help":
+                    output.WriteLine("wait S | show | click NAME | call TYPE.METHOD [ARGS] | tap X Y | drag X1 Y1 X2 Y2 | scene NAME | quit");
+                    break;
+                default:
+                    output.WriteLine("unknown command: " + words[0]);
+                    break;
+            }
+        }
+        catch (Exception e)
+        {
+            output.WriteLine("error: " + (e.InnerException ?? e).Message);
+        }
+        output.Flush();
+        return true;
+    }
+
+    static float Number(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+
+    public static string Show()
+    {
+        var sb = new StringBuilder();
+        sb.AppendLine("scene " + SceneManager.ActiveSceneName + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture));
+        foreach (GameObject root in Scenes.Roots())
+            ShowObject(sb, root.transform, 0);
+        string board = Scenes.DescribeBoard();
+        if (board != null)
+            sb.Append(board);
+        return sb.ToString();
+    }
+
+    static void ShowObject(StringBuilder sb, Transform t, int depth)
+    {
+        if (!t.gameObject.activeSelf)
+            return;
+        var line = new StringBuilder(new string(' ', depth * 2) + t.name);
+        var text = t.GetComponent<Text>();
+        if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+            line.Append(" \"" + text.text.Replace("\n", " ") + "\"");
+        var names = t.GetComponents<MonoBehaviour>().Where(c => c != null && c.GetType().Assembly == Scenes.GameAssembly).Select(c => c.GetType().Name).ToArray();
+        if (names.Length > 0)
+            line.Append(" [" + string.Join(", ", names) + "]");
+        bool interesting = depth < 2 || text != null || names.Length > 0 || t.GetComponent<Button>() != null;
+        if (interesting)
+            sb.AppendLine(line.ToString());
+        foreach (Transform child in t)
+            ShowObject(sb, child, depth + 1);
+    }
+
+    public static GameObject FindActive(string name)
+    {
+        foreach (GameObject root in Scenes.Roots())
+        {
+            var found = FindActive(root.transform, name);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+
+    static GameObject FindActive(Transform t, string name)
+    {
+        if (!t.gameObject.activeSelf)
+            return null;
+        if (t.name == name)
+            return t.gameObject;
+        foreach (Transform child in t)
+        {
+            var found = FindActive(child, name);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+
+    public static string Click(string name)
+    {
+        GameObject go = FindActive(name);
+        if (go == null)
+            return "no active object " + name;
+        var button = go.GetComponent<Button>();
+        if (button != null)
+        {
+            button.Press();
+            return "clicked " + name;
+        }
+        var toggle = go.GetComponent<Toggle>();
+        if (toggle != null)
+        {
+            toggle.isOn = !toggle.isOn;
+            return name + " is " + (toggle.isOn ? "on" : "off");
+        }
+        return name + " has no Button or Toggle";
+    }
+
+    public static string Call(string target, string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        Type type = Scenes.GameAssembly.GetType(typeName) ?? throw new ArgumentException("no type " + typeName);
+        UnityEngine.Object instance = UnityEngine.Object.FindObjectOfType(type);
+        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+        if (method == null)
+            return "no method " + target + " taking " + args.Length + " arguments";
+        if (!method.IsStatic && instance == null)
+            return "no active " + typeName;
+        ParameterInfo[] ps = method.GetParameters();
+        object[] values = new object[ps.Length];
+        for (int i = 0; i < ps.Length; i++)
+            values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+        object result = method.Invoke(method.IsStatic ? null : instance, values);
+        return "called " + target + (result != null ? " = " + result : "");
+    }
+
+    static object Convert(string s, Type type)
+    {
+        if (type.IsEnum)
+            return Enum.Parse(type, s);
+        if (type == typeof(bool))
+            return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
+        return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+    }
+
+    public static void Touch(Vector3 from, Vector3 to)
+    {
+        Camera camera = Camera.main;
+        Vector3 a = camera.WorldToScreenPoint(from), b = camera.WorldToScreenPoint(to);
+        Input.SetMouse(a, true);
+        EngineLoop.RunFrame();
+        const int steps = 6;
+        for (int i = 1; i <= steps; i++)
+        {
+            Input.SetMouse(Vector3.Lerp(a, b, i / (float)steps), true);
+            EngineLoop.RunFrame();
+        }
+        Input.SetMouse(b, false);
+        EngineLoop.RunFrame();
+        EngineLoop.RunFor(1f);
+    }
+}

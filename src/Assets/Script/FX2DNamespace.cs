@@ -1,0 +1,4 @@
+// Namespace named by a using directive in LevelClearPopup.cs; it holds no types.
+namespace FX2D
+{
+}

@@ -1,0 +1,4 @@
+// Namespace named by a using directive in MatchManager.cs; it holds no types.
+namespace Data
+{
+}

@@ -1,0 +1,98 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Loading curtain of the lobby (state POPUP_LOADING). It covers the lobby while a level is loaded
+/// (a normal level, or a treasure level) or while the lobby switches between the stage map and the treasure map.
+/// isTest / testnum: show one loading picture without loading anything (test menu).
+/// </summary>
+public class LoadingPopup : PopupSingleton<LoadingPopup>
+{
+    public GameObject Switch;
+    public GameObject Main;
+
+    // 0 normal level, 1 treasure, 2 champion league
+    public GameObject[] loadingImages = new GameObject[3];
+
+    public bool isTest = false;
+    public int testnum = 0;
+
+    public float loadDelay = 0.5f;
+    public float mapSwitchTime = 1.0f;
+
+    private bool isTween = false;
+
+    public const string GAME_SCENE = "GamePlay";
+
+    protected LoadingPopup()
+    {
+    }
+
+    /// <summary>
+    /// isTreasureLevel: the level to load is a treasure level; isTreasureMap: only cover the switch to or from the
+    /// treasure map (no scene is loaded); isChampLeague: champion league loading picture.
+    /// </summary>
+    public void ShowPopup(bool isTreasureLevel = false, bool isTreasureMap = false, bool isChampLeague = false)
+    {
+        if (isTween)
+        {
+            return;
+        }
+
+        isTween = true;
+        POPUP_DEFINE.POPUP_STATE = POPUP_DEFINE.POPUP_LOADING;
+        Switch.SetActive(true);
+
+        int imageIndex = isTreasureLevel || isTreasureMap ? 1 : (isChampLeague ? 2 : 0);
+        if (isTest)
+        {
+            imageIndex = testnum;
+        }
+        ShowImage(imageIndex);
+
+        if (isTest || isTreasureMap)
+        {
+            StartCoroutine(HideAfter(mapSwitchTime));
+        }
+        else
+        {
+            GameGlobalData.isTreauseLevel = isTreasureLevel;
+            GameGlobalData.isPlayerEverPlayLevel = true;
+            StartCoroutine(LoadScene(GAME_SCENE));
+        }
+    }
+
+    private void ShowImage(int index)
+    {
+        for (int i = 0; i < loadingImages.Length; i++)
+        {
+            if (loadingImages[i] != null)
+            {
+                loadingImages[i].SetActive(i == index);
+            }
+        }
+    }
+
+    private IEnumerator HideAfter(float seconds)
+    {
+        yield return new WaitForSecondsRealtime(seconds);
+
+        isTest = false;
+        isTween = false;
+        Switch.SetActive(false);
+        POPUP_DEFINE.POPUP_STATE = 0;
+    }
+
+    private IEnumerator LoadScene(string sceneName)
+    {
+        Time.timeScale = 1f;
+        AudioManager.StopAll();
+
+        yield return new WaitForSecondsRealtime(loadDelay);
+
+        isTween = false;
+        POPUP_DEFINE.POPUP_STATE = 0;
+        SceneManager.LoadScene(sceneName);
+    }
+}

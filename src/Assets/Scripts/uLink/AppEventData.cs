@@ -1,0 +1,6 @@
+/// <summary>
+/// An app event waiting in FacebookManager's queue.
+/// </summary>
+public class AppEventData
+{
+}

@@ -1,0 +1,4 @@
+// Namespace of the quest meta content, named by GameDataManager's using line.
+namespace Dorteria.MetaContent.Quest
+{
+}
