@@ -9,26 +9,34 @@ using UnityEngine.SceneManagement;
 // Scenes and prefabs are not written: a scene is the short list of root components that the start creates when
 // SceneManager.LoadScene(name) is called, and a prefab that the code spawns or loads by name is a blank placeholder
 // GameObject carrying the components its callers expect.
-public static class Scenes
+public static partial class Scenes
 {
     public const string First = "Login";
 
     public static readonly Assembly GameAssembly = typeof(Singleton<>).Assembly;
 
-    // The root components of each scene, in the order they are created.
-    static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]>
-    {
-        { "Login", new[] { "Login" } },
-        { "Lobby", new[] { "Lobby" } },
-        { "GamePlay", new[] { "GamePlay" } },
-        { "MapToolScene3", new[] { "TestStart" } },
-        { "PoolTest", new[] { "mainTest" } },
-    };
+    // The root components of each scene, in the order they are created, and the prefabs whose components are not
+    // (only) the class of the same name. Each part of the game adds its own in its Scenes.*.cs file.
+    static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]>();
+    static readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>();
 
-    // Prefabs whose component is not the class of the same name.
-    static readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>
+    static Scenes()
     {
-    };
+        AddLogin();
+        AddLobby();
+        AddGamePlay();
+        AddTools();
+    }
+
+    static void Scene(string name, params string[] rootComponents)
+    {
+        scenes[name] = rootComponents;
+    }
+
+    static void Prefab(string name, params string[] components)
+    {
+        prefabs[name] = components;
+    }
 
     public static void Install()
     {

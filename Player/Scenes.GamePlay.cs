@@ -1,0 +1,8 @@
+// The GamePlay part of the start's scene list and prefab table.
+public static partial class Scenes
+{
+    static void AddGamePlay()
+    {
+        Scene("GamePlay", "GamePlay");
+    }
+}
