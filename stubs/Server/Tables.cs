@@ -1,0 +1,221 @@
+// Stand-in for the game's server ("magiccat" api.php): its shop, ad, league, quest, gacha and option tables.
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace GameServerStandIn
+{
+    /// <summary>The server's master data: what the shops sell, what ads and quests give, the league rules.</summary>
+    internal static class Tables
+    {
+        // Reward types used by quests, notices, league and comeback rewards.
+        public const int RewardCoin = 1;
+        public const int RewardMedal = 9;            // quest medal: counted as league honor
+        public const int RewardUnlimitedLife = 1001; // minutes of unlimited life
+
+        public static readonly int[] KnownItems = { 2, 3, 4, 5, 6, 7, 8, 15 };
+
+        // iid, name, unlock level, bundle counts and prices
+        public static readonly JArray Items = new JArray(
+            Item(1, 1, "Move +5", "Five more moves", 1, 5, 9, 0, 0, 0, 0),
+            Item(2, 2, "Punch Gun", "Removes one block", 5, 1, 10, 5, 45, 10, 80),
+            Item(3, 2, "Sand Shovel", "Removes a row", 8, 1, 10, 5, 45, 10, 80),
+            Item(4, 2, "Cross Dart", "Removes a cross", 11, 1, 12, 5, 54, 10, 96),
+            Item(5, 2, "Net Gun", "Removes one color", 14, 1, 15, 5, 68, 10, 120),
+            Item(15, 2, "Scissors", "Cuts an obstacle", 20, 1, 12, 5, 54, 10, 96),
+            Item(6, 3, "Start UFO", "Starts with a UFO", 3, 1, 8, 5, 36, 10, 64),
+            Item(7, 3, "Start Turtle", "Starts with a turtle", 3, 1, 8, 5, 36, 10, 64),
+            Item(8, 3, "Start Move +3", "Starts with three more moves", 3, 1, 8, 5, 36, 10, 64));
+
+        public static readonly JArray Coins = new JArray(
+            Coin(1, "Coin Pack 1", 60, 99, 0, 0),
+            Coin(2, "Coin Pack 2", 330, 499, 0, 10),
+            Coin(3, "Coin Pack 3", 700, 999, 1, 17),
+            Coin(4, "Coin Pack 4", 1500, 1999, 0, 25),
+            Coin(5, "Coin Pack 5", 4000, 4999, 0, 33),
+            Coin(6, "Coin Pack 6", 9000, 9999, 2, 50));
+
+        public static readonly JArray Lives = new JArray(
+            new JObject { ["iid"] = 1, ["life_cnt"] = GameServer.LifeMax, ["price"] = 10 });
+
+        // pid 1: starter package, 2: bundle, 3: free event package (buy_labor_package)
+        public static readonly JArray Packages = new JArray(
+            Package(1, 1, "Starter Package", 100, 199, 7, 0, 3600, 4, new[] { 2, 1, 3, 1, 4, 1 }),
+            Package(2, 2, "Best Bundle", 500, 999, 10, 0, 7200, 1, new[] { 2, 3, 3, 3, 4, 3, 5, 3 }),
+            Package(3, 1, "Welcome Gift", 50, 0, 1, 0, 0, 2, new[] { 6, 1, 7, 1, 8, 1 }));
+
+        public static readonly int[] LaborPackages = { 3 };
+
+        public static readonly JArray CoinSale = new JArray(
+            new JObject { ["cid"] = 101, ["name"] = "Coin Sale 1", ["coin"] = 120, ["ori_coin"] = 60, ["price"] = 99, ["tag"] = 3, ["sale_text"] = "x2" },
+            new JObject { ["cid"] = 102, ["name"] = "Coin Sale 2", ["coin"] = 660, ["ori_coin"] = 330, ["price"] = 499, ["tag"] = 3, ["sale_text"] = "x2" });
+
+        // ad_type: 3 fail boost, 4 coin, 6 interstitial (play), 7 interstitial (quit), 11 in-game booster
+        public static readonly JArray Ads = new JArray(
+            Ad(1, 3, 1, 5, 0, 0, 1), Ad(2, 3, 1, 5, 0, 0, 1),
+            Ad(3, 4, 1, 5, 0, 5, 0),
+            Ad(4, 6, 0, 10, 0, 0, 3), Ad(5, 6, 0, 10, 0, 0, 5),
+            Ad(6, 7, 0, 10, 0, 0, 0), Ad(7, 7, 0, 10, 0, 0, 0),
+            Ad(8, 11, 1, 10, 0, 3, 2));
+
+        // reward of the fail / booster ads: rid is an item iid
+        public static readonly JArray AdRewards = new JArray(
+            new JObject { ["rid"] = 2, ["name"] = "Punch Gun", ["cnt"] = 1, ["rate"] = 30 },
+            new JObject { ["rid"] = 3, ["name"] = "Sand Shovel", ["cnt"] = 1, ["rate"] = 30 },
+            new JObject { ["rid"] = 4, ["name"] = "Cross Dart", ["cnt"] = 1, ["rate"] = 20 },
+            new JObject { ["rid"] = 5, ["name"] = "Net Gun", ["cnt"] = 1, ["rate"] = 20 });
+
+        // views a day per ad kind (the answer's ad_*_available_cnt)
+        public static readonly Dictionary<string, int> AdLimits = new Dictionary<string, int>
+        {
+            { "life", 5 }, { "booster", 5 }, { "coin", 5 }, { "game_play", 10 }, { "game_quit", 10 },
+            { "honor_double", 3 }, { "game_fail_tbox", 3 }, { "game_booster", 3 }, { "game_fail", 5 }, { "quest", 3 },
+        };
+
+        public static readonly JArray HonorPoints = new JArray(
+            new JObject { ["clear_type"] = 1, ["honor_point"] = 10 },
+            new JObject { ["clear_type"] = 2, ["honor_point"] = 20 },
+            new JObject { ["clear_type"] = 3, ["honor_point"] = 30 },
+            new JObject { ["clear_type"] = 4, ["honor_point"] = 40 });
+
+        public static JArray LeagueRewards()
+        {
+            JArray list = new JArray();
+            for (int type = 1; type <= GameServer.LeagueTopType; type++)
+            {
+                list.Add(new JObject { ["league_type"] = type, ["rank"] = 1, ["reward_1"] = RewardCoin, ["reward_1_num"] = 100 * type, ["reward_2"] = 2, ["reward_2_num"] = type });
+                list.Add(new JObject { ["league_type"] = type, ["rank"] = 2, ["reward_1"] = RewardCoin, ["reward_1_num"] = 60 * type, ["reward_2"] = 0, ["reward_2_num"] = 0 });
+                list.Add(new JObject { ["league_type"] = type, ["rank"] = 3, ["reward_1"] = RewardCoin, ["reward_1_num"] = 30 * type, ["reward_2"] = 0, ["reward_2_num"] = 0 });
+            }
+            return list;
+        }
+
+        // league_result per rank range: 1 up, 0 stay, -1 down
+        public static JArray LeagueResults()
+        {
+            JArray list = new JArray();
+            for (int type = 1; type <= GameServer.LeagueTopType; type++)
+            {
+                list.Add(new JObject { ["league_type"] = type, ["rank_s"] = 1, ["rank_e"] = 3, ["league_result"] = type < GameServer.LeagueTopType ? 1 : 0 });
+                list.Add(new JObject { ["league_type"] = type, ["rank_s"] = 4, ["rank_e"] = 10, ["league_result"] = 0 });
+                list.Add(new JObject { ["league_type"] = type, ["rank_s"] = 11, ["rank_e"] = 100, ["league_result"] = type > 1 ? -1 : 0 });
+            }
+            return list;
+        }
+
+        public sealed class QuestDef
+        {
+            public int type;
+            public int goal;            // 1: clear levels, 2..7: block colors (GameManager.CheckCountQuest)
+            public int goal_num;
+            public string name;
+            public int reward;
+            public int reward_num;
+            public int cancelable;
+        }
+
+        public static readonly QuestDef[] Quests =
+        {
+            new QuestDef { type = 1, goal = 1, goal_num = 3, name = "Clear 3 levels", reward = RewardCoin, reward_num = 10, cancelable = 0 },
+            new QuestDef { type = 2, goal = 2, goal_num = 30, name = "Pop 30 red blocks", reward = RewardCoin, reward_num = 5, cancelable = 1 },
+            new QuestDef { type = 2, goal = 3, goal_num = 30, name = "Pop 30 orange blocks", reward = RewardCoin, reward_num = 5, cancelable = 1 },
+            new QuestDef { type = 2, goal = 4, goal_num = 30, name = "Pop 30 yellow blocks", reward = RewardMedal, reward_num = 1, cancelable = 1 },
+            new QuestDef { type = 2, goal = 5, goal_num = 30, name = "Pop 30 green blocks", reward = RewardCoin, reward_num = 5, cancelable = 1 },
+            new QuestDef { type = 2, goal = 6, goal_num = 30, name = "Pop 30 blue blocks", reward = RewardCoin, reward_num = 5, cancelable = 1 },
+        };
+
+        // quest box of quest_extra_claim: reward type, count
+        public static readonly int[] QuestBox = { RewardCoin, 20, 2, 1 };
+
+        // gacha machines: machine_type 1 free, 2 coin; reward ids of REWARD_ID with their counts (seconds)
+        public static readonly int[][] GachaRewards =
+        {
+            new[] { 1, 10, 1800 }, new[] { 1, 13, 60 }, new[] { 1, 16, 60 }, new[] { 1, 19, 1 },
+            new[] { 2, 11, 1800 }, new[] { 2, 12, 3600 }, new[] { 2, 14, 60 }, new[] { 2, 15, 300 },
+            new[] { 2, 17, 60 }, new[] { 2, 18, 300 }, new[] { 2, 20, 30 }, new[] { 2, 21, 10 },
+        };
+
+        public static readonly JArray PushSettings = new JArray(
+            new JObject { ["nid"] = 1, ["is_activated"] = 1, ["type"] = 1, ["min_level"] = 5, ["repeat_con"] = 1, ["interval_con"] = 3, ["end_con"] = 3 },
+            new JObject { ["nid"] = 2, ["is_activated"] = 1, ["type"] = 3, ["min_level"] = 3, ["repeat_con"] = 1, ["interval_con"] = 1, ["end_con"] = 2 });
+
+        // gameOptionList (read by GameManager / UserGameDataContainer)
+        public static readonly string[][] GameOptions =
+        {
+            new[] { "world_ranking_activated", "1" },
+            new[] { "boomerang_rate", "1:100,2:50,3:60,4:80,5:100" },
+            new[] { "bunny_move_probability", "1:50_2:50" },
+            new[] { "free_move_level", "45" },
+            new[] { "sale_popup_enable_level", "31" },
+        };
+
+        // optionList (read by GameDataManager.PostParseOptionList); MAX_LEVEL is added per answer
+        public static readonly string[][] Options =
+        {
+            new[] { "quest_min_level", GameServer.QuestMinLevel.ToString() },
+            new[] { "quest_max_level", "225" },
+            new[] { "league_start_level", GameServer.LeagueStartLevel.ToString() },
+            new[] { "beginner_end_level", "30" },
+            new[] { "ad_coin_reward", GameServer.AdCoinReward.ToString() },
+            new[] { "treasure_start_level", GameServer.TreasureStartLevel.ToString() },
+            new[] { "coin_gacha_price", GameServer.GachaPrice.ToString() },
+            new[] { "from_free_to_coin_price", GameServer.GachaSalePrice.ToString() },
+            new[] { "share_function_coin_reward", GameServer.ShareReward.ToString() },
+        };
+
+        public static JObject Find(JArray table, string key, int value)
+        {
+            foreach (JObject row in table)
+            {
+                if ((int)row[key] == value)
+                {
+                    return row;
+                }
+            }
+            return null;
+        }
+
+        private static JObject Item(int iid, int type, string name, string desc, int unlock, int c1, int p1, int c2, int p2, int c3, int p3)
+        {
+            return new JObject
+            {
+                ["iid"] = iid, ["item_type"] = type, ["name"] = name, ["item_desc"] = desc, ["unlock_level"] = unlock,
+                ["bundle_1_cnt"] = c1, ["bundle_1_price"] = p1, ["bundle_1_saleRate"] = 0,
+                ["bundle_2_cnt"] = c2, ["bundle_2_price"] = p2, ["bundle_2_sale_rate"] = c2 > 0 ? 100 - p2 * 100 / (p1 * c2) : 0,
+                ["bundle_3_cnt"] = c3, ["bundle_3_price"] = p3, ["bundle_3_sale_rate"] = c3 > 0 ? 100 - p3 * 100 / (p1 * c3) : 0,
+                ["time_limit"] = 0,
+            };
+        }
+
+        private static JObject Coin(int cid, string name, int coin, int price, int tag, int saleRate)
+        {
+            return new JObject { ["cid"] = cid, ["name"] = name, ["coin"] = coin, ["price"] = price, ["tag"] = tag, ["sale_rate"] = saleRate, ["life_time"] = 0 };
+        }
+
+        private static JObject Package(int pid, int type, string name, int coin, int price, int unlock, int regSince, int unlimitedLife, int tag, int[] bundles)
+        {
+            JObject row = new JObject
+            {
+                ["pid"] = pid, ["package_type"] = type, ["name"] = name, ["coin"] = coin, ["price"] = price,
+                ["unlock_level"] = unlock, ["reg_since_ago"] = regSince, ["unlimit_life_time"] = unlimitedLife,
+                ["discountrate_tag"] = tag, ["target_group_name"] = "",
+            };
+            for (int n = 1; n <= 8; n++)
+            {
+                int k = (n - 1) * 2;
+                row["bundle_" + n + "_id"] = k < bundles.Length ? bundles[k] : 0;
+                row["bundle_" + n + "_cnt"] = k < bundles.Length ? bundles[k + 1] : 0;
+            }
+            return row;
+        }
+
+        private static JObject Ad(int aid, int type, int active, int unlock, int regSince, int viewLimit, int playCount)
+        {
+            return new JObject
+            {
+                ["aid"] = aid, ["ad_type"] = type, ["ad_activation"] = active, ["unlock_level"] = unlock, ["cooltime"] = 0,
+                ["reg_since_ago"] = regSince, ["reg_since_after"] = 0, ["view_limit"] = viewLimit, ["play_count"] = playCount,
+                ["exclude_country"] = "",
+            };
+        }
+    }
+}
