@@ -19,12 +19,18 @@ public static partial class Scenes
     // (only) the class of the same name. Each part of the game adds its own in its Scenes.*.cs file.
     static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]>();
     static readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>();
+    // What the editor would have wired in a scene after its roots exist, and the lengths of serialized arrays/lists.
+    static readonly Dictionary<string, Action> sceneSetups = new Dictionary<string, Action>();
+    static readonly Dictionary<string, int> lengths = new Dictionary<string, int>();
 
     static Scenes()
     {
         AddLogin();
         AddLobby();
         AddGamePlay();
+        AddShop();
+        AddSocial();
+        AddEvents();
         AddTools();
     }
 
@@ -33,15 +39,30 @@ public static partial class Scenes
         scenes[name] = rootComponents;
     }
 
+    // A component is "Type" (on the prefab's root) or "Child/Path:Type" (on that child, made when missing; "Child/Path:"
+    // makes the child alone);
+    // "!field": that serialized reference of the root's components is left empty in the prefab (no placeholder).
     static void Prefab(string name, params string[] components)
     {
         prefabs[name] = components;
+    }
+
+    static void SceneSetup(string name, Action setup)
+    {
+        sceneSetups[name] = setup;
+    }
+
+    // The length of a serialized array or list field ("Type.field") when a component gets its placeholders.
+    static void Length(string typeAndField, int length)
+    {
+        lengths[typeAndField] = length;
     }
 
     public static void Install()
     {
         SceneManager.SceneBuilder = Build;
         Resources.PrefabFactory = MakePrefab;
+        UnityEngine.Object.SerializedLength = (type, field) => lengths.TryGetValue(type.Name + "." + field, out int n) ? n : 0;
     }
 
     static void Build(string name)
@@ -53,6 +74,8 @@ public static partial class Scenes
             var go = new GameObject(typeName);
             go.AddComponent(GameAssembly.GetType(typeName, true));
         }
+        if (sceneSetups.TryGetValue(name, out Action setup))
+            setup();
     }
 
     static GameObject MakePrefab(string path)
@@ -61,16 +84,100 @@ public static partial class Scenes
         var go = new GameObject(name);
         if (prefabs.TryGetValue(name, out string[] components))
         {
-            foreach (string typeName in components)
-                go.AddComponent(GameAssembly.GetType(typeName, true));
+            foreach (string spec in components)
+            {
+                if (spec.StartsWith("!"))
+                {
+                    LeaveEmpty(go, spec.Substring(1));
+                    continue;
+                }
+                int colon = spec.IndexOf(':');
+                GameObject owner = colon < 0 ? go : Child(go.transform, spec.Substring(0, colon)).gameObject;
+                string typeName = spec.Substring(colon + 1);
+                if (typeName.Length == 0)
+                    continue;
+                Assembly stubs = typeof(GameObject).Assembly;
+                owner.AddComponent(GameAssembly.GetType(typeName) ?? stubs.GetType(typeName) ?? stubs.GetType("UnityEngine." + typeName)
+                    ?? stubs.GetType("UnityEngine.UI." + typeName, true));
+            }
+            WireOwnComponents(go);
         }
         else
         {
             Type type = GameAssembly.GetType(name);
             if (type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+            {
                 go.AddComponent(type);
+                // a popup's prefab carries the PopupTween its code gets to show and close it
+                if (IsPopup(type))
+                    go.AddComponent(GameAssembly.GetType("PopupTween", true));
+            }
         }
         return go;
+    }
+
+    static bool IsPopup(Type type)
+    {
+        for (Type t = type.BaseType; t != null; t = t.BaseType)
+            if (t.IsGenericType && t.GetGenericTypeDefinition().Name.StartsWith("PopupSingleton"))
+                return true;
+        return false;
+    }
+
+    static Transform Child(Transform parent, string path)
+    {
+        foreach (string part in path.Split('/'))
+        {
+            Transform next = parent.Find(part);
+            if (next == null)
+            {
+                next = new GameObject(part).transform;
+                next.SetParent(parent, false);
+            }
+            parent = next;
+        }
+        return parent;
+    }
+
+    static void LeaveEmpty(GameObject go, string fieldName)
+    {
+        foreach (MonoBehaviour owner in go.GetComponents<MonoBehaviour>())
+        {
+            FieldInfo field = owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (field == null)
+                continue;
+            var value = field.GetValue(owner) as UnityEngine.Object;
+            field.SetValue(owner, null);
+            GameObject placeholder = value is Component c ? c.gameObject : value as GameObject;
+            if (placeholder != null && placeholder.transform.parent == go.transform && placeholder.name == fieldName)
+                UnityEngine.Object.DestroyImmediate(placeholder);
+        }
+    }
+
+    // A prefab's serialized reference to a component of its own object (as the editor wires it): a field that got a
+    // bare placeholder child of its name points at the object's own component of that type instead.
+    static void WireOwnComponents(GameObject go)
+    {
+        foreach (MonoBehaviour owner in go.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            if (owner.GetType().Assembly != GameAssembly)
+                continue;
+            for (Type t = owner.GetType(); t != null && t.Assembly == GameAssembly; t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!typeof(Component).IsAssignableFrom(field.FieldType) || !(field.IsPublic || field.IsDefined(typeof(SerializeField), true)))
+                        continue;
+                    Component own = owner.GetComponent(field.FieldType);
+                    var placeholder = field.GetValue(owner) as Component;
+                    if (own == null || placeholder == null || own == placeholder || placeholder.gameObject.name != field.Name
+                        || placeholder.transform.parent != owner.transform || placeholder.GetComponents<Component>().Length > 2)
+                        continue;
+                    field.SetValue(owner, own);
+                    UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+                }
+            }
+        }
     }
 
     public static IEnumerable<GameObject> Roots()
@@ -81,6 +188,6 @@ public static partial class Scenes
     // The board's cells, when a level is on screen.
     public static string DescribeBoard()
     {
-        return null;
+        return SceneManager.ActiveSceneName == "GamePlay" ? GamePlayBoard() : null;
     }
 }

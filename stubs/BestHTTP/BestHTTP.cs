@@ -103,6 +103,7 @@ namespace BestHTTP
 			state = HTTPRequestStates.Processing;
 			response = null;
 			Exception = null;
+			EngineLoop.BeginWork();
 			Task.Run(Run);
 			return this;
 		}
@@ -149,6 +150,7 @@ namespace BestHTTP
 			Exception = error;
 			state = final;
 			EngineLoop.Post(() => Finish(error));
+			EngineLoop.EndWork();
 		}
 
 		private void Finish(Exception error)

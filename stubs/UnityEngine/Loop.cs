@@ -30,8 +30,38 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object obj) { s_PendingDestroy.Add(obj); }
 
+        static int s_Outstanding;
+
+        /// <summary>Real seconds a frame waits at most for outstanding background work.</summary>
+        public static float MaxWaitSeconds = 20f;
+
+        /// <summary>
+        /// Background work (a network request) has begun that will Post its result. While any is outstanding, the next
+        /// frame waits for it in real time, so the virtual clock never runs ahead of the network.
+        /// </summary>
+        public static void BeginWork() { System.Threading.Interlocked.Increment(ref s_Outstanding); }
+
+        /// <summary>The work begun by BeginWork has posted its result.</summary>
+        public static void EndWork()
+        {
+            lock (s_PostLock)
+            {
+                s_Outstanding--;
+                System.Threading.Monitor.PulseAll(s_PostLock);
+            }
+        }
+
+        static void WaitForWork()
+        {
+            var waited = System.Diagnostics.Stopwatch.StartNew();
+            lock (s_PostLock)
+                while (s_Outstanding > 0 && waited.Elapsed.TotalSeconds < MaxWaitSeconds)
+                    System.Threading.Monitor.Wait(s_PostLock, 20);
+        }
+
         public static void RunFrame()
         {
+            WaitForWork();
             s_InFrame = true;
             try
             {

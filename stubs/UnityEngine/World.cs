@@ -215,8 +215,6 @@ namespace UnityEngine
             clone.name = src.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Key is Component from) CopyFields(from, (Component)pair.Value, map);
-            foreach (var pair in map)
-                if (pair.Value is Component to && !(to is Transform)) Fill(to, to, to.GetType(), 0, new List<Type> { to.GetType() });
             clone.m_OutOfScene = false;
             RefreshTree(clone);
             return (Object)map[original];

@@ -44,6 +44,7 @@ namespace UnityEngine
             }
             List<KeyValuePair<string, string>> headerCopy = headers != null ? new List<KeyValuePair<string, string>>(headers) : null;
             Interlocked.Increment(ref s_Pending);
+            EngineLoop.BeginWork();
             Task.Run(async () =>
             {
                 HttpResult result;
@@ -66,12 +67,16 @@ namespace UnityEngine
                     if (!cancel.IsCancellationRequested)
                         done(result);
                 });
+                EngineLoop.EndWork();
             });
         }
 
         private static async Task<HttpResult> Transfer(string method, string url, byte[] body,
             List<KeyValuePair<string, string>> headers, CancellationToken cancel)
         {
+            // Only this machine is reached: the game's fixed outside addresses are not called.
+            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri target) || !(target.IsLoopback || target.Host == "localhost"))
+                throw new HttpRequestException("outside address not reached: " + url);
             using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(string.IsNullOrEmpty(method) ? "GET" : method), url))
             {
                 if (body != null)
