@@ -65,7 +65,8 @@ public static partial class Scenes
         // Popups of the level's end: the score frames' texts are their third (and sixth) children.
         Prefab("LevelClearPopup", "LevelClearPopup", "PopupTween", "frameInlcudeLeague/0:", "frameInlcudeLeague/1:",
             "frameInlcudeLeague/2:Text", "frameInlcudeLeague/3:", "frameInlcudeLeague/4:", "frameInlcudeLeague/5:Text",
-            "frameNoLeague/0:", "frameNoLeague/1:", "frameNoLeague/2:Text");
+            "frameNoLeague/0:", "frameNoLeague/1:", "frameNoLeague/2:Text",
+            "friendRankView/PrefabItemsFriendRanking:ListItemsFriendRank");
     }
 
     static string[] With(string[] list, params string[] more)

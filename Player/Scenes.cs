@@ -31,6 +31,7 @@ public static partial class Scenes
         AddShop();
         AddSocial();
         AddEvents();
+        AddContent();
         AddTools();
     }
 
