@@ -124,6 +124,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (m_Active == value || m_Destroyed) return;
+            if (!value && name.StartsWith("LevelClearPopup")) System.Console.Error.WriteLine("DEACT " + System.Environment.StackTrace);
             bool was = activeInHierarchy;
             m_Active = value;
             if (was != activeInHierarchy) World.RefreshTree(this);

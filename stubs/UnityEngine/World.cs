@@ -355,7 +355,16 @@ namespace UnityEngine
         {
             foreach (var f in GameFields(type))
             {
-                if (f.GetValue(target) != null) continue;
+                object current = f.GetValue(target);
+                if (current is Array sized && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+                {
+                    // an array the code made with its size: the inspector sets each element
+                    for (int i = 0; i < sized.Length; i++)
+                        if (sized.GetValue(i) == null)
+                            sized.SetValue(MakeValue(owner, f.FieldType.GetElementType(), f.Name + "[" + i + "]", type, depth, chain), i);
+                    continue;
+                }
+                if (current != null) continue;
                 object v = MakeValue(owner, f.FieldType, f.Name, type, depth, chain);
                 if (v != null) f.SetValue(target, v);
             }
