@@ -12,11 +12,14 @@ using UnityEngine.UI;
 // The typed commands of the start, one a line:
 //   wait S                 run frames for S virtual seconds
 //   show                   the active objects, the texts of their active Text components, the board's cells
-//   click NAME             press the Button (or flip the Toggle) on the active object NAME
+//   click NAME [N]         press the Button (or flip the Toggle) on the active object NAME (the Nth of that name)
 //   call TYPE.METHOD ARGS  call a public method of the active instance of TYPE, as a button wired in the editor would
 //   tap X Y                a touch at world point X Y
 //   drag X1 Y1 X2 Y2       a touch moved from one world point to another
+//   drag NAME DX DY        a UI drag over the active object NAME by DX DY screen pixels (a scroll view)
 //   scene NAME             load a scene
+//   pause / resume [S]     the app goes to the background / comes back (after S seconds away; lists the local
+//                          notifications left scheduled)
 //   quit
 public class Commands
 {
@@ -38,6 +41,7 @@ public class Commands
             {
                 case "quit":
                 case "exit":
+                    Application.Quit();
                     return false;
                 case "wait":
                     EngineLoop.RunFor(words.Length > 1 ? Number(words[1]) : 1f);
@@ -59,6 +63,14 @@ public class Commands
                     output.WriteLine("tapped");
                     break;
                 case "drag":
+                    if (!float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _))
+                    {
+                        GameObject target = FindActive(words[1]);
+                        bool dragged = target != null && UnityEngine.EventSystems.EventSystem.Drag(target, Vector2.zero, new Vector2(Number(words[2]), Number(words[3])));
+                        EngineLoop.RunFor(1f);
+                        output.WriteLine(dragged ? "dragged " + words[1] : "nothing to drag at " + words[1]);
+                        break;
+                    }
                     Touch(new Vector3(Number(words[1]), Number(words[2])), new Vector3(Number(words[3]), Number(words[4])));
                     output.WriteLine("dragged");
                     break;
@@ -67,8 +79,15 @@ public class Commands
                     EngineLoop.RunFor(1f);
                     output.WriteLine("scene " + SceneManager.ActiveSceneName);
                     break;
+                case "pause":
+                case "resume":
+                    EngineLoop.SetPaused(words[0] == "pause", words.Length > 1 ? Number(words[1]) : 0f);
+                    foreach (UTNotifications.ScheduledNotification n in UTNotifications.Manager.Instance.StandInScheduled)
+                        output.WriteLine("notification " + n.Id + " in " + n.TriggerInSeconds + " s: " + n.Text);
+                    output.WriteLine(words[0] == "pause" ? "paused" : "resumed");
+                    break;
                 case "help":
-                    output.WriteLine("wait S | show | click NAME | call TYPE.METHOD [ARGS] | tap X Y | drag X1 Y1 X2 Y2 | scene NAME | quit");
+                    output.WriteLine("wait S | show | click NAME | call TYPE.METHOD [ARGS] | tap X Y | drag X1 Y1 X2 Y2 | drag NAME DX DY | scene NAME | pause | resume | quit");
                     break;
                 default:
                     output.WriteLine("unknown command: " + words[0]);
@@ -111,9 +130,17 @@ public class Commands
         var names = t.GetComponents<MonoBehaviour>().Where(c => c != null && c.GetType().Assembly == Scenes.GameAssembly).Select(c => c.GetType().Name).ToArray();
         if (names.Length > 0)
             line.Append(" [" + string.Join(", ", names) + "]");
-        bool interesting = depth < 2 || text != null || names.Length > 0 || t.GetComponent<Button>() != null;
+        bool interesting = depth < 2 || text != null || names.Length > 0 || t.GetComponent<Button>() != null || t.GetComponent<Toggle>() != null;
+        if (t.GetComponent<Button>() != null && !t.GetComponent<Button>().interactable)
+            line.Append(" (not interactable)");
+        // a popup whose Switch is off is not on screen: its name alone
+        bool closed = t.GetComponents<MonoBehaviour>().Any(c => c != null && c.GetType().GetField("Switch", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(c) is GameObject s && !s.activeSelf);
+        if (closed)
+            line.Append(" (closed)");
         if (interesting)
             sb.AppendLine(line.ToString());
+        if (closed)
+            return;
         foreach (Transform child in t)
             ShowObject(sb, child, depth + 1);
     }
@@ -147,14 +174,16 @@ public class Commands
     public static string Click(string name)
     {
         GameObject go = FindActive(name);
+        // "NAME N": the Nth active object of that name, in the order show lists them
+        int space = name.LastIndexOf(' ');
+        if (go == null && space > 0 && int.TryParse(name.Substring(space + 1), out int nth) && nth > 0)
+            go = Scenes.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>())
+                .Where(t => t.name == name.Substring(0, space) && t.gameObject.activeInHierarchy).Select(t => t.gameObject).Skip(nth - 1).FirstOrDefault();
         if (go == null)
             return "no active object " + name;
         var button = go.GetComponent<Button>();
         if (button != null)
-        {
-            button.Press();
-            return "clicked " + name;
-        }
+            return button.Press() ? "clicked " + name : name + " is not interactable";
         var toggle = go.GetComponent<Toggle>();
         if (toggle != null)
         {

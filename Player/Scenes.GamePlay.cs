@@ -14,6 +14,9 @@ public static partial class Scenes
             "HintManager", "ShuffleManager", "SwapAbleManager", "MatchManager", "DestroyManager", "DropManager",
             "InputManager", "TutorialManager", "ClearManager", "ItemUsePopup", "GamePlay", "GameManager", "CreateManager");
         SceneSetup("GamePlay", WireGamePlay);
+        // blocks the managers hold while playing: empty in the scene
+        Empty("GameManager.pogoObject");
+        Empty("DropManager.blockdata");
         // the finale cannon's controller: moving in ends shooting-ready, moving out ends idle
         Animator.TriggerStates["MoveIn"] = "IDLE_SHOOT";
         Animator.TriggerStates["MoveOut"] = "IDLE";
@@ -26,8 +29,11 @@ public static partial class Scenes
         Length("TutorialManager.charImage", 6);
         Length("GameManager.SubBlocks", 5);
         Length("GameManager.SubTiles", 5);
-        // the fonts of the languages (en, ko) that every popup's texts are set to
-        Length("LocaleManager.fonts", 2);
+        // the item shop opened from the board's item buttons: an image per item, the three bundles' start points
+        Length("ItemShopPopup.InGameTutoObjects", 5);
+        Length("ItemShopPopup.ItemImage", 8);
+        Length("ItemShopPopup.fromPositions", 3);
+        Length("GameVariables.ItemShop", 3);
 
         // Blocks: the HexaObject with its attribute, move controller and selector on one object, its sprites on
         // children, a collider for InputManager's raycasts.
@@ -53,11 +59,12 @@ public static partial class Scenes
             Prefab(fx, "Animator");
         foreach (string fx in new[] { "FX_BlockCollect", "FX_Bringdown", "FX_ToyShove" })
             Prefab(fx, "Animator", "Block:SpriteRenderer");
-        Prefab("FX_Rope", "Animator", "Rope:SpriteRenderer");
+        Prefab("FX_Rope", "Animator", "Block:SpriteRenderer", "Rope:SpriteRenderer");
         Prefab("FX_PaperPlane", "PaperPlane:SpriteRenderer");
         Prefab("FX_Score", "Icon_Score:Image");
         Prefab("TileObject", "Sand:Animator");
         Prefab("Num_Score_Easy", "EasyFontTextMesh");
+        Prefab("Icon_Finger", "SpriteRenderer");
         Prefab("FX_DummyBlock", "SpriteRenderer");
         Prefab("FX_BlockSpecialGlow", "Animator");
         Prefab("FX_OneTryInGame", "FxOneTryBooster");
@@ -67,6 +74,7 @@ public static partial class Scenes
             "frameInlcudeLeague/2:Text", "frameInlcudeLeague/3:", "frameInlcudeLeague/4:", "frameInlcudeLeague/5:Text",
             "frameNoLeague/0:", "frameNoLeague/1:", "frameNoLeague/2:Text",
             "friendRankView/PrefabItemsFriendRanking:ListItemsFriendRank");
+        Prefab("LevelFailPopup", "LevelFailPopup", "PopupTween", "friendRankView/PrefabItemsFriendRanking:ListItemsFriendRank");
     }
 
     static string[] With(string[] list, params string[] more)
@@ -83,9 +91,6 @@ public static partial class Scenes
         CreateManager createManager = Object.FindObjectOfType<CreateManager>();
         createManager.Blocks = gameManager.BlocksObject.transform;
         createManager.backgroundTiles = gameManager.TilesObject.transform;
-        // set while playing, empty in the scene
-        LeaveEmpty(gameManager.gameObject, "pogoObject");
-        LeaveEmpty(Object.FindObjectOfType<DropManager>().gameObject, "blockdata");
         // the animated and drawn parts the managers get components of
         UIManager ui = Object.FindObjectOfType<UIManager>();
         Add<Animator>(ui.object1);
@@ -172,6 +177,13 @@ public static partial class Scenes
             }
         }
         sb.AppendLine();
+        // the move the hint shows once the player has waited
+        HintList hint = HintManager.Instance.nowHintList;
+        if (hint != null && hint.moveBlock != null && hint.targetBlock != null)
+        {
+            HexaObjectAttribute from = hint.moveBlock.hexaObjectAttribute, to = hint.targetBlock.hexaObjectAttribute;
+            sb.AppendLine("hint: (" + from.x + "," + from.y + ") <-> (" + to.x + "," + to.y + ")");
+        }
 
         int minX = 9, maxX = -1, minY = 9, maxY = -1;
         for (int x = 0; x < 9; x++)

@@ -21,7 +21,10 @@ public static partial class Scenes
     static readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>();
     // What the editor would have wired in a scene after its roots exist, and the lengths of serialized arrays/lists.
     static readonly Dictionary<string, Action> sceneSetups = new Dictionary<string, Action>();
+    // The serialized values a prefab holds beyond its references (plain data the editor saved in it), by prefab name.
+    static readonly Dictionary<string, Action<GameObject>> prefabSetups = new Dictionary<string, Action<GameObject>>();
     static readonly Dictionary<string, int> lengths = new Dictionary<string, int>();
+    static readonly HashSet<string> empties = new HashSet<string>();
 
     static Scenes()
     {
@@ -42,7 +45,10 @@ public static partial class Scenes
 
     // A component is "Type" (on the prefab's root) or "Child/Path:Type" (on that child, made when missing; "Child/Path:"
     // makes the child alone);
-    // "!field": that serialized reference of the root's components is left empty in the prefab (no placeholder).
+    // "!field": that serialized reference of the root's components is left empty in the prefab (no placeholder);
+    // "field=Prefab": that reference points at another prefab asset (Resources.Load), as the editor links a prefab;
+    // "~Child/Path": that child is inactive (a row the code copies, standing for a prefab asset outside the scene).
+    // A prefab is named by its last path segment, or by its whole Resources path where two prefabs share a name.
     static void Prefab(string name, params string[] components)
     {
         prefabs[name] = components;
@@ -53,10 +59,21 @@ public static partial class Scenes
         sceneSetups[name] = setup;
     }
 
+    static void PrefabSetup(string name, Action<GameObject> setup)
+    {
+        prefabSetups[name] = setup;
+    }
+
     // The length of a serialized array or list field ("Type.field") when a component gets its placeholders.
     static void Length(string typeAndField, int length)
     {
         lengths[typeAndField] = length;
+    }
+
+    // A serialized reference ("Type.field") that the scene or prefab leaves empty: the code sets it while running.
+    static void Empty(string typeAndField)
+    {
+        empties.Add(typeAndField);
     }
 
     public static void Install()
@@ -64,6 +81,7 @@ public static partial class Scenes
         SceneManager.SceneBuilder = Build;
         Resources.PrefabFactory = MakePrefab;
         UnityEngine.Object.SerializedLength = (type, field) => lengths.TryGetValue(type.Name + "." + field, out int n) ? n : 0;
+        UnityEngine.Object.SerializedEmpty = (type, field) => empties.Contains(type.Name + "." + field);
     }
 
     static void Build(string name)
@@ -83,13 +101,24 @@ public static partial class Scenes
     {
         string name = path.Substring(path.LastIndexOf('/') + 1);
         var go = new GameObject(name);
-        if (prefabs.TryGetValue(name, out string[] components))
+        if (prefabs.TryGetValue(path, out string[] components) || prefabs.TryGetValue(name, out components))
         {
             foreach (string spec in components)
             {
                 if (spec.StartsWith("!"))
                 {
                     LeaveEmpty(go, spec.Substring(1));
+                    continue;
+                }
+                if (spec.StartsWith("~"))
+                {
+                    Child(go.transform, spec.Substring(1)).gameObject.SetActive(false);
+                    continue;
+                }
+                int eq = spec.IndexOf('=');
+                if (eq > 0)
+                {
+                    LinkPrefab(go, spec.Substring(0, eq), spec.Substring(eq + 1));
                     continue;
                 }
                 int colon = spec.IndexOf(':');
@@ -114,6 +143,12 @@ public static partial class Scenes
                     go.AddComponent(GameAssembly.GetType("PopupTween", true));
             }
         }
+        // a popup's prefab is kept with its Switch (the part on screen) off until the popup is shown
+        foreach (MonoBehaviour popup in go.GetComponents<MonoBehaviour>())
+            if (IsPopup(popup.GetType()) && popup.GetType().GetField("Switch", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(popup) is GameObject switchObject)
+                switchObject.SetActive(false);
+        if (prefabSetups.TryGetValue(name, out Action<GameObject> prefabSetup))
+            prefabSetup(go);
         return go;
     }
 
@@ -155,6 +190,18 @@ public static partial class Scenes
         }
     }
 
+    static void LinkPrefab(GameObject go, string fieldName, string prefabName)
+    {
+        LeaveEmpty(go, fieldName);
+        GameObject asset = Resources.Load<GameObject>(prefabName);
+        foreach (MonoBehaviour owner in go.GetComponents<MonoBehaviour>())
+        {
+            FieldInfo field = owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (field != null)
+                field.SetValue(owner, field.FieldType == typeof(GameObject) ? asset : (object)asset.GetComponent(field.FieldType));
+        }
+    }
+
     // A prefab's serialized reference to a component of its own object (as the editor wires it): a field that got a
     // bare placeholder child of its name points at the object's own component of that type instead.
     static void WireOwnComponents(GameObject go)
@@ -167,7 +214,8 @@ public static partial class Scenes
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!typeof(Component).IsAssignableFrom(field.FieldType) || !(field.IsPublic || field.IsDefined(typeof(SerializeField), true)))
+                    if (!typeof(Component).IsAssignableFrom(field.FieldType) || typeof(Transform).IsAssignableFrom(field.FieldType)
+                        || !(field.IsPublic || field.IsDefined(typeof(SerializeField), true)))
                         continue;
                     Component own = owner.GetComponent(field.FieldType);
                     var placeholder = field.GetValue(owner) as Component;

@@ -85,6 +85,7 @@ public class ReviewPopup : PopupSingleton<ReviewPopup>
             return;
 
         isTween = true;
+        Singleton<NetworkManager>.Instance.SendReviewEvent(rate);
         OpenAppStore();        
     }
 

@@ -262,6 +262,7 @@ public class GameDataManager : Singleton<GameDataManager> {
 		GameGlobalData.oneClearInfo.UpdateRewards(ref gameDataContainer.oneClearRewardInfo);
 		GameGlobalData.oneClearInfo.UpdateValues(ref gameDataContainer.oneClearInfo);
 		GameGlobalData.noticeInfo.UpdateInfo(ref gameDataContainer.notice);
+		Singleton<NetworkManager>.Instance.welcomeback = gameDataContainer.welcomeback;
         
 		Singleton<HardLevelManager>.Instance.Initialize(gameDataContainer.hardLevelList);
 		
@@ -477,6 +478,10 @@ public class GameDataManager : Singleton<GameDataManager> {
         if (OptionList.ContainsKey(GameConstant.OPTION_ID_IS_ON_CROSSPROMOTION))
         {
             GameGlobalData.isShowCrossPromotion = Int32.Parse(OptionList[GameConstant.OPTION_ID_IS_ON_CROSSPROMOTION]);
+            if (GameGlobalData.isShowCrossPromotion == 1)
+            {
+                Singleton<CrossPromotionManager>.Instance.callAppInfo("TP", "icon", Singleton<Version_TP>.Instance.Device_Text, "json");
+            }
         }
         // 퀘스트 튜토리얼 on/off
         if (OptionList.ContainsKey(GameConstant.OPTION_ID_IS_ON_QUESTTUTORIAL))

@@ -114,10 +114,18 @@ namespace BestHTTP
 			HTTPRequestStates final;
 			try
 			{
-				if (!IsLoopback(uri))
+				// Facebook's profile pictures come from the sign-in stand-in
+				byte[] picture = Facebook.Unity.FBStandIn.GraphPicture(uri);
+				if (!IsLoopback(uri) && picture == null)
 				{
 					throw new HttpRequestException("outside address not reached: " + uri.Host);
 				}
+				if (picture != null)
+				{
+					response = new HTTPResponse(200, picture);
+					final = HTTPRequestStates.Finished;
+				}
+				else
 				using (var message = BuildMessage())
 				using (var cts = Timeout > TimeSpan.Zero ? new CancellationTokenSource(Timeout) : new CancellationTokenSource())
 				{

@@ -19,11 +19,18 @@ namespace GameServerStandIn
     /// {"id": n, "success": true|false, "result": ..., ...} per command, in order. Each answer is computed from the
     /// user's state (by params.ca_uid), which the commands change and which is saved to
     /// &lt;dataFolder&gt;/server_state.json after every request, so a new server on the same folder goes on with it.
-    /// GET .../language/{real|dev}/{code}.txt answers a language pack.
+    /// GET .../language/{real|dev}/{code}.txt answers a language pack; PUT .../stream/api/v1/events takes analytics events.
     /// Settings (environment, read by the constructor; the properties may be changed after):
     /// HEXA_SERVER_VERSION (newest client version, default 100), HEXA_SERVER_FORCE_UPDATE=1 (a version newer than
     /// that is required), HEXA_SERVER_GDPR_POLICY (1 new users, 2 all, 3 off; default 2),
-    /// HEXA_SERVER_COPPA_POLICY (0 off, 1 ask at start, 2 ask before ads; default 1).
+    /// HEXA_SERVER_COPPA_POLICY (0 off, 1 ask at start, 2 ask before ads; default 1),
+    /// HEXA_SERVER_COUNTRY (the country of the IP lookup: an EU code asks COPPA and GDPR, US asks COPPA; default KR),
+    /// HEXA_SERVER_NEW_USER (JSON of UserData fields every new user starts with),
+    /// HEXA_SERVER_LEAGUE_NOTICE=1 (the league term notice is on), HEXA_SERVER_AMAZON_CHALLENGE=1 (the Amazon
+    /// challenge runs),
+    /// HEXA_SERVER_DAYS_AHEAD (the clock runs that many days ahead: a user back after days away);
+    /// the content events' settings are in ContentCommands.cs, the shop's and the sales' (HEXA_SERVER_NEW_COIN_SHOP,
+    /// HEXA_SERVER_COIN_SALE, HEXA_SERVER_EVENT_SALE) in SaleCommands.cs.
     /// </summary>
     public sealed partial class GameServer : IDisposable
     {
@@ -87,12 +94,19 @@ namespace GameServerStandIn
             ForceUpdate = Environment.GetEnvironmentVariable("HEXA_SERVER_FORCE_UPDATE") == "1";
             GdprPolicy = EnvInt("HEXA_SERVER_GDPR_POLICY", 2);
             CoppaPolicy = EnvInt("HEXA_SERVER_COPPA_POLICY", 1);
-            Clock = () => DateTime.UtcNow;
+            Country = Environment.GetEnvironmentVariable("HEXA_SERVER_COUNTRY") ?? "KR";
+            NewUserState = Environment.GetEnvironmentVariable("HEXA_SERVER_NEW_USER");
+            LeagueTermNotice = Environment.GetEnvironmentVariable("HEXA_SERVER_LEAGUE_NOTICE") == "1";
+            AmazonChallenge = Environment.GetEnvironmentVariable("HEXA_SERVER_AMAZON_CHALLENGE") == "1";
+            int daysAhead = EnvInt("HEXA_SERVER_DAYS_AHEAD", 0);
+            Clock = () => DateTime.UtcNow.AddDays(daysAhead);
+            InitSales();
 
             RegisterLogin();
             RegisterPlay();
             RegisterShop();
             RegisterSocial();
+            InitContent();
         }
 
         /// <summary>Newest client version (check_version); a client below it is told an update exists.</summary>
@@ -105,7 +119,19 @@ namespace GameServerStandIn
 
         public int CoppaPolicy { get; set; }
 
-        /// <summary>The server's clock (UTC); tests may set it.</summary>
+        /// <summary>The player's country that the IP lookup (GET .../json/) answers (HEXA_SERVER_COUNTRY, default KR).</summary>
+        public string Country { get; set; }
+
+        /// <summary>JSON of UserData fields set on every new user, e.g. {"game_level": 25} (HEXA_SERVER_NEW_USER).</summary>
+        public string NewUserState { get; set; }
+
+        /// <summary>When set, league_check_reward tells the client the league term was shortened (notice_term_reduce Y).</summary>
+        public bool LeagueTermNotice { get; set; }
+
+        /// <summary>When set, the Amazon challenge runs this week (get_ev_amazon_info remain_time; else -1, over).</summary>
+        public bool AmazonChallenge { get; set; }
+
+        /// <summary>The server's clock (UTC; HEXA_SERVER_DAYS_AHEAD days ahead of the machine's); tests may set it.</summary>
         public Func<DateTime> Clock { get; set; }
 
         /// <summary>http://127.0.0.1:PORT/api.php once started.</summary>
@@ -208,6 +234,22 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>Changes one user's saved state (a run or test sets its user up this way); false for an unknown ca_uid.</summary>
+        public bool ChangeUser(string caUid, Action<UserData> change)
+        {
+            lock (sync)
+            {
+                UserData user;
+                if (caUid == null || !data.users.TryGetValue(caUid, out user))
+                {
+                    return false;
+                }
+                change(user);
+                SaveState();
+                return true;
+            }
+        }
+
         /// <summary>Replaces the level table with the game's level data (see LevelTable.Load).</summary>
         public void LoadLevels(string levelsJson)
         {
@@ -277,12 +319,19 @@ namespace GameServerStandIn
             int status = 200;
             string contentType = "application/json; charset=utf-8";
             string body;
+            byte[] picture = null;
             try
             {
                 HttpListenerRequest request = context.Request;
                 string path = request.Url.AbsolutePath;
                 Match language = LanguagePath.Match(path);
-                if (language.Success)
+                if (IsImagePath(path))
+                {
+                    contentType = "image/png";
+                    picture = StandIn.Services.BlankPng.Make(4, 4);
+                    body = string.Empty;
+                }
+                else if (language.Success)
                 {
                     string pack;
                     lock (sync)
@@ -292,6 +341,19 @@ namespace GameServerStandIn
                     contentType = "text/plain; charset=utf-8";
                     body = pack ?? "no language pack " + language.Groups[1].Value;
                     status = pack != null ? 200 : 404;
+                }
+                else if (path.EndsWith(AnalyticsPath, StringComparison.Ordinal))
+                {
+                    body = TakeAnalytics(request, out status);
+                }
+                else if (path.IndexOf("/mobile_xpromo/", StringComparison.OrdinalIgnoreCase) >= 0)
+                {
+                    body = CrossPromotionAnswer(path, request);
+                }
+                else if (path.EndsWith("/json/", StringComparison.Ordinal))
+                {
+                    // the IP lookup (ip-api.com) that the game asks for the player's country
+                    body = new JObject { ["status"] = "success", ["countryCode"] = Country }.ToString(Formatting.None);
                 }
                 else if (path.EndsWith("/api.php", StringComparison.OrdinalIgnoreCase) || path == "/")
                 {
@@ -327,7 +389,7 @@ namespace GameServerStandIn
 
             try
             {
-                byte[] bytes = Encoding.UTF8.GetBytes(body);
+                byte[] bytes = picture ?? Encoding.UTF8.GetBytes(body);
                 context.Response.StatusCode = status;
                 context.Response.ContentType = contentType;
                 context.Response.ContentLength64 = bytes.Length;
@@ -613,11 +675,11 @@ namespace GameServerStandIn
             {
                 user.honor_point += count * 10;
             }
-            else if (type == Tables.RewardUnlimitedLife)
+            else if (type == Tables.RewardUnlimitedLife || type == Tables.RewardUnlimitedLife + 1)
             {
-                user.unlimited_life_until = Math.Max(user.unlimited_life_until, Now()) + count * 60L;
+                user.unlimited_life_until = Math.Max(user.unlimited_life_until, Now()) + count;
             }
-            else if (type > 0 && count > 0)
+            else if (type > 0 && count > 0 && type != Tables.RewardMedalBuff && type != Tables.RewardTurtleBuff)
             {
                 AddItem(user, type, count);
             }

@@ -106,13 +106,14 @@ namespace GameServerStandIn
             return new JObject { ["game"] = game, ["game_sub"] = sub };
         }
 
-        /// <summary>Treasure map levels (tBoxGameInfo_Json) made from the first levels of the table.</summary>
+        /// <summary>Treasure map levels (tBoxGameInfo_Json) made from the first levels of the table (again from the
+        /// first when the table holds fewer).</summary>
         public JArray TreasureLevels(int count)
         {
             JArray list = new JArray();
-            for (int i = 0; i < levels.Count && i < count; i++)
+            for (int i = 0; levels.Count > 0 && i < count; i++)
             {
-                JObject level = levels[i];
+                JObject level = levels[i % levels.Count];
                 JObject tbox = new JObject();
                 foreach (string key in new[] { "block_data", "tile_data", "drop_rate", "block_data_add", "collect_data", "fence_data", "tile_collect", "middle_data", "bringdown_count", "game_mode", "random_data", "moves", "is_drop" })
                 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
 
 namespace GameServerStandIn
 {
@@ -78,6 +79,7 @@ namespace GameServerStandIn
                     user.fb_uid = fbUid;
                     data.fb_users[fbUid] = user.ca_uid;
                 }
+                LinkFacebookProfile(user, fbUid);
             }
             else if (loginType != "guest")
             {
@@ -99,11 +101,7 @@ namespace GameServerStandIn
             user.connect_count++;
             int daysAway = user.prev_login_time > 0 ? (int)((now - user.prev_login_time) / 86400) : 0;
             user.dormant_days = daysAway;
-            if (daysAway >= DormantDays)
-            {
-                user.dormant_claimed = 0;
-                user.welcomeback_claimed = 0;
-            }
+            StartComeback(user, daysAway);
             if (user.first_login_level == 0 && loginType == "facebook")
             {
                 user.first_login_level = user.game_level;
@@ -140,6 +138,10 @@ namespace GameServerStandIn
             {
                 user.items[iid] = 0;
             }
+            if (!string.IsNullOrEmpty(NewUserState))
+            {
+                JsonConvert.PopulateObject(NewUserState, user);
+            }
             data.users[caUid] = user;
             return user;
         }
@@ -174,7 +176,6 @@ namespace GameServerStandIn
             r["questProcessList"] = quests["questProcessInfo"];
             r["questBasicInfo"] = quests["questBasicInfo"];
             r["questExtraInfo"] = quests["questExtraInfo"];
-            r["shopInfo"] = new JObject { ["shopPackageList"] = Tables.Packages.DeepClone(), ["shopCoinList"] = Tables.Coins.DeepClone() };
             r["packageList"] = Tables.Packages.DeepClone();
             r["itemList"] = Tables.Items.DeepClone();
             r["lifeList"] = Tables.Lives.DeepClone();
@@ -191,7 +192,6 @@ namespace GameServerStandIn
             r["tboxID"] = treasure["tboxID"];
             r["ADList"] = Tables.Ads.DeepClone();
             r["ADRewardList"] = Tables.AdRewards.DeepClone();
-            r["adRewardTable"] = new JArray();
             r["ad_life_available_cnt"] = AdLeft(user, "life");
             r["ad_booster_available_cnt"] = AdLeft(user, "booster");
             r["ad_coin_available_cnt"] = AdLeft(user, "coin");
@@ -201,23 +201,9 @@ namespace GameServerStandIn
             r["ad_game_fail_tbox_available_cnt"] = AdLeft(user, "game_fail_tbox");
             r["ad_game_booster_available_cnt"] = AdLeft(user, "game_booster");
             r["ad_game_fail_available_cnt"] = AdLeft(user, "game_fail");
-            JArray laborPackages = new JArray();
-            foreach (int pid in Tables.LaborPackages)
-            {
-                laborPackages.Add(Tables.Find(Tables.Packages, "pid", pid).DeepClone());
-            }
-            r["ev_labor_expose_list"] = laborPackages;
-            r["ev_labor_purchase_list"] = new JArray(user.labor_purchases.Select(pid => new JObject { ["pay_id"] = pid }));
-            r["ev_labor_expose_info"] = new JObject { ["group"] = "", ["pack_remain_time"] = 0 };
-            r["oneClearInfo"] = new JObject { ["oneClearStep"] = 0, ["oneClearReainTime"] = 0 };
-            r["oneClearRewardInfo"] = new JArray();
-            r["notice"] = OpenNotices(user);
-            r["hardLevelList"] = new JArray();
-            r["coinSaleList"] = Tables.CoinSale.DeepClone();
-            r["coinSaleInfo"] = CoinSaleInfo();
+            r["hardLevelList"] = Tables.HardLevels.DeepClone();
             r["popupList"] = new JArray();
             r["logTutorial"] = new JArray(user.tutorial_flags.Select(pair => new JObject { ["type"] = pair.Key, ["flag"] = pair.Value }));
-            r["welcomeback"] = Welcomeback(user);
             r["starPointList"] = StarPointList(user);
             r["newLevelsInfo"] = levels.NewLevelsAfter(clientLevels);
             r["MaxLevelData"] = maxLevel;
@@ -227,8 +213,8 @@ namespace GameServerStandIn
             r["leagueHonorPointInfo"] = Tables.HonorPoints.DeepClone();
             r["leagueRewardInfo"] = Tables.LeagueRewards();
             r["leagueResultInfo"] = Tables.LeagueResults();
-            r["ev_optimove_expose_info"] = new JObject { ["pack_remain_time"] = 0, ["is_view"] = user.optimove_views > 0 ? 1 : 0, ["show_playcount"] = 0, ["is_once"] = 1, ["is_before_coinshop"] = 0 };
-            r["ev_optimove_expose_list"] = new JArray();
+            AddSaleData(r, user);
+            AddContentData(r, user);
             return Ok(r);
         }
 
@@ -349,7 +335,7 @@ namespace GameServerStandIn
             }
             foreach (UserData other in data.users.Values)
             {
-                if (other.fb_uid != null)
+                if (other == user || IsFacebookFriend(user, other))
                 {
                     list.Add(UserInfo(other, false));
                 }

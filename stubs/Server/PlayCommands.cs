@@ -122,6 +122,7 @@ namespace GameServerStandIn
             LevelRecord record = Record(user.levels, gid);
             int stars = 0;
             int honor = 0;
+            JObject oneClear = OneClearGameEnd(user, gid, outcome == "success");
             if (outcome == "success")
             {
                 stars = Int(c.p, "crystal") == 1 ? 4 : levels.StarsFor(gid, score);
@@ -173,6 +174,7 @@ namespace GameServerStandIn
                     ["game_level"] = user.game_level, ["life"] = user.life, ["coin"] = user.coin, ["honor_point"] = user.honor_point,
                 },
                 ["check_update"] = Int(c.p, "version", newest) < newest ? "1" : "0",
+                ["oneClearResult"] = oneClear,
             };
         }
 
@@ -443,8 +445,17 @@ namespace GameServerStandIn
             }
             else
             {
+                // a lost treasure level costs its life (the client took it at the start) and the map starts over
                 record.fail_count++;
                 user.game_level_tbox = 1;
+                if (user.unlimited_life_until <= Now() && user.life > 0)
+                {
+                    if (user.life >= LifeMax)
+                    {
+                        user.life_time = Now();
+                    }
+                    user.life--;
+                }
             }
             int newest = ForceUpdate ? LatestVersion + 1 : LatestVersion;
             return new JObject
@@ -456,12 +467,12 @@ namespace GameServerStandIn
 
         // ---------------- rankings ----------------
 
-        // get_game_rank: every user's best on the level, best first (GameRank_Json).
+        // get_game_rank: the best on the level of the user and the user's Facebook friends, best first (GameRank_Json).
         private JObject GameRank(Call c)
         {
             int gid = Int(c.p, "gid");
             var entries = data.users.Values
-                .Where(u => u.levels.ContainsKey(gid) && u.levels[gid].clear_count > 0)
+                .Where(u => (u == c.user || IsFacebookFriend(c.user, u)) && u.levels.ContainsKey(gid) && u.levels[gid].clear_count > 0)
                 .OrderByDescending(u => u.levels[gid].best_score)
                 .ThenBy(u => u.ca_uid, StringComparer.Ordinal)
                 .ToList();

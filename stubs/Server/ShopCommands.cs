@@ -30,9 +30,10 @@ namespace GameServerStandIn
 
             Add("life_view_ad", c => AdReward(c, "life", u => u.life = Math.Min(LifeMax, u.life + 1)));
             Add("coin_view_ad", c => AdReward(c, "coin", u => u.coin += AdCoinReward));
-            Add("game_fail_view_ad", c => AdReward(c, "game_fail", u => GiveAdItem(u, Int(c.p, "reward_id"))));
-            Add("game_fail_tbox_view_ad", c => AdReward(c, "game_fail_tbox", u => GiveAdItem(u, Int(c.p, "reward_id"))));
-            Add("game_booster_view_ad", c => AdReward(c, "game_booster", u => GiveAdItem(u, Int(c.p, "reward_id"))));
+            // the fail boost (AdRewardPopup.RewardType in reward_id) is used in the next play: the server counts the view
+            Add("game_fail_view_ad", c => AdReward(c, "game_fail", null));
+            Add("game_fail_tbox_view_ad", c => AdReward(c, "game_fail_tbox", null));
+            Add("game_booster_view_ad", BoosterByAdOrCoin);
             Add("game_play_view_ad", c => AdReward(c, "game_play", null));
             Add("game_quit_view_ad", c => AdReward(c, "game_quit", null));
             Add("honor_double_view_ad", c => AdReward(c, "honor_double", u =>
@@ -189,7 +190,15 @@ namespace GameServerStandIn
             {
                 int iid = Int(package, "bundle_" + S(n) + "_id");
                 int count = Int(package, "bundle_" + S(n) + "_cnt");
-                if (iid > 0 && count > 0)
+                if (iid == Tables.BundleUnlimitedLife && count > 0)
+                {
+                    user.unlimited_life_until = Math.Max(user.unlimited_life_until, Now()) + count;
+                }
+                else if (iid == Tables.BundleMedal && count > 0)
+                {
+                    user.honor_point += count;
+                }
+                else if (iid > 0 && count > 0)
                 {
                     AddItem(user, iid, count);
                     items.Add(new JObject { ["iid"] = iid, ["item_cnt"] = ItemCount(user, iid) });
@@ -206,8 +215,8 @@ namespace GameServerStandIn
         private JObject BuyPackage(Call c)
         {
             int pid = Int(c.p, "pid");
-            JObject package = Tables.Find(Tables.Packages, "pid", pid);
-            if (package == null || Tables.LaborPackages.Contains(pid))
+            JObject package = Tables.Find(Tables.Packages, "pid", pid) ?? OfferedPackage(pid);
+            if (package == null || (int)package["price"] == 0)
             {
                 return Fail("unknown_product", "no package " + S(pid));
             }
@@ -218,14 +227,19 @@ namespace GameServerStandIn
             }
             JObject result = GrantPackage(c.user, package);
             CountPayment(c.user, (int)package["price"]);
+            if (Tables.EventSalePackages.Contains(pid) && !c.user.labor_purchases.Contains(pid))
+            {
+                c.user.labor_purchases.Add(pid);
+            }
             return Ok(result);
         }
 
-        // buy_labor_package: the free event package, once per user; it also gives a free premium gacha.
+        // buy_labor_package: the event sale's free package, once per user; it also gives a free premium gacha.
         private JObject BuyLaborPackage(Call c)
         {
             int pid = Int(c.p, "pid");
-            if (!Tables.LaborPackages.Contains(pid))
+            JObject package = Tables.Find(Tables.Packages, "pid", pid);
+            if (!Tables.EventSalePackages.Contains(pid) || (int)package["price"] != 0)
             {
                 return Fail("unknown_product", "no event package " + S(pid));
             }
@@ -235,16 +249,17 @@ namespace GameServerStandIn
             }
             c.user.labor_purchases.Add(pid);
             c.user.free_premium_gacha++;
-            return Ok(GrantPackage(c.user, Tables.Find(Tables.Packages, "pid", pid)));
+            return Ok(GrantPackage(c.user, package));
         }
 
-        // no sale popup (cont_imgsrc empty); the sale list is always on offer
+        // the coin sale while one runs (CoinSaleSeconds): its picture, its rate and the time left; none: remain_time 0
         private JObject CoinSaleInfo()
         {
+            int left = (int)Math.Max(0, coinSaleEnd - Now());
             return new JObject
             {
-                ["subject_text"] = "", ["cont_imgsrc"] = "", ["content_text"] = "", ["content_value"] = "", ["btn_text"] = "",
-                ["remain_time"] = (int)(86400 - Now() % 86400),
+                ["subject_text"] = "", ["cont_imgsrc"] = left > 0 ? ImageUrl("coin_sale.png") : "", ["content_text"] = "",
+                ["content_value"] = left > 0 ? "100" : "", ["btn_text"] = "", ["remain_time"] = left,
             };
         }
 
@@ -370,13 +385,20 @@ namespace GameServerStandIn
             });
         }
 
-        private static void GiveAdItem(UserData user, int rid)
+        // game_booster_view_ad: the in-game booster for an ad (flag 0, one of the day's views) or for coins (flag 1);
+        // the booster is used in the level at once.
+        private JObject BoosterByAdOrCoin(Call c)
         {
-            JObject row = Tables.Find(Tables.AdRewards, "rid", rid);
-            if (row != null)
+            if (Int(c.p, "flag") != 1)
             {
-                AddItem(user, rid, (int)row["cnt"]);
+                return AdReward(c, "game_booster", null);
             }
+            if (c.user.coin < BoosterCoinPrice)
+            {
+                return Fail("not_enough_coin", "the booster costs " + S(BoosterCoinPrice) + ", coins " + S(c.user.coin));
+            }
+            c.user.coin -= BoosterCoinPrice;
+            return Ok(new JObject { ["coin"] = c.user.coin });
         }
 
         private static JObject Once(Call c, Func<UserData, int> done, Action<UserData> give)

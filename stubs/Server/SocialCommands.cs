@@ -1,4 +1,4 @@
-// Stand-in for the game's server ("magiccat" api.php): messages and lives between users, the weekly league, events and notices.
+// Stand-in for the game's server ("magiccat" api.php): messages and lives between users, the weekly league, the share reward, the Amazon challenge.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,14 +9,6 @@ namespace GameServerStandIn
 {
     public sealed partial class GameServer
     {
-        private readonly JArray notices = new JArray();
-
-        /// <summary>Notices (NoticeInfo_Json rows: nid, is_activate, reward_1, reward_1_num ...) the server offers; none at first.</summary>
-        public JArray Notices
-        {
-            get { return notices; }
-        }
-
         private void RegisterSocial()
         {
             Add("message_get", c => Ok(Messages(c.user)));
@@ -30,20 +22,32 @@ namespace GameServerStandIn
             Add("league_rank", LeagueRankList);
             Add("league_check_reward", LeagueCheckReward);
 
-            Add("get_dormant_info", DormantInfo);
-            Add("set_claim_dormant", ClaimDormant);
-            Add("set_ev_welcomeback_reward", WelcomebackReward);
-            Add("set_notice_reward", NoticeReward);
             Add("set_claim_hwshare", ClaimShare);
             Add("get_ev_amazon_info", AmazonInfo);
             Add("get_ev_amazon_product", c => AmazonStockAnswer());
             Add("set_ev_amazon_reward", AmazonReward);
-            Add("set_ev_optimove_view", c =>
+        }
+
+        // ---------------- Facebook friends ----------------
+
+        // What the sign-in service tells about a token's user (the Facebook stand-in's signed-in profile): name and friends.
+        private static void LinkFacebookProfile(UserData user, string fbUid)
+        {
+            Facebook.Unity.FBStandIn.Profile profile = Facebook.Unity.FBStandIn.ReadProfile();
+            if (profile.Me.Id != fbUid)
             {
-                c.user.optimove_views++;
-                return Ok(new JObject { ["views"] = c.user.optimove_views });
-            });
-            Add("set_ev_optimove_bonus", c => Fail("no_offer", "no targeted package " + Str(c.p, "pid") + " is offered"));
+                return;
+            }
+            user.name = profile.Me.Name;
+            user.fname = profile.Me.FirstName;
+            user.fb_friends = profile.Friends.Select(f => f.Id).ToList();
+        }
+
+        // Friends on Facebook when either one's sign-in named the other.
+        private static bool IsFacebookFriend(UserData user, UserData other)
+        {
+            return user.fb_uid != null && other.fb_uid != null
+                && (user.fb_friends.Contains(other.fb_uid) || other.fb_friends.Contains(user.fb_uid));
         }
 
         // ---------------- messages ----------------
@@ -286,7 +290,7 @@ namespace GameServerStandIn
             {
                 string message = user.league_history.Count > 0 ? "already received reward"
                     : user.game_level < LeagueStartLevel ? "no league" : "league in progress";
-                return new JObject { ["message"] = message, ["notice_term_reduce"] = "N" };
+                return new JObject { ["message"] = message, ["notice_term_reduce"] = LeagueTermNotice ? "Y" : "N" };
             }
             record.claimed = true;
             int coins = 0;
@@ -316,106 +320,10 @@ namespace GameServerStandIn
                 ["league_after_type"] = Math.Max(1, Math.Min(LeagueTopType, record.league_type + result)),
                 ["at_level"] = S(record.level),
                 ["league_day_spent"] = "7",
-                ["notice_term_reduce"] = "N",
+                ["notice_term_reduce"] = LeagueTermNotice ? "Y" : "N",
             };
             answer["result"] = new JObject { ["coin"] = user.coin, ["week"] = record.week };
             return answer;
-        }
-
-        // ---------------- events ----------------
-
-        private bool IsComeback(UserData user)
-        {
-            return user.dormant_days >= DormantDays;
-        }
-
-        private JArray ComebackRewards(UserData user)
-        {
-            int days = Math.Min(user.dormant_days, 30);
-            return new JArray(new JObject { ["days"] = 1, ["reward_1"] = Tables.RewardCoin, ["reward_1_num"] = 10 + days, ["reward_2"] = 2, ["reward_2_num"] = 1 });
-        }
-
-        // get_dormant_info: the comeback rewards (WelcomebackRewardInfo) of a user away 7+ days, else [].
-        private JObject DormantInfo(Call c)
-        {
-            UserData user = c.user;
-            if (!IsComeback(user) || user.dormant_claimed == 1)
-            {
-                return Ok(new JArray());
-            }
-            return Ok(new JObject
-            {
-                ["rewardInfo"] = ComebackRewards(user), ["days_num"] = user.dormant_days, ["can_receive"] = 1,
-                ["remain_time"] = (int)(86400 - Now() % 86400),
-            });
-        }
-
-        private JObject ClaimDormant(Call c)
-        {
-            UserData user = c.user;
-            if (!IsComeback(user) || user.dormant_claimed == 1)
-            {
-                return Fail("nothing_to_claim", "no comeback reward");
-            }
-            user.dormant_claimed = 1;
-            foreach (JObject row in ComebackRewards(user))
-            {
-                GiveReward(user, Int(row, "reward_1"), Int(row, "reward_1_num"));
-                GiveReward(user, Int(row, "reward_2"), Int(row, "reward_2_num"));
-            }
-            return Ok(new JObject { ["coin"] = user.coin });
-        }
-
-        // the welcomeback object of game_init_v2 (Respnse_Welcomeback); sid 0 when there is none
-        private JObject Welcomeback(UserData user)
-        {
-            bool open = IsComeback(user) && user.welcomeback_claimed == 0;
-            return new JObject
-            {
-                ["sid"] = open ? 1 : 0, ["name"] = open ? "Welcome back" : "", ["remain_time"] = open ? (int)(86400 - Now() % 86400) : 0,
-                ["reward_1"] = open ? Tables.RewardCoin : 0, ["reward_1_num"] = open ? 30 : 0, ["reward_2"] = 0, ["reward_2_num"] = 0,
-            };
-        }
-
-        private JObject WelcomebackReward(Call c)
-        {
-            UserData user = c.user;
-            if (!IsComeback(user) || user.welcomeback_claimed == 1)
-            {
-                return Fail("nothing_to_claim", "no welcome back reward");
-            }
-            user.welcomeback_claimed = 1;
-            GiveReward(user, Tables.RewardCoin, 30);
-            return Ok(new JObject { ["coin"] = user.coin });
-        }
-
-        private JArray OpenNotices(UserData user)
-        {
-            JArray list = new JArray();
-            foreach (JObject notice in notices)
-            {
-                if (Int(notice, "is_activate") == 1 && !user.notices_claimed.Contains(Int(notice, "nid")))
-                {
-                    list.Add(notice.DeepClone());
-                }
-            }
-            return list;
-        }
-
-        private JObject NoticeReward(Call c)
-        {
-            int nid = Int(c.p, "nid");
-            JObject notice = OpenNotices(c.user).OfType<JObject>().FirstOrDefault(n => Int(n, "nid") == nid);
-            if (notice == null)
-            {
-                return Fail("no_notice", "no open notice " + S(nid));
-            }
-            c.user.notices_claimed.Add(nid);
-            for (int n = 1; n <= 3; n++)
-            {
-                GiveReward(c.user, Int(notice, "reward_" + S(n)), Int(notice, "reward_" + S(n) + "_num"));
-            }
-            return Ok(new JObject { ["nid"] = nid, ["coin"] = c.user.coin });
         }
 
         // set_claim_hwshare: ClaimHardwareShare {success, status_code} at the top; the share reward once.
@@ -432,7 +340,8 @@ namespace GameServerStandIn
 
         // ---------------- Amazon challenge (Amazon builds) ----------------
 
-        private static readonly string[] AmazonMoments = { "level30", "level150", "treasure5" };
+        // the client's moments: 50 levels (its flag and stock are named level30), 150 levels (level100), 5 treasure levels
+        private static readonly string[] AmazonMoments = { "level50", "level150", "treasure5" };
 
         private int AmazonLeft(string moment)
         {
@@ -448,10 +357,10 @@ namespace GameServerStandIn
                 ["is_new_member"] = c.user.connect_count <= 1 ? 1 : 0,
                 ["start_date"] = DateTimeOffset.FromUnixTimeSeconds(start).UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
                 ["end_date"] = DateTimeOffset.FromUnixTimeSeconds(WeekEnd() - 1).UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
-                ["remain_time"] = (int)(WeekEnd() - Now()),
+                ["remain_time"] = AmazonChallenge ? (int)(WeekEnd() - Now()) : -1,
                 ["is_reward_treasurehunt"] = c.user.amazon_rewards.Contains("treasure5") ? 1 : 0,
                 ["is_reward_level100"] = c.user.amazon_rewards.Contains("level150") ? 1 : 0,
-                ["is_reward_level30"] = c.user.amazon_rewards.Contains("level30") ? 1 : 0,
+                ["is_reward_level30"] = c.user.amazon_rewards.Contains("level50") ? 1 : 0,
                 ["result"] = new JObject { ["rewards"] = c.user.amazon_rewards.Count },
             };
         }
@@ -460,7 +369,7 @@ namespace GameServerStandIn
         {
             return new JObject
             {
-                ["treasurehunt_remain"] = AmazonLeft("treasure5"), ["level100_remain"] = AmazonLeft("level150"), ["level30_remain"] = AmazonLeft("level30"),
+                ["treasurehunt_remain"] = AmazonLeft("treasure5"), ["level100_remain"] = AmazonLeft("level150"), ["level30_remain"] = AmazonLeft("level50"),
                 ["result"] = new JObject { ["moments"] = AmazonMoments.Length },
             };
         }
@@ -469,10 +378,10 @@ namespace GameServerStandIn
         {
             UserData user = c.user;
             string moment = Str(c.p, "moment_id");
-            bool reached = moment == "level30" ? user.game_level > 30
+            bool reached = moment == "level50" ? user.game_level > 50
                 : moment == "level150" ? user.game_level > 150
                 : moment == "treasure5" && user.game_level_tbox > 5;
-            if (!AmazonMoments.Contains(moment) || !reached)
+            if (!AmazonChallenge || !AmazonMoments.Contains(moment) || !reached)
             {
                 return Fail("not_reached", "moment " + moment + " not reached");
             }

@@ -8,9 +8,11 @@ namespace GameServerStandIn
     internal static class Tables
     {
         // Reward types used by quests, notices, league and comeback rewards.
-        public const int RewardCoin = 1;
-        public const int RewardMedal = 9;            // quest medal: counted as league honor
-        public const int RewardUnlimitedLife = 1001; // minutes of unlimited life
+        public const int RewardCoin = 9;
+        public const int RewardMedal = 1;            // quest medal: counted as league honor
+        public const int RewardUnlimitedLife = 10;   // seconds of unlimited life (11 too)
+        public const int RewardMedalBuff = 13;       // seconds of medal buff: a timer the client keeps
+        public const int RewardTurtleBuff = 17;      // seconds of turtle buff: a timer the client keeps
 
         public static readonly int[] KnownItems = { 2, 3, 4, 5, 6, 7, 8, 15 };
 
@@ -26,36 +28,58 @@ namespace GameServerStandIn
             Item(7, 3, "Start Turtle", "Starts with a turtle", 3, 1, 8, 5, 36, 10, 64),
             Item(8, 3, "Start Move +3", "Starts with three more moves", 3, 1, 8, 5, 36, 10, 64));
 
+        // cid 1..6 are the store products mc_coin_60 .. mc_coin_1650 (CoinItem, CoinShopPopup); price in cents
         public static readonly JArray Coins = new JArray(
             Coin(1, "Coin Pack 1", 60, 99, 0, 0),
-            Coin(2, "Coin Pack 2", 330, 499, 0, 10),
-            Coin(3, "Coin Pack 3", 700, 999, 1, 17),
-            Coin(4, "Coin Pack 4", 1500, 1999, 0, 25),
-            Coin(5, "Coin Pack 5", 4000, 4999, 0, 33),
-            Coin(6, "Coin Pack 6", 9000, 9999, 2, 50));
+            Coin(2, "Coin Pack 2", 110, 199, 0, 10),
+            Coin(3, "Coin Pack 3", 230, 399, 1, 17),
+            Coin(4, "Coin Pack 4", 500, 799, 0, 25),
+            Coin(5, "Coin Pack 5", 1100, 1599, 2, 33),
+            Coin(6, "Coin Pack 6", 1650, 2299, 0, 40));
 
         public static readonly JArray Lives = new JArray(
             new JObject { ["iid"] = 1, ["life_cnt"] = GameServer.LifeMax, ["price"] = 10 });
 
-        // pid 1: starter package, 2: bundle, 3: free event package (buy_labor_package)
+        // hard levels (HardLevelInfo): marked on the stage map and in the level info, with the start booster advised
+        public static readonly JArray HardLevels = new JArray(new JObject { ["gid"] = 3, ["best_iid"] = 6 });
+
+        // Bundle ids of the packages: items by iid, 10 seconds of unlimited life, 14 medals (league honor).
+        public const int BundleUnlimitedLife = 10;
+        public const int BundleMedal = 14;
+
+        // pid 1: the starter pack (mc_starter_pack); 12..16: the coin shop's bundles (mc_toy_bundle_pack ..
+        // mc_legendary_bundle_pack); 17, 21, 24: the event sale's free, coin and bundle packages (tp_exclusive_*).
         public static readonly JArray Packages = new JArray(
-            Package(1, 1, "Starter Package", 100, 199, 7, 0, 3600, 4, new[] { 2, 1, 3, 1, 4, 1 }),
-            Package(2, 2, "Best Bundle", 500, 999, 10, 0, 7200, 1, new[] { 2, 3, 3, 3, 4, 3, 5, 3 }),
-            Package(3, 1, "Welcome Gift", 50, 0, 1, 0, 0, 2, new[] { 6, 1, 7, 1, 8, 1 }));
+            Package(1, 1, "Starter Pack", 100, 199, 7, 0, 3600, 40, new[] { 2, 1, 3, 1, 4, 1 }),
+            Package(12, 2, "Toy Bundle", 300, 499, 1, 0, 0, 0, new[] { 10, 3600, 2, 1, 3, 1 }),
+            Package(13, 2, "Super Bundle", 700, 999, 1, 0, 0, 0, new[] { 10, 7200, 2, 2, 3, 2, 4, 2 }),
+            Package(14, 2, "Mega Bundle", 1500, 1999, 1, 0, 0, 0, new[] { 10, 10800, 2, 3, 3, 3, 4, 3, 5, 3 }),
+            Package(15, 2, "Giant Bundle", 4000, 4999, 1, 0, 0, 0, new[] { 10, 21600, 2, 5, 3, 5, 4, 5, 5, 5, 15, 3 }),
+            Package(16, 2, "Legendary Bundle", 9000, 9999, 1, 0, 0, 0, new[] { 10, 43200, 2, 10, 3, 10, 4, 10, 5, 10, 15, 5, 6, 5, 7, 5 }),
+            Package(17, 1, "Event Free Gift", 0, 0, 1, 0, 0, 0, new[] { 10, 1800, 14, 10 }),
+            Package(21, 1, "Event Coin Pack", 500, 499, 1, 0, 0, 50, new[] { 10, 3600 }),
+            Package(24, 1, "Event Bundle", 1200, 999, 1, 0, 0, 60, new[] { 10, 7200, 2, 3, 3, 3, 4, 3 }));
 
-        public static readonly int[] LaborPackages = { 3 };
+        // the event sale's packages in the order its popup shows them; the free one (price 0) is buy_labor_package's
+        public static readonly int[] EventSalePackages = { 17, 21, 24 };
 
+        // the coin shop's first page (PackageCoinShop): two bundles and three coin packs
+        public static readonly int[] ShopPackages = { 13, 14 };
+        public static readonly int[] ShopCoins = { 2, 3, 4 };
+
+        // the coin sale (coinSaleList): cid 1..5 are the store products tp_coin_60_sale .. tp_coin_1100_sale
         public static readonly JArray CoinSale = new JArray(
-            new JObject { ["cid"] = 101, ["name"] = "Coin Sale 1", ["coin"] = 120, ["ori_coin"] = 60, ["price"] = 99, ["tag"] = 3, ["sale_text"] = "x2" },
-            new JObject { ["cid"] = 102, ["name"] = "Coin Sale 2", ["coin"] = 660, ["ori_coin"] = 330, ["price"] = 499, ["tag"] = 3, ["sale_text"] = "x2" });
+            SaleCoin(1, 120, 60, 99, 0), SaleCoin(2, 220, 110, 199, 0), SaleCoin(3, 460, 230, 399, 1),
+            SaleCoin(4, 1000, 500, 799, 0), SaleCoin(5, 2200, 1100, 1599, 2));
 
-        // ad_type: 3 fail boost, 4 coin, 6 interstitial (play), 7 interstitial (quit), 11 in-game booster
+        // ad_type: 3 fail boost, 4 coin, 6 interstitial (play), 7 interstitial (quit), 11 in-game booster (from level 3,
+        // every play: play_count 0)
         public static readonly JArray Ads = new JArray(
             Ad(1, 3, 1, 5, 0, 0, 1), Ad(2, 3, 1, 5, 0, 0, 1),
             Ad(3, 4, 1, 5, 0, 5, 0),
             Ad(4, 6, 0, 10, 0, 0, 3), Ad(5, 6, 0, 10, 0, 0, 5),
             Ad(6, 7, 0, 10, 0, 0, 0), Ad(7, 7, 0, 10, 0, 0, 0),
-            Ad(8, 11, 1, 10, 0, 3, 2));
+            Ad(8, 11, 1, 3, 0, 3, 0));
 
         // reward of the fail / booster ads: rid is an item iid
         public static readonly JArray AdRewards = new JArray(
@@ -160,6 +184,9 @@ namespace GameServerStandIn
             new[] { "coin_gacha_price", GameServer.GachaPrice.ToString() },
             new[] { "from_free_to_coin_price", GameServer.GachaSalePrice.ToString() },
             new[] { "share_function_coin_reward", GameServer.ShareReward.ToString() },
+            // the order of the lobby's popups at the start of a session and after a level (first shown first)
+            new[] { "popup_order_num", "65_33_52_36_67_73_71_39_83_85" },
+            new[] { "end_popup_order_num", "6_33_36_52_67_73_77_87_89_49_39_40" },
         };
 
         public static JObject Find(JArray table, string key, int value)
@@ -189,6 +216,25 @@ namespace GameServerStandIn
         private static JObject Coin(int cid, string name, int coin, int price, int tag, int saleRate)
         {
             return new JObject { ["cid"] = cid, ["name"] = name, ["coin"] = coin, ["price"] = price, ["tag"] = tag, ["sale_rate"] = saleRate, ["life_time"] = 0 };
+        }
+
+        private static JObject SaleCoin(int cid, int coin, int original, int price, int tag)
+        {
+            return new JObject
+            {
+                ["cid"] = cid, ["name"] = "Coin Sale " + cid, ["coin"] = coin, ["ori_coin"] = original, ["price"] = price, ["tag"] = tag,
+                ["sale_text"] = "x2",
+            };
+        }
+
+        public static JArray Rows(JArray table, string key, int[] values)
+        {
+            JArray rows = new JArray();
+            foreach (int value in values)
+            {
+                rows.Add(Find(table, key, value).DeepClone());
+            }
+            return rows;
         }
 
         private static JObject Package(int pid, int type, string name, int coin, int price, int unlock, int regSince, int unlimitedLife, int tag, int[] bundles)

@@ -19,6 +19,7 @@ namespace GameServerStandIn
     {
         public string ca_uid;
         public string fb_uid;
+        public List<string> fb_friends = new List<string>();  // Facebook ids of the friends the sign-in service named
         public string name;
         public string fname;
         public string device_id;
@@ -75,9 +76,13 @@ namespace GameServerStandIn
         public int move_once_received;
         public int receive_hwshare_reward;
         public List<int> notices_claimed = new List<int>();
-        public int dormant_days;                    // days away at the last login (7+ gives the comeback rewards)
-        public int dormant_claimed;
+        public int dormant_days;                    // days away at the last login (4..6 the welcome back gift, 7+ the comeback boxes)
+        public int dormant_claimed;                 // comeback boxes opened
+        public int dormant_claim_day = -1;          // day number the last comeback box was opened
+        public int comeback_day = -1;               // day number the comeback began (-1: none)
         public int welcomeback_claimed;
+        public long welcomeback_until;              // when the welcome back gift ends
+        public int oneclear_step;                   // one clear event: clears of the next level in a row
         public List<string> amazon_rewards = new List<string>();
         public int optimove_views;
         public List<int> optimove_bonus = new List<int>();

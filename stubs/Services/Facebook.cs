@@ -200,6 +200,24 @@ namespace Facebook.Unity
 			return new Person { Id = id, Name = name, FirstName = first };
 		}
 
+		/// <summary>
+		/// The Graph picture service: a blank picture for https://graph.facebook.com/{user id}/picture (any user has one,
+		/// the silhouette); null for any other address.
+		/// </summary>
+		internal static byte[] GraphPicture(Uri address)
+		{
+			if (address == null || !address.IsAbsoluteUri || !string.Equals(address.Host, "graph.facebook.com", StringComparison.OrdinalIgnoreCase))
+			{
+				return null;
+			}
+			string[] parts = address.AbsolutePath.Trim('/').Split('/');
+			if (parts.Length != 2 || parts[1] != "picture" || parts[0].Length == 0)
+			{
+				return null;
+			}
+			return BlankPng.Make(50, 50);
+		}
+
 		/// <summary>file:// address of a blank picture (written on first use).</summary>
 		internal static string BlankPictureUrl()
 		{

@@ -262,7 +262,24 @@ namespace UnityEngine.Purchasing
 			{ "mc_super_bundle_pack", 9.99m },
 			{ "mc_mega_bundle_pack", 19.99m },
 			{ "mc_giant_bundle_pack", 49.99m },
-			{ "mc_legendary_bundle_pack", 99.99m }
+			{ "mc_legendary_bundle_pack", 99.99m },
+			{ "tp_coin_60_sale", 0.99m },
+			{ "tp_coin_110_sale", 1.99m },
+			{ "tp_coin_230_sale", 3.99m },
+			{ "tp_coin_500_sale", 7.99m },
+			{ "tp_coin_1100_sale", 15.99m },
+			{ "tp_exclusive_199", 1.99m },
+			{ "tp_exclusive_299", 2.99m },
+			{ "tp_exclusive_399", 3.99m },
+			{ "tp_exclusive_499", 4.99m },
+			{ "tp_exclusive_599", 5.99m },
+			{ "tp_exclusive_699", 6.99m },
+			{ "tp_exclusive_899", 8.99m },
+			{ "tp_exclusive_999", 9.99m },
+			{ "tp_exclusive_1499", 14.99m },
+			{ "tp_exclusive_1999", 19.99m },
+			{ "tp_exclusive_2999", 29.99m },
+			{ "tp_exclusive_3999", 39.99m }
 		};
 
 		public static decimal DefaultPrice = 0.99m;
@@ -371,7 +388,14 @@ namespace UnityEngine.Purchasing
 			{
 				var record = new StandInPurchase { ProductId = product == null ? null : product.definition.id };
 				Purchases.Add(record);
-				if (product == null || !product.availableToPurchase)
+				if (product == null)
+				{
+					// as Unity IAP: a null product is only logged
+					Debug.Log("Trying to purchase null Product");
+					record.FailureReason = PurchaseFailureReason.ProductUnavailable;
+					return;
+				}
+				if (!product.availableToPurchase)
 				{
 					record.FailureReason = PurchaseFailureReason.ProductUnavailable;
 					EngineLoop.Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));

@@ -17,11 +17,16 @@ namespace UnityEngine.UI
         private Vector2 m_Velocity;
         private bool m_Dragging;
 
-        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
+        public RectTransform content { get { EnsureContent(); return m_Content; } set { m_Content = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
-        // A scroll view always has its content object; one is made when none was given.
+        // A scroll view always has its content object (also before its first Awake): one is made when none was given.
         protected virtual void Awake()
+        {
+            EnsureContent();
+        }
+
+        private void EnsureContent()
         {
             if (m_Content == null)
             {

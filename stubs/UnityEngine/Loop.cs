@@ -94,8 +94,9 @@ namespace UnityEngine
             do RunFrame(); while (Time.s_UnscaledTime < end);
         }
 
-        /// <summary>The app goes to the background (true) or comes back (false): OnApplicationFocus/OnApplicationPause.</summary>
-        public static void SetPaused(bool paused)
+        /// <summary>The app goes to the background (true) or comes back (false): OnApplicationFocus/OnApplicationPause.
+        /// Coming back after awaySeconds in the background: Time.realtimeSinceStartup has gone on meanwhile.</summary>
+        public static void SetPaused(bool paused, float awaySeconds = 0f)
         {
             if (paused)
             {
@@ -104,6 +105,7 @@ namespace UnityEngine
             }
             else
             {
+                Time.s_Realtime += Math.Max(0f, awaySeconds);
                 World.Broadcast("OnApplicationPause", false);
                 World.Broadcast("OnApplicationFocus", true);
             }

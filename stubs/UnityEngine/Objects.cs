@@ -52,6 +52,9 @@ namespace UnityEngine
         /// <summary>Placeholder lengths for serialized arrays/lists: (component type, field name) → length.</summary>
         public static Func<Type, string, int> SerializedLength;
 
+        /// <summary>Serialized references the scene or prefab leaves empty (set at run time): (component type, field name) → true.</summary>
+        public static Func<Type, string, bool> SerializedEmpty;
+
         /// <summary>Destroyed at the end of the frame.</summary>
         public static void Destroy(Object obj)
         {
@@ -124,7 +127,6 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (m_Active == value || m_Destroyed) return;
-            if (!value && name.StartsWith("LevelClearPopup")) System.Console.Error.WriteLine("DEACT " + System.Environment.StackTrace);
             bool was = activeInHierarchy;
             m_Active = value;
             if (was != activeInHierarchy) World.RefreshTree(this);

@@ -215,11 +215,30 @@ namespace UnityEngine
     }
 
     /// <summary>No device here: Java calls answer defaults.</summary>
+    // The device's android.os.Build fields (as SystemInfo tells them); a handle is an index in s_Names.
     public static class AndroidJNI
     {
-        public static IntPtr FindClass(string name) { return IntPtr.Zero; }
-        public static IntPtr GetStaticFieldID(IntPtr clazz, string name, string sig) { return IntPtr.Zero; }
-        public static string GetStaticStringField(IntPtr clazz, IntPtr fieldID) { return ""; }
+        static readonly System.Collections.Generic.List<string> s_Names = new System.Collections.Generic.List<string> { "" };
+        static readonly System.Collections.Generic.Dictionary<string, string> s_Fields = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "android/os/Build$VERSION.RELEASE", "10" },
+            { "android/os/Build.MANUFACTURER", "Generic" },
+            { "android/os/Build.MODEL", SystemInfo.deviceModel },
+        };
+
+        static IntPtr Handle(string name)
+        {
+            lock (s_Names)
+            {
+                int i = s_Names.IndexOf(name);
+                if (i < 0) { s_Names.Add(name); i = s_Names.Count - 1; }
+                return new IntPtr(i);
+            }
+        }
+
+        public static IntPtr FindClass(string name) { return Handle(name); }
+        public static IntPtr GetStaticFieldID(IntPtr clazz, string name, string sig) { return Handle(s_Names[(int)clazz] + "." + name); }
+        public static string GetStaticStringField(IntPtr clazz, IntPtr fieldID) { return s_Fields.TryGetValue(s_Names[(int)fieldID], out string v) ? v : null; }
     }
 
     public class AndroidJavaObject : IDisposable

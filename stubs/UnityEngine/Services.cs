@@ -146,7 +146,7 @@ namespace UnityEngine
             get { return Offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; }
         }
 
-        public static void OpenURL(string url) { LastOpenedURL = url; }
+        public static void OpenURL(string url) { LastOpenedURL = url; Debug.Log("[Application] OpenURL " + url); }
 
         public static void Quit()
         {
@@ -252,6 +252,14 @@ namespace UnityEngine
             return null;
         }
 
+        // a prefab loaded while another was built (a prefab's link to a prefab) stays an asset
+        static bool IsAsset(GameObject go)
+        {
+            foreach (var asset in s_Cache.Values)
+                if (asset == go || (asset is Component c && c.gameObject == go)) return true;
+            return false;
+        }
+
         static Object Load(string path, Type type)
         {
             string key = type.FullName + ":" + path;
@@ -284,7 +292,7 @@ namespace UnityEngine
                 }
                 foreach (var other in World.s_Objects.ToArray())
                 {
-                    if (other.m_Serial <= before || other == go || !other.m_OutOfScene) continue;
+                    if (other.m_Serial <= before || other == go || !other.m_OutOfScene || IsAsset(other)) continue;
                     other.m_OutOfScene = false;
                     if (other.m_Transform.m_Parent == null) World.RefreshTree(other);   // a root made on the side (a singleton...) is in the scene
                 }

@@ -355,6 +355,7 @@ namespace UnityEngine
         {
             foreach (var f in GameFields(type))
             {
+                if (Object.SerializedEmpty != null && Object.SerializedEmpty(type, f.Name)) continue;
                 object current = f.GetValue(target);
                 if (current is Array sized && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
                 {
@@ -364,7 +365,9 @@ namespace UnityEngine
                             sized.SetValue(MakeValue(owner, f.FieldType.GetElementType(), f.Name + "[" + i + "]", type, depth, chain), i);
                     continue;
                 }
-                if (current != null) continue;
+                // a list the code made empty is replaced by the serialized one when that has a length
+                if (current != null && !(current is IList made && made.Count == 0 && !f.FieldType.IsArray
+                    && Object.SerializedLength != null && Object.SerializedLength(type, f.Name) > 0)) continue;
                 object v = MakeValue(owner, f.FieldType, f.Name, type, depth, chain);
                 if (v != null) f.SetValue(target, v);
             }
@@ -406,11 +409,16 @@ namespace UnityEngine
 
         static Object MakePlaceholder(Component owner, Type ft, string name, int depth, List<Type> chain)
         {
+            // a child of that name already in the prefab (made by the start's prefab table) is the one referred to
+            bool isObject = ft == typeof(GameObject) || ft == typeof(Object);
+            Transform made = owner != null && !ft.IsAbstract && (isObject || typeof(Component).IsAssignableFrom(ft)) ? owner.transform.Find(name) : null;
+            if (made != null && (isObject || made.GetComponent(ft) != null))
+                return isObject ? (Object)made.gameObject : made.GetComponent(ft);
             if (depth >= MaxFillDepth || ft.IsAbstract || chain.Contains(ft)) return null;
             if (ft == typeof(GameObject) || ft == typeof(Object) || typeof(Component).IsAssignableFrom(ft))
             {
                 if (owner == null || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) return null;
-                var child = new GameObject(name);
+                var child = made != null ? made.gameObject : new GameObject(name);
                 child.m_Transform.SetParent(owner.transform, false);
                 if (ft == typeof(GameObject) || ft == typeof(Object)) return child;
                 return AddComponent(child, ft, depth + 1, chain);

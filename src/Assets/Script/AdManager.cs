@@ -46,6 +46,11 @@ public class AdManager : Singleton<AdManager>
     {
     }
 
+    void Awake()
+    {
+        InitAdMobMediation();
+    }
+
     public void InitAdMobMediation()
     {
         string appId = "ADMOB_APP_ID_PLACEHOLDER";

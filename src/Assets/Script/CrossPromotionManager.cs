@@ -9,7 +9,7 @@ public class CrossPromotionManager : Singleton<CrossPromotionManager> {
 
 
 	protected CrossPromotionManager() {}
-	private string BannerURL = "https://promo-server.example/mobile_xpromo/list.php";
+	private string BannerURL = (Environment.GetEnvironmentVariable("HEXA_SERVER_URL") is string url ? url.Substring(0, url.LastIndexOf('/') + 1) : "https://promo-server.example/") + "mobile_xpromo/list.php";
 	public Texture2D CM_SmallIcon;
 	public Texture2D CM_LageIconIcon;
 	public bool isCrossPromotionSuceess = false;

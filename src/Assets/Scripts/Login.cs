@@ -6,7 +6,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The title (login) scene.
 /// On start: reads the level data that ships with the game, waits for the version check that NetworkManager
-/// sends when it starts, asks for the COPPA/GDPR consent where the server wants it, then
+/// sends when it starts, loads the language pack (the server's versions, LocaleManager), asks for the COPPA/GDPR
+/// consent where the server wants it, then
 ///  - on the first start shows the title buttons (play as guest, sign in with Facebook);
 ///  - on later starts logs the saved player in.
 /// The login itself (auth, game init data, lobby) is ServerProxy.SetGameInitDataAfterSendAuth.
@@ -50,6 +51,15 @@ public class Login : Singleton<Login>
 
         Singleton<GameDataManager>.Instance.SetGameLevelDataFromFile();
         Singleton<CoppaGDPRChecker>.Instance.Initialize();
+        // the music, sound and hint settings the option popup kept (0: on)
+        GameGlobalData.isBGM = Singleton<LocalDataManager>.Instance.GetBgmData() == 0;
+        GameGlobalData.isEffect = Singleton<LocalDataManager>.Instance.GetEffectData() == 0;
+        GameGlobalData.isHint = Singleton<LocalDataManager>.Instance.GetHintData() == 0;
+        // the local notifications, scheduled whenever the app goes to the background (LocalPushManager starts itself)
+        DontDestroyOnLoad(Singleton<LocalPushManager>.Instance);
+        // the launch funnel and loading steps count their times from here
+        InitialLaunchFunnelManager.Initialize();
+        PerformanceChecker.Initialize();
 
         StartCoroutine(CoLogin());
     }
@@ -72,9 +82,16 @@ public class Login : Singleton<Login>
 
         if (proxy.VersionCheckState == ServerProxy.VERSION_CHECK_STATE.FAILED)
         {
+            // without the server: the language pack kept on the device, or the embedded one
+            Singleton<LocaleManager>.Instance.Initialize((JSONObject)null);
             StartWithPreviousGameInitData();
             yield break;
         }
+
+        // The server's language pack versions: a newer pack than the one kept on the device is downloaded.
+        Singleton<NetworkManager>.Instance.GetServerLangVerserion(
+            versions => Singleton<LocaleManager>.Instance.Initialize(new JSONObject(versions)),
+            () => Singleton<LocaleManager>.Instance.Initialize((JSONObject)null));
 
         // The consent questions need the server's settings; without them the game goes on without asking.
         CoppaGDPRChecker consentChecker = Singleton<CoppaGDPRChecker>.Instance;
@@ -102,6 +119,7 @@ public class Login : Singleton<Login>
 
         if (Singleton<LocalDataManager>.Instance.GetFirstTitleShow() == 0)
         {
+            InitialLaunchFunnelManager.isFirstLobby = true;
             SetActiveButton(true);
         }
         else
@@ -126,12 +144,14 @@ public class Login : Singleton<Login>
     public void OnClickGuestLogin()
     {
         SetActiveButton(false);
+        PerformanceChecker.SetEnterBy(PerformanceChecker.LobbyEnterBy.GUEST_BUTTON);
         Singleton<NetworkManager>.Instance.proxy.SetGameInitDataAfterSendAuth(OnLoginFinished);
     }
 
     public void OnClickFacebookLogin()
     {
         SetActiveButton(false);
+        PerformanceChecker.SetEnterBy(PerformanceChecker.LobbyEnterBy.LOGIN_BUTTON);
 
         // A failed or cancelled Facebook login shows the buttons again (FacebookManager).
         Singleton<FacebookManager>.Instance.CallFBLoginByTitle(() =>
@@ -142,6 +162,10 @@ public class Login : Singleton<Login>
 
     private void OnLoginFinished(bool isSuccess)
     {
+        if (isSuccess)
+        {
+            InitialLaunchFunnelManager.UpdateLoggedIn();
+        }
         if (!isSuccess && !isStartedWithPreviousData && GameGlobalData.CURRENT_SCENE == GameGlobalData.MAIN_SCENE)
         {
             SetActiveButton(true);

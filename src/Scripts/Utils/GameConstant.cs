@@ -112,8 +112,8 @@ public class GameConstant
     public static readonly float LOCALE_DOWNLOAD_TIMEOUT = 10.0f;
     public static readonly int LOCALE_DOWNLOAD_RETRY_COUNT = 2;
 
-    public static readonly string LOCALE_LANGUAGE_PACK_PATH_DEV_FORAMT = (System.Environment.GetEnvironmentVariable("HEXA_SERVER_URL") is string url ? url.Substring(0, url.LastIndexOf('/') + 1) : "https://cdn.game-assets.example/magiccat/") + "language/dev/{0}.txt";
-    public static readonly string LOCALE_LANGUAGE_PACK_PATH_REAL_FORAMT = (System.Environment.GetEnvironmentVariable("HEXA_SERVER_URL") is string url ? url.Substring(0, url.LastIndexOf('/') + 1) : "https://cdn.game-assets.example/magiccat/") + "language/real/{0}.txt";
+    public static string LOCALE_LANGUAGE_PACK_PATH_DEV_FORAMT => (System.Environment.GetEnvironmentVariable("HEXA_SERVER_URL") is string url ? url.Substring(0, url.LastIndexOf('/') + 1) : "https://cdn.game-assets.example/magiccat/") + "language/dev/{0}.txt";
+    public static string LOCALE_LANGUAGE_PACK_PATH_REAL_FORAMT => (System.Environment.GetEnvironmentVariable("HEXA_SERVER_URL") is string url ? url.Substring(0, url.LastIndexOf('/') + 1) : "https://cdn.game-assets.example/magiccat/") + "language/real/{0}.txt";
 
     public static readonly string OPTION_ID_RETRY = "network_retry";
     public static readonly string OPTION_ID_CONNECTION_TIMEOUT = "connection_timeout";
@@ -171,7 +171,7 @@ public class GameConstant
         FAILED = 3
     };
 
-    public static readonly string IP_API_URL = "https://pro.ip-api.com/json/?fields=49155&key=YOUR_IP_API_KEY"; //유럽 체크
+    public static string IP_API_URL => (System.Environment.GetEnvironmentVariable("HEXA_SERVER_URL") is string url ? url.Substring(0, url.LastIndexOf('/') + 1) : "https://pro.ip-api.com/") + "json/?fields=49155&key=YOUR_IP_API_KEY"; //유럽 체크
     public static readonly string urlPolicy = "http://policy.game-site.example/pp.html"; //프라이버시 정책 페이지
 
     public static readonly List<string> listEUCountryCode = new List<string>

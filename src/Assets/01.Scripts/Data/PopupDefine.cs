@@ -377,7 +377,7 @@ public class POPUP_DEFINE
     public static class STATE
     {
         public const int NONE = 0;
-        public const int POPUP_LOADING = POPUP_DEFINE.POPUP_LOADING;
+        public const int POPUP_LOADING = POPUP_DEFINE.POPUP_LEVELINFO;     // the level is entered through its level info popup
         public const int POPUP_NOTICE = POPUP_DEFINE.POPUP_NOTICE;
         public const int POPUP_ONE_CLEAR = POPUP_DEFINE.POPUP_ONE_CLEAR;
     }

@@ -19,7 +19,6 @@ public enum LevelBallType
 public class LevelBall : MonoBehaviour
 {
     public Button btnLevelBall;
-    public RectTransform rectTransform;
     public Image imgLevelBall;
     public Text txt;
     public BetterOutline outline;
@@ -27,6 +26,11 @@ public class LevelBall : MonoBehaviour
     public GameObject goHardLevelBottom;
 
     private Vector3 textLocalPosition;
+
+    public RectTransform rectTransform
+    {
+        get { return (RectTransform)transform; }
+    }
 
     private void Awake()
     {

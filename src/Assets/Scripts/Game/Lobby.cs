@@ -1244,9 +1244,23 @@ public class Lobby : Singleton<Lobby>
         }
 
         goChallengeButton.SetActive(false);
+        // the Amazon challenge: its state from the server once a session, then its button, info and rewards reached
+        if (!GameGlobalData.awsChallengeInfo.initalized.Value)
+        {
+            Singleton<NetworkManager>.Instance.ReqAmazonChallengeInfo().Subscribe();
+            Singleton<NetworkManager>.Instance.ReqAmazonProductRemainInfo().Subscribe();
+        }
+        AwsChallengeOnStart();
+        CheckAWSChallenge();
 
         CheckNotice();
         LobbyStartComplete = true;
+
+        // back from a level: the popups held since Awake follow in the level-end order
+        if (GameGlobalData.isPlayerEverPlayLevel)
+        {
+            StartLevelEndPopupSequence();
+        }
     }
 
     private void CheckTresureButton()
@@ -3284,8 +3298,6 @@ public class Lobby : Singleton<Lobby>
                     POPUP_DEFINE.Add(POPUP_DEFINE.WelcomebackPopup);
                 }
 
-            } else {
-                GameGlobalData.isCompleteWelcomeBackNetwork = true;
             }
         }
     }

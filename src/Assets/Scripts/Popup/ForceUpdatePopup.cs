@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Lobby popup announcing a new version (state POPUP_FORCEUPDATE), from NetworkManager.forceUpdate.
+/// Popup announcing a new version (state POPUP_FORCEUPDATE), from NetworkManager.forceUpdate.
 /// A forced update can only be taken; otherwise the player may put it off for this session.
 /// </summary>
 public class ForceUpdatePopup : PopupSingleton<ForceUpdatePopup>
@@ -36,7 +36,11 @@ public class ForceUpdatePopup : PopupSingleton<ForceUpdatePopup>
             return;
         }
 
-        Singleton<Lobby>.Instance.PopupBlocker.SetActive(true);
+        // a required update is shown in the title scene, which has no popup blocker
+        if (GameGlobalData.CURRENT_SCENE == GameGlobalData.LOBBY_SCENE)
+        {
+            Singleton<Lobby>.Instance.PopupBlocker.SetActive(true);
+        }
 
         ForceUpdate info = Singleton<NetworkManager>.Instance.forceUpdate;
         if (info != null)
@@ -84,7 +88,7 @@ public class ForceUpdatePopup : PopupSingleton<ForceUpdatePopup>
         Switch.SetActive(false);
         POPUP_DEFINE.POPUP_STATE = 0;
 
-        if (POPUP_DEFINE.IsEmpty())
+        if (POPUP_DEFINE.IsEmpty() && GameGlobalData.CURRENT_SCENE == GameGlobalData.LOBBY_SCENE)
         {
             Singleton<Lobby>.Instance.PopupBlocker.SetActive(false);
         }

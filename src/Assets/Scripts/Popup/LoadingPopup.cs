@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -59,8 +60,54 @@ public class LoadingPopup : PopupSingleton<LoadingPopup>
         {
             GameGlobalData.isTreauseLevel = isTreasureLevel;
             GameGlobalData.isPlayerEverPlayLevel = true;
-            StartCoroutine(LoadScene(GAME_SCENE));
+            // the server hears of the level and its start boosters first; its answer may bring newer level data
+            List<int> boosters = TakeStartBoosters();
+            if (isTreasureLevel)
+            {
+                Singleton<NetworkManager>.Instance.SendGameStarttBox(GameGlobalData.NowPlayTreasureLevel, boosters, OnGameStarted);
+            }
+            else
+            {
+                Singleton<NetworkManager>.Instance.SendGameStart(GameGlobalData.NowPlayLevel, boosters, OnGameStarted);
+            }
         }
+    }
+
+    private void OnGameStarted()
+    {
+        StartCoroutine(LoadScene(GAME_SCENE));
+    }
+
+    // The start boosters chosen in the level info popup that the player holds (a buff or a tutorial makes one free):
+    // item ids 8 (3 moves), 6 (UFO), 7 (turtle), taken from the player's items.
+    private static List<int> TakeStartBoosters()
+    {
+        LifeManager lives = Singleton<LifeManager>.Instance;
+        List<int> chosen = new List<int>();
+        if (GameGlobalData.useRocket && lives.isRocketBuff != 1)
+        {
+            chosen.Add(8);
+        }
+        if (GameGlobalData.useUFO && lives.isUFOBuff != 1)
+        {
+            chosen.Add(6);
+        }
+        if (GameGlobalData.useTNT && lives.isTurtleBuff != 1)
+        {
+            chosen.Add(7);
+        }
+
+        List<int> boosters = new List<int>();
+        foreach (int iid in chosen)
+        {
+            MyItem_Json item = Singleton<NetworkManager>.Instance.userInfo.myItemList.Find(i => i.iid == iid);
+            if (item != null && item.item_cnt > 0)
+            {
+                item.item_cnt--;
+                boosters.Add(iid);
+            }
+        }
+        return boosters;
     }
 
     private void ShowImage(int index)
@@ -78,6 +125,10 @@ public class LoadingPopup : PopupSingleton<LoadingPopup>
     {
         yield return new WaitForSecondsRealtime(seconds);
 
+        if (!isTest)
+        {
+            Singleton<Lobby>.Instance.ActiveTreasureMap(GameGlobalData.isTreasureMap);
+        }
         isTest = false;
         isTween = false;
         Switch.SetActive(false);

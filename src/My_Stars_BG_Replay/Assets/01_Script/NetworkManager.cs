@@ -630,7 +630,7 @@ public partial class NetworkManager : Singleton<NetworkManager>
     /// <param name="parmaName">Parma name.</param>
     public void SendCrossPromotionImpression(string parmaName)
     {
-        HTTPRequest request = new HTTPRequest(new Uri("https://banner.xpromo.example/mobile_xpromo/log.php"), HTTPMethods.Post);
+        HTTPRequest request = new HTTPRequest(new Uri((Environment.GetEnvironmentVariable("HEXA_SERVER_URL") is string url ? url.Substring(0, url.LastIndexOf('/') + 1) : "https://banner.xpromo.example/") + "mobile_xpromo/log.php"), HTTPMethods.Post);
         request.AddField("origin", "TP");
         request.AddField("target", Singleton<CrossPromotionManager>.Instance.TargetProjectCode);
         request.AddField("id", Singleton<CrossPromotionManager>.Instance.TargetProjectID);

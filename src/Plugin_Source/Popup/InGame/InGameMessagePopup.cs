@@ -104,13 +104,13 @@ public class InGameMessagePopup : PopupSingleton<InGameMessagePopup>, IEventDyna
     }
 
     /// <summary>
-    /// Asking a life while the lives are full: the box closes and the alert is shown, then the box again.
+    /// Accepting a life while the lives are full: the box closes and the alert is shown, then the box again.
     /// </summary>
     public void ShowAlertMessage()
     {
         Close();
         POPUP_DEFINE.Add(POPUP_DEFINE.POPUP_MESSAGE);
-        POPUP_DEFINE.Add(POPUP_DEFINE.POPUP_CONNECTION);
+        POPUP_DEFINE.Add(POPUP_DEFINE.POPUP_FULLLIFE);
     }
 
     public GameObject GetReplaceObject(GameObject replaceObj, int index)

@@ -48,13 +48,13 @@ public class ShareRewardPopup : PopupSingleton<ShareRewardPopup>
         POPUP_DEFINE.POPUP_STATE = POPUP_DEFINE.POPUP_SHAREREWARD;
         Switch.SetActive(true);
         GetComponent<PopupTween>().ShowPopup(TweenComp);
-
-        Claim();
     }
 
+    // the claim starts once the popup is on screen, so that a refused claim can close it
     public void TweenComp()
     {
         isTween = false;
+        Claim();
     }
 
     public void Close()
@@ -98,6 +98,7 @@ public class ShareRewardPopup : PopupSingleton<ShareRewardPopup>
     private void OnClaimSuccess(int statusCode)
     {
         isClaiming = false;
+        Singleton<NetworkManager>.Instance.receiveHWShareReward = 1;
 
         // the user info sent with the answer holds the new coin count
         int earned = Mathf.Max(0, Singleton<NetworkManager>.Instance.userInfo.coin - coinBeforeClaim);

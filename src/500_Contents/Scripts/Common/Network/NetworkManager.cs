@@ -1174,7 +1174,7 @@ public partial class NetworkManager : Singleton<NetworkManager> {
     static string netLogDir = "/Users/devuser/downloads/";
 
 	////IP address API
-	static string URL_IP_API = "https://pro.ip-api.com/json/?fields=49155&key=YOUR_IP_API_KEY";
+	static string URL_IP_API => GameConstant.IP_API_URL;
 
 	public enum NETWORK_ERROR_CODE
 	{

@@ -5,8 +5,8 @@ public enum PopupName
 {
     NONE = 0,
 
-    /// <summary>Connection alert shown over the lobby (POPUP_DEFINE.POPUP_CONNECTION).</summary>
-    AlertMessage = 4,
+    /// <summary>Alert that the lives are already full, shown over the message box (POPUP_DEFINE.POPUP_FULLLIFE).</summary>
+    AlertMessage = 23,
 
     /// <summary>Connection alert queued when the message box needs the network (POPUP_DEFINE.POPUP_CONNECTION).</summary>
     Message = 4,

@@ -24,7 +24,7 @@ public class AppEventManager : Singleton<AppEventManager>
     {      		
         GenericAppEvents.AddModule(new PririLiaEvent(
 			PririLiaEventsSetting.Build(
-				"https://analytics.insights.example/stream/api/v1/events",
+				(Environment.GetEnvironmentVariable("HEXA_ANALYTICS_URL") ?? (Environment.GetEnvironmentVariable("HEXA_SERVER_URL") is string url ? url.Substring(0, url.LastIndexOf('/') + 1) : "https://analytics.insights.example/") + "stream/api/v1/events"),
 				"YOUR_ANALYTICS_API_KEY",
 				1800,
 				30)));

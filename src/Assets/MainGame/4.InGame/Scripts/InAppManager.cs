@@ -43,6 +43,10 @@ public class InAppManager : Singleton<InAppManager>, IStoreListener
         builder.AddProduct("mc_mega_bundle_pack", ProductType.Consumable);
         builder.AddProduct("mc_giant_bundle_pack", ProductType.Consumable);
         builder.AddProduct("mc_legendary_bundle_pack", ProductType.Consumable);
+        foreach (string saleId in new[] { "tp_coin_60_sale", "tp_coin_110_sale", "tp_coin_230_sale", "tp_coin_500_sale", "tp_coin_1100_sale" })
+            builder.AddProduct(saleId, ProductType.Consumable);
+        for (var bundle = EventSaleManager.BUNDLE_ID.tp_exclusive_199; bundle < EventSaleManager.BUNDLE_ID.BUNDLE_ID_END; bundle++)
+            builder.AddProduct(bundle.ToString(), ProductType.Consumable);
         
         
         UnityPurchasing.Initialize(this, builder);

@@ -225,6 +225,7 @@ public class LifeManager : Singleton<LifeManager>
     private void Awake()
     {
         aws_prevTimeSinceStartUp = Time.realtimeSinceStartup;
+        StartLifeManager();
     }
     private float questTime;
     #region Lifecycle
