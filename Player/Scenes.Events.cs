@@ -64,5 +64,7 @@ public static partial class Scenes
         Prefab("QuestPopup", "MedalAni_B[0]/Icon_Medal:Image", "MedalAni_B[1]/Icon_Medal:Image", "MedalAni_B[2]/Icon_Medal:Image",
             "QuestPopup", "PopupTween");
         Length("QuestPopup.MedalAni_B", 3);
+        // the level clear popup lists the quests that play moved, one copy of its quest slot each
+        prefabs["LevelClearPopup"] = With(prefabs["LevelClearPopup"], "QuestSlotItem:ClearQuestSlot");
     }
 }

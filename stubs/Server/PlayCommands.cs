@@ -247,7 +247,8 @@ namespace GameServerStandIn
                 ["no_more_quest"] = user.game_level < QuestMinLevel ? "1" : "0",
                 ["quest_cancel_able_cnt"] = user.quest_cancel_left,
             };
-            JObject extra = new JObject { ["extraGoalNum"] = QuestSlots, ["extraGoalProcess"] = user.quest_claims % QuestSlots };
+            // a quest box waiting to be opened shows a full gauge (the client opens it at QuestSlots)
+            JObject extra = new JObject { ["extraGoalNum"] = QuestSlots, ["extraGoalProcess"] = user.extra_box > 0 ? QuestSlots : user.quest_claims % QuestSlots };
             return new JObject
             {
                 ["result"] = new JObject { ["quest_count"] = list.Count },
