@@ -64,6 +64,9 @@ public static partial class Scenes
         Prefab("QuestPopup", "MedalAni_B[0]/Icon_Medal:Image", "MedalAni_B[1]/Icon_Medal:Image", "MedalAni_B[2]/Icon_Medal:Image",
             "QuestPopup", "PopupTween");
         Length("QuestPopup.MedalAni_B", 3);
+        // the popup that asks before a quit loses the play's quest progress: up to three quest slots on three rows
+        foreach (string field in new[] { "heightByRow", "aryHorizontalLayout", "aryQuestSlot", "aryImgQuestIcon", "aryTxtQuestNum", "aryBoosterStep" })
+            Length("QuestContinuePopup." + field, 3);
         // the level clear popup lists the quests that play moved, one copy of its quest slot each
         prefabs["LevelClearPopup"] = With(prefabs["LevelClearPopup"], "QuestSlotItem:ClearQuestSlot");
     }

@@ -58,10 +58,13 @@ public static partial class Scenes
         // the item shop: the pictures of the three start boosters, where the bought items fly from (one per bundle)
         Length("LobbyItemShopPopup.ItemImage", 3);
         Length("LobbyItemShopPopup.fromPositions", 3);
-        Length("LobbyItemRecommedPopup.itemImage", 3);
-        Length("LobbyItemRecommedPopup.fromPositions", 3);
         PrefabSetup("LobbyItemShopPopup", go => SetBoosterNameKeys(go.GetComponent<LobbyItemShopPopup>(), "Move", "UFO", "TURTLE"));
-        PrefabSetup("LobbyItemRecommedPopup", go => SetBoosterNameKeys(go.GetComponent<LobbyItemRecommedPopup>(), "Move", "UFO", "TURTLE"));
+        foreach (string popup in new[] { "LobbyItemRecommedPopup", "InGameItemRecommedPopup" })
+        {
+            Length(popup + ".itemImage", 3);
+            Length(popup + ".fromPositions", 3);
+            PrefabSetup(popup, go => SetBoosterNameKeys(go.GetComponent(GameAssembly.GetType(popup)), "Move", "UFO", "TURTLE"));
+        }
         // the in-game tools a level unlocks: punch gun, sand shovel, cross dart, net gun, scissors
         Length("ItemUnLockPopup.itemImage", 5);
         PrefabSetup("ItemUnLockPopup", go =>

@@ -283,7 +283,7 @@ public class InGameOptionPopup : PopupSingleton<InGameOptionPopup>
                 //ingame touch... lock... 
                 GameManager.Instance.CheckQuest();
 
-                if (GameManager.Instance.quest_cnt_1 > 0 || GameManager.Instance.quest_cnt_2 > 0 || GameManager.Instance.quest_cnt_1 > 0 || (GameGlobalData.oneClearInfo.IsAvailable && GameGlobalData.oneClearInfo.step.Value > 0 && PopupSingleton<QuestContinuePopup>.Instance.IsNeedToShow()))
+                if (GameManager.Instance.quest_cnt_1 > 0 || GameManager.Instance.quest_cnt_2 > 0 || GameManager.Instance.quest_cnt_3 > 0 || (GameGlobalData.oneClearInfo.IsAvailable && GameGlobalData.oneClearInfo.step.Value > 0 && PopupSingleton<QuestContinuePopup>.Instance.IsNeedToShow()))
                 {
                     //하나라도 완료 하지 못한 퀘스트 있는 경우
                     PopupSingleton<QuestContinuePopup>.Instance.continueIndex = 2;
@@ -552,7 +552,7 @@ public class InGameOptionPopup : PopupSingleton<InGameOptionPopup>
                     //ingame touch... lock... 
                     GameManager.Instance.CheckQuest();
 
-                    if (GameManager.Instance.quest_cnt_1 > 0 || GameManager.Instance.quest_cnt_2 > 0 || GameManager.Instance.quest_cnt_1 > 0 || (GameGlobalData.oneClearInfo.IsAvailable && GameGlobalData.oneClearInfo.IsVaildLevel() && GameGlobalData.oneClearInfo.step.Value > 0))
+                    if (GameManager.Instance.quest_cnt_1 > 0 || GameManager.Instance.quest_cnt_2 > 0 || GameManager.Instance.quest_cnt_3 > 0 || (GameGlobalData.oneClearInfo.IsAvailable && GameGlobalData.oneClearInfo.IsVaildLevel() && GameGlobalData.oneClearInfo.step.Value > 0))
                     {
                         Close();
 
