@@ -87,20 +87,15 @@ public class LobbyTests : IDisposable
         Assert.Equal("120", Singleton<Lobby>.Instance.textCoin.text);
         Assert.Equal("5", Singleton<Lobby>.Instance.textLifeCount.text);
 
-        Assert.Equal("dragged stageScroll", DragMap(-2000f));
+        var output = new System.IO.StringWriter();
+        new Commands(output).Run("drag stageScroll 0 -2000");
+        Assert.Equal("dragged stageScroll", output.ToString().Trim());
         Assert.Equal(2, stages.stageRectOcclusion.CurrentStage);
         Assert.NotNull(stages.stageRectOcclusion.FindStage(2));
 
         Call("Lobby.OnMapShowButtonClick");
         Call("MiniMap.OnHomeButtonClick");
         Assert.Equal(1, stages.stageRectOcclusion.CurrentStage);
-    }
-
-    static string DragMap(float dy)
-    {
-        var output = new System.IO.StringWriter();
-        new Commands(output).Run("drag stageScroll 0 " + dy.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        return output.ToString().Trim();
     }
 
     // 6. A locked ball does not open; an open one shows its goals, a start booster can be chosen, and Play spends a
