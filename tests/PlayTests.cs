@@ -249,8 +249,8 @@ public class PlayTests : IDisposable
     [Fact]
     public void TheTutorialShowsItsStepsAndLimitsTheSwap()
     {
-        // the tutorial rows of level 3 as game_init_v2 sends them (tutorialList)
-        Play(3, () => GameDataManager.GameData.tutorialList = Level3Tutorial());
+        // the tutorial rows of level 3 come from game_init_v2 (tutorialList)
+        Play(3);
 
         Assert.True(GameGlobalData.isTutorial);
         Assert.True(TutorialManager.Instance.Switch.activeSelf);
@@ -265,15 +265,6 @@ public class PlayTests : IDisposable
         Assert.Equal(14, MoveManager.Instance.moveCount);
         Assert.False(GameGlobalData.isTutorial);
         Assert.False(TutorialManager.Instance.Switch.activeSelf);
-    }
-
-    static List<TutorialInfo_Json> Level3Tutorial()
-    {
-        return new List<TutorialInfo_Json>
-        {
-            new TutorialInfo_Json { location = 0, gid = 3, order = 1, text_key = "Tutorial_Level3_1", text_location = "0", coordination = "move", move_position = "", start_block_point = "", boomerang_coord = "" },
-            new TutorialInfo_Json { location = 0, gid = 3, order = 2, text_key = "Tutorial_Level3_2", text_location = "1", coordination = "3_4^3_5^3_6^4_5", move_position = "3_5^4_5", start_block_point = "4_5", arrow_index = 6, character_index = 1, is_action = 1, boomerang_coord = "", tile_mode = 1 },
-        };
     }
 
     // 16. Level 2 cleared: the clear popup with its stars, game_end reaches the server, which opens the next level.

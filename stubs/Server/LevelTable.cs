@@ -9,22 +9,29 @@ namespace GameServerStandIn
 {
     /// <summary>
     /// Levels in the client's GameInfo_Json shape (gid, block_data, tile_data, drop_rate, collect_data, moves,
-    /// star_point_1..3 ...) and their sub levels (SubGameInfo_Json). Starts with a few levels of its own;
-    /// Load replaces them with the game's level data.
+    /// star_point_1..3 ...) and their sub levels (SubGameInfo_Json). Starts with the levels the game ships;
+    /// Load replaces them with other level data.
     /// </summary>
     public sealed class LevelTable
     {
-        private const int BoardWidth = 7;
-        private const int BoardHeight = 7;
-
         private readonly List<JObject> levels = new List<JObject>();
         private readonly List<JObject> subLevels = new List<JObject>();
 
+        /// <summary>The levels the game ships (Resources/InitData/GameLevelData): the same boards, goals, moves and stars.</summary>
         public LevelTable()
         {
-            levels.Add(MakeLevel(1, 20, "1^1^0:10", 1000, 2500, 4000));
-            levels.Add(MakeLevel(2, 22, "1^2^0:12_1^4^0:12", 1500, 3000, 5000));
-            levels.Add(MakeLevel(3, 25, "1^5^0:15_1^6^0:15", 2000, 4000, 6000));
+            // 1: plain colours, collect red
+            levels.Add(MakeLevel(1, 20, "1^1^0:10", "ROYG",
+                "ROYGROY", "YGROYGR", "ROYGRRY", "YGROYGR", "ROYGROY", "YGROYGR", "ROYGROY"));
+            // 2: obstacles and specials on the board, collect the wood blocks
+            levels.Add(MakeLevel(2, 20, "0^-1^1:3", "ROYG",
+                "ROYGROY", "YGRhYGR", "ROWWWOY", "YGSbtGR", "RcYGRgY", "YGRuJGR", "RTYNROY"));
+            // 3: the tutorial level, collect green
+            levels.Add(MakeLevel(3, 15, "1^4^0:6", "ROYG",
+                "ROYGROY", "YGROYGR", "ROYGROY", "YGRGYOR", "ROYROYG", "YGROYGR", "ROYGROY"));
+            // 4: no move at the start (a shuffle first), few moves for a big goal
+            levels.Add(MakeLevel(4, 3, "1^5^0:40", "ROYGB",
+                "ROYGBRO", "OYGBROY", "YGBROYG", "GBROYGB", "BROYGBR", "ROYGBRO", "OYGBROY"));
         }
 
         public int Count
@@ -148,29 +155,66 @@ namespace GameServerStandIn
             return 1;
         }
 
-        // ---- the built-in levels: a 7x7 board of normal tiles, random normal blocks, drops from the top row ----
+        // ---- the shipped levels ----
+        // A board row per y (from 1), a cell per x (from 1): R O Y G B P K normal colours 1..7; W wood, J jack in the
+        // box, T teddy, S shield, N button; h v t b rockets, TNT, boomerang (red); u UFO; c red with clay; g grass.
+        // Blocks drop in at the top row; every column drops the level's colours alike.
 
-        private static JObject MakeLevel(int gid, int moves, string collect, int star1, int star2, int star3)
+        private const string Colours = "ROYGBPK";
+
+        private static JObject MakeLevel(int gid, int moves, string collect, string colours, params string[] rows)
         {
             List<string> tiles = new List<string>();
             List<string> blocks = new List<string>();
-            List<string> drops = new List<string>();
-            for (int y = 0; y < BoardHeight; y++)
+            for (int y = 0; y < rows.Length; y++)
             {
-                for (int x = 0; x < BoardWidth; x++)
+                for (int x = 0; x < rows[y].Length; x++)
                 {
-                    bool dropPoint = y == 0;
-                    tiles.Add(Tile(101, x, y, dropPoint, (short)(dropPoint ? 201 : 200), y * BoardWidth + x));
-                    blocks.Add(Block(1, 0, 0, x, y));
+                    int bx = x + 1;
+                    int by = y + 1;
+                    bool top = y == 0;
+                    tiles.Add(Tile(101, bx, by, top, top ? 201 : 200, 0));
+                    char c = rows[y][x];
+                    int colour = Colours.IndexOf(c) + 1;
+                    if (colour > 0)
+                    {
+                        blocks.Add(Block(1, colour, 0, bx, by, 0));
+                        continue;
+                    }
+                    switch (c)
+                    {
+                        case 'W': blocks.Add(Block(0, -1, 1, bx, by, 0)); break;
+                        case 'J': blocks.Add(Block(0, -1, 2, bx, by, 0)); break;
+                        case 'T': blocks.Add(Block(0, -1, 3, bx, by, 0)); break;
+                        case 'S': blocks.Add(Block(0, -1, 4, bx, by, 0)); break;
+                        case 'N': blocks.Add(Block(0, -1, 9, bx, by, 0)); break;
+                        case 'b': blocks.Add(Block(2, 1, 0, bx, by, 0)); break;
+                        case 'h': blocks.Add(Block(3, 1, 0, bx, by, 0)); break;
+                        case 'v': blocks.Add(Block(4, 1, 0, bx, by, 0)); break;
+                        case 't': blocks.Add(Block(5, 1, 0, bx, by, 0)); break;
+                        case 'u': blocks.Add(Block(7, -1, 0, bx, by, 0)); break;
+                        case 'c': blocks.Add(Block(1, 1, 0, bx, by, 1)); break;
+                        case 'g': blocks.Add(Block(0, -1, 0, bx, by, 8)); break;
+                        default: throw new ArgumentException("unknown cell " + c);
+                    }
                 }
-                drops.Add("1^0^0:100");
+            }
+            List<string> group = new List<string>();
+            foreach (char c in colours)
+            {
+                group.Add("1^" + (Colours.IndexOf(c) + 1) + "^0:25");
+            }
+            List<string> drops = new List<string>();
+            for (int x = 0; x < 9; x++)
+            {
+                drops.Add(string.Join("_", group));
             }
             return new JObject
             {
                 ["gid"] = gid,
                 ["block_data"] = string.Join("_", blocks),
                 ["tile_data"] = string.Join("_", tiles),
-                ["drop_rate"] = string.Join("&", drops.GetRange(0, BoardWidth)),
+                ["drop_rate"] = string.Join("&", drops),
                 ["block_data_add"] = "",
                 ["collect_data"] = collect,
                 ["fence_data"] = "",
@@ -179,26 +223,26 @@ namespace GameServerStandIn
                 ["bringdown_count"] = 0,
                 ["game_mode"] = 0,
                 ["random_data"] = "",
-                ["star_point_1"] = star1,
-                ["star_point_2"] = star2,
-                ["star_point_3"] = star3,
+                ["star_point_1"] = 300,
+                ["star_point_2"] = 1500,
+                ["star_point_3"] = 3000,
                 ["moves"] = moves,
-                ["moves_crystal"] = moves - 5,
-                ["is_drop"] = true,
+                ["moves_crystal"] = moves,
+                ["is_drop"] = false,
             };
         }
 
         // TileDataObject: tileType, positionX, positionY (Int16), isDropStartPoint (bool), topLayerType, tileIndex (Int16)
-        private static string Tile(short type, int x, int y, bool drop, short topLayer, int index)
+        private static string Tile(int type, int x, int y, bool drop, int topLayer, int index)
         {
             using (MemoryStream stream = new MemoryStream())
             using (BinaryWriter writer = new BinaryWriter(stream, Encoding.UTF8))
             {
-                writer.Write(type);
+                writer.Write((short)type);
                 writer.Write((short)x);
                 writer.Write((short)y);
                 writer.Write(drop);
-                writer.Write(topLayer);
+                writer.Write((short)topLayer);
                 writer.Write((short)index);
                 writer.Flush();
                 return Convert.ToBase64String(stream.ToArray());
@@ -206,18 +250,18 @@ namespace GameServerStandIn
         }
 
         // BlockDataObject: blockType, colorType, obstacleType, positionX, positionY, modeIndex, obstacleLayerType (Int16)
-        private static string Block(short type, short color, short obstacle, int x, int y)
+        private static string Block(int type, int colour, int obstacle, int x, int y, int layer)
         {
             using (MemoryStream stream = new MemoryStream())
             using (BinaryWriter writer = new BinaryWriter(stream, Encoding.UTF8))
             {
-                writer.Write(type);
-                writer.Write(color);
-                writer.Write(obstacle);
+                writer.Write((short)type);
+                writer.Write((short)colour);
+                writer.Write((short)obstacle);
                 writer.Write((short)x);
                 writer.Write((short)y);
                 writer.Write((short)0);
-                writer.Write((short)0);
+                writer.Write((short)layer);
                 writer.Flush();
                 return Convert.ToBase64String(stream.ToArray());
             }

@@ -171,7 +171,7 @@ namespace GameServerStandIn
             options.Insert(0, new[] { "MAX_LEVEL", S(maxLevel) });
             options.Add(new[] { "gacha_start_level", S(GachaStartLevel) });
             r["optionList"] = OptionRows(options);
-            r["tutorialList"] = new JArray();
+            r["tutorialList"] = Tables.Tutorials.DeepClone();
             JObject quests = QuestInfo(user);
             r["questProcessList"] = quests["questProcessInfo"];
             r["questBasicInfo"] = quests["questBasicInfo"];

@@ -43,6 +43,11 @@ namespace GameServerStandIn
         // hard levels (HardLevelInfo): marked on the stage map and in the level info, with the start booster advised
         public static readonly JArray HardLevels = new JArray(new JObject { ["gid"] = 3, ["best_iid"] = 6 });
 
+        // tutorialList (TutorialInfo_Json): the in-game tutorial of level 3 (location 0), shown step by step
+        public static readonly JArray Tutorials = new JArray(
+            Tutorial(3, 1, "0", "move", "", "", 0, 0, 0, 0),
+            Tutorial(3, 2, "1", "3_4^3_5^3_6^4_5", "3_5^4_5", "4_5", 6, 1, 1, 1));
+
         // Bundle ids of the packages: items by iid, 10 seconds of unlimited life, 14 medals (league honor).
         public const int BundleUnlimitedLife = 10;
         public const int BundleMedal = 14;
@@ -211,6 +216,17 @@ namespace GameServerStandIn
                 ["bundle_2_cnt"] = c2, ["bundle_2_price"] = p2, ["bundle_2_sale_rate"] = c2 > 0 ? 100 - p2 * 100 / (p1 * c2) : 0,
                 ["bundle_3_cnt"] = c3, ["bundle_3_price"] = p3, ["bundle_3_sale_rate"] = c3 > 0 ? 100 - p3 * 100 / (p1 * c3) : 0,
                 ["time_limit"] = 0,
+            };
+        }
+
+        private static JObject Tutorial(int gid, int order, string textLocation, string coordination, string movePosition, string startPoint, int arrow, int character, int action, int tileMode)
+        {
+            return new JObject
+            {
+                ["location"] = 0, ["gid"] = gid, ["order"] = order, ["text_key"] = "Tutorial_Level" + gid + "_" + order,
+                ["text_location"] = textLocation, ["coordination"] = coordination, ["move_position"] = movePosition,
+                ["start_block_point"] = startPoint, ["arrow_index"] = arrow, ["character_index"] = character,
+                ["is_action"] = action, ["item_index"] = 0, ["boomerang_coord"] = "", ["tile_mode"] = tileMode,
             };
         }
 

@@ -71,10 +71,7 @@ public class GamePlay : Singleton<GamePlay>
     {
         ingameBGMIdx = Random.Range(0, 2);
 
-        if (GameGlobalData.mapToolData == string.Empty)
-        {
-            LoadLevel();
-        }
+        LoadLevel();
 
         CheckSale();
 
@@ -127,13 +124,15 @@ public class GamePlay : Singleton<GamePlay>
         else
         {
             int index = GameGlobalData.NowPlayLevel - 1;
-            if (network.levelInfoList == null || index < 0 || index >= network.levelInfoList.Count)
+            bool mapTool = GameGlobalData.mapToolData != string.Empty;
+            if (!mapTool && (network.levelInfoList == null || index < 0 || index >= network.levelInfoList.Count))
             {
                 Debug.LogError("[GamePlay] no level " + GameGlobalData.NowPlayLevel);
                 return;
             }
 
-            GameInfo_Json level = network.levelInfoList[index];
+            // the map tool plays the level the server answered to get_game (TestStart)
+            GameInfo_Json level = mapTool ? JsonUtility.FromJson<GameStart_Json>(new JSONObject(GameGlobalData.mapToolData).list[0].ToString()).gameInfo : network.levelInfoList[index];
             info = level;
             moves = GameGlobalData.isChallenge ? level.moves_crystal : level.moves;
             isDrop = level.is_drop;
