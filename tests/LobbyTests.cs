@@ -20,7 +20,6 @@ public class LobbyTests : IDisposable
     // A guest logs in; the server stand-in makes every new user from `newUser` (UserData fields as JSON).
     static void Login(string newUser = null)
     {
-        typeof(GameGlobalData).TypeInitializer.Invoke(null, null);    // a new process: the game's globals as they start
         World.Fresh();
         GameServerHost.EnsureRunning();
         GameServerHost.Server.NewUserState = newUser;
@@ -33,7 +32,6 @@ public class LobbyTests : IDisposable
     // The app started again on the same device (its saved data kept); returns in the Lobby.
     static void Relaunch()
     {
-        typeof(GameGlobalData).TypeInitializer.Invoke(null, null);
         World.Restart();
         POPUP_DEFINE.Clear();
         POPUP_DEFINE.POPUP_STATE = 0;

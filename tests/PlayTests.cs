@@ -20,8 +20,6 @@ public class PlayTests : IDisposable
 
     static void Play(int level, Action beforeStart = null)
     {
-        // a new run of the app: the game's global state as it starts
-        typeof(GameGlobalData).TypeInitializer.Invoke(null, null);
         POPUP_DEFINE.Clear();
         POPUP_DEFINE.POPUP_STATE = 0;
         World.LoginAsGuest();

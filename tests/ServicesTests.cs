@@ -185,6 +185,9 @@ public class ServicesTests : IDisposable
         JObject level = (JObject)JArray.Parse(GameGlobalData.mapToolData)[0]["result"];
         Assert.Equal(1, (int)level["gid"]);
         Assert.Equal((string)GameServerHost.Server.Levels.Get(1)["block_data"], (string)level["block_data"]);
+        // GamePlay built that level's board
+        Assert.Equal((int)level["moves"], MoveManager.Instance.moveCount);
+        Assert.NotNull(CreateManager.Instance.SelectTileData(1, 1));
     }
 
     // 41. The pool test buttons spawn from the "poolmanager" pool and put everything back.
