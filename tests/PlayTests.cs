@@ -241,6 +241,8 @@ public class PlayTests : IDisposable
         EngineLoop.RunFor(2f);
         Assert.Equal(coins - 10, (int)User["coin"]);
         Assert.False(IsOpen<ItemShopPopup>());
+        Assert.True(IsOpen<PackageCoinShop>());
+        Assert.DoesNotContain(UnityEngine.Debug.Errors, e => e.Contains("IndexOutOfRange"));
     }
 
     // 15. The tutorial of level 3: its first step waits for Next, its second lets only the shown swap through.

@@ -244,7 +244,9 @@ public class SocialTests : IDisposable
     [InlineData(NativeShare.SharingResult.Cancelled, 0)]
     public void ShareEarnsTheRewardOnlyWhenCompleted(NativeShare.SharingResult result, int reward)
     {
+        Environment.SetEnvironmentVariable("HEXA_SERVER_HW_SHARE", "1");
         LoginAsGuest();
+        Environment.SetEnvironmentVariable("HEXA_SERVER_HW_SHARE", null);
         NativeShare.StandInResult = result;
         int coins = User.coin;
 
@@ -259,6 +261,15 @@ public class SocialTests : IDisposable
         Assert.Equal(coins + reward, (int)Server(User.ca_uid)["coin"]);
         Assert.Equal(reward > 0, GameServerHost.Server.ReceivedCommands.Contains("set_claim_hwshare"));
         Assert.Equal(reward > 0, !Singleton<LocalDataManager>.Instance.IsAbleToClaimShareReward());
+
+        // the success share popup after a clear shares the packaged picture (a blank one here) and pays nothing
+        Assert.True(MetaContentsManager.Instance.hwShareManager.IsActivated);
+        PopupSingleton<SuccessSharePopup>.Instance.ShowPopup(SuccessSharePopup.ShareType.CONTINUOUS_SUCCESS, 1, null);
+        EngineLoop.RunFor(2f);
+        PopupSingleton<SuccessSharePopup>.Instance.GetComponentInChildren<UIShareSuccessPopup>().ShareButton.Press();
+        EngineLoop.RunFor(2f);
+        Assert.Equal(2, NativeShare.StandInShares.Count);
+        Assert.Equal(reward > 0 ? 1 : 0, GameServerHost.Server.ReceivedCommands.Count(c => c == "set_claim_hwshare"));
     }
 
     // ---- helpers ----

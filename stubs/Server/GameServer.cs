@@ -98,6 +98,7 @@ namespace GameServerStandIn
             NewUserState = Environment.GetEnvironmentVariable("HEXA_SERVER_NEW_USER");
             LeagueTermNotice = Environment.GetEnvironmentVariable("HEXA_SERVER_LEAGUE_NOTICE") == "1";
             AmazonChallenge = Environment.GetEnvironmentVariable("HEXA_SERVER_AMAZON_CHALLENGE") == "1";
+            HardwareShare = EnvInt("HEXA_SERVER_HW_SHARE", 0);
             int daysAhead = EnvInt("HEXA_SERVER_DAYS_AHEAD", 0);
             Clock = () => DateTime.UtcNow.AddDays(daysAhead);
             InitSales();
@@ -130,6 +131,10 @@ namespace GameServerStandIn
 
         /// <summary>When set, the Amazon challenge runs this week (get_ev_amazon_info remain_time; else -1, over).</summary>
         public bool AmazonChallenge { get; set; }
+
+        /// <summary>Above 0, the hardware share is on (hw_share_image_on 1, share_function_popup_level 1) and the success
+        /// share popup comes after this many clears in a row (hw_share_success); 0 (default): those options are not sent.</summary>
+        public int HardwareShare { get; set; }
 
         /// <summary>The server's clock (UTC; HEXA_SERVER_DAYS_AHEAD days ahead of the machine's); tests may set it.</summary>
         public Func<DateTime> Clock { get; set; }

@@ -170,6 +170,10 @@ namespace GameServerStandIn
             List<string[]> options = new List<string[]>(Tables.Options);
             options.Insert(0, new[] { "MAX_LEVEL", S(maxLevel) });
             options.Add(new[] { "gacha_start_level", S(GachaStartLevel) });
+            if (HardwareShare > 0)
+            {
+                options.AddRange(new[] { new[] { "hw_share_image_on", "1" }, new[] { "hw_share_success", S(HardwareShare) }, new[] { "share_function_popup_level", "1" } });
+            }
             r["optionList"] = OptionRows(options);
             r["tutorialList"] = Tables.Tutorials.DeepClone();
             JObject quests = QuestInfo(user);

@@ -37,6 +37,13 @@ namespace UnityEngine
         public static void Send(string method, string url, byte[] body, IEnumerable<KeyValuePair<string, string>> headers,
             CancellationToken cancel, Action<HttpResult> done, int timeoutSeconds = 0)
         {
+            if (url != null && url.StartsWith("jar:file:", StringComparison.OrdinalIgnoreCase))
+            {
+                // An Android package entry (jar:file://<package>!/assets/...): the package's folder here; a missing asset reads as a blank picture.
+                HttpResult entry = ReadFile(url.Substring("jar:".Length).Replace("!/", "/"));
+                done(entry.Error == null ? entry : new HttpResult { Data = StandIn.Services.BlankPng.Make(2, 2) });
+                return;
+            }
             if (IsFile(url))
             {
                 done(ReadFile(url));

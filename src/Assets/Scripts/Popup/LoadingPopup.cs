@@ -60,16 +60,22 @@ public class LoadingPopup : PopupSingleton<LoadingPopup>
         {
             GameGlobalData.isTreauseLevel = isTreasureLevel;
             GameGlobalData.isPlayerEverPlayLevel = true;
-            // the server hears of the level and its start boosters first; its answer may bring newer level data
-            List<int> boosters = TakeStartBoosters();
-            if (isTreasureLevel)
-            {
-                Singleton<NetworkManager>.Instance.SendGameStarttBox(GameGlobalData.NowPlayTreasureLevel, boosters, OnGameStarted);
-            }
-            else
-            {
-                Singleton<NetworkManager>.Instance.SendGameStart(GameGlobalData.NowPlayLevel, boosters, OnGameStarted);
-            }
+            SendLevelStart(isTreasureLevel, OnGameStarted);
+        }
+    }
+
+    // The server hears of the level and its start boosters first (also on a retry from the game scene); its answer
+    // may bring newer level data.
+    public static void SendLevelStart(bool isTreasureLevel, System.Action onStarted)
+    {
+        List<int> boosters = TakeStartBoosters();
+        if (isTreasureLevel)
+        {
+            Singleton<NetworkManager>.Instance.SendGameStarttBox(GameGlobalData.NowPlayTreasureLevel, boosters, onStarted);
+        }
+        else
+        {
+            Singleton<NetworkManager>.Instance.SendGameStart(GameGlobalData.NowPlayLevel, boosters, onStarted);
         }
     }
 

@@ -51,7 +51,14 @@ public class InGameLoadingPopup : PopupSingleton<InGameLoadingPopup>
             GameGlobalData.isTreauseLevel = true;
         }
 
-        StartCoroutine(LoadScene(isRestart ? GAME_SCENE : LOBBY_SCENE));
+        if (isRestart)
+        {
+            LoadingPopup.SendLevelStart(GameGlobalData.isTreauseLevel, () => StartCoroutine(LoadScene(GAME_SCENE)));
+        }
+        else
+        {
+            StartCoroutine(LoadScene(LOBBY_SCENE));
+        }
     }
 
     private IEnumerator LoadScene(string sceneName)
