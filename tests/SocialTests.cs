@@ -245,8 +245,10 @@ public class SocialTests : IDisposable
     public void ShareEarnsTheRewardOnlyWhenCompleted(NativeShare.SharingResult result, int reward)
     {
         Environment.SetEnvironmentVariable("HEXA_SERVER_HW_SHARE", "1");
+        Environment.SetEnvironmentVariable("HEXA_SERVER_NEW_USER", "{\"game_level\":2}");
         LoginAsGuest();
         Environment.SetEnvironmentVariable("HEXA_SERVER_HW_SHARE", null);
+        Environment.SetEnvironmentVariable("HEXA_SERVER_NEW_USER", null);
         NativeShare.StandInResult = result;
         int coins = User.coin;
 
@@ -262,9 +264,23 @@ public class SocialTests : IDisposable
         Assert.Equal(reward > 0, GameServerHost.Server.ReceivedCommands.Contains("set_claim_hwshare"));
         Assert.Equal(reward > 0, !Singleton<LocalDataManager>.Instance.IsAbleToClaimShareReward());
 
-        // the success share popup after a clear shares the packaged picture (a blank one here) and pays nothing
+        // clearing the player's own level (2) counts a success: closing the clear popup opens the success share
+        // popup, which shares the packaged picture (a blank one here) and pays nothing
         Assert.True(MetaContentsManager.Instance.hwShareManager.IsActivated);
-        PopupSingleton<SuccessSharePopup>.Instance.ShowPopup(SuccessSharePopup.ShareType.CONTINUOUS_SUCCESS, 1, null);
+        UnityEngine.Object.FindObjectsOfType<LevelBall>().First(b => b.name.EndsWith("002")).btnLevelBall.Press();
+        EngineLoop.RunFor(1f);
+        Commands.Call("LevelInfoPopup.GameStartButton_Lobby", new string[0]);
+        WaitFor(() => SceneManager.ActiveSceneName == "GamePlay" && TimelineManager.Instance.currentEventTypeRxProp.Value == TimelineManager.EventType.ReadyInput);
+        for (int i = 0; i < 40 && GameGlobalData.INGAME_STATE == GameGlobalData.GAME_PLAY; i++)
+        {
+            HintList hint = HintManager.Instance.nowHintList;
+            if (hint != null)
+                Commands.Touch(hint.moveBlock.transform.position, hint.targetBlock.transform.position);
+            EngineLoop.RunFor(3f);
+        }
+        WaitFor(() => PopupSingleton<LevelClearPopup>.Instance.Switch.activeSelf);
+        // the close button does nothing until the popup's opening has played
+        WaitFor(() => Commands.Call("LevelClearPopup.Close", new string[0]) != null && !PopupSingleton<LevelClearPopup>.Instance.Switch.activeSelf);
         EngineLoop.RunFor(2f);
         PopupSingleton<SuccessSharePopup>.Instance.GetComponentInChildren<UIShareSuccessPopup>().ShareButton.Press();
         EngineLoop.RunFor(2f);
