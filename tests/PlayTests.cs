@@ -33,7 +33,9 @@ public class PlayTests : IDisposable
             RunUntil(() => SceneManager.ActiveSceneName == "Lobby");
         }
         beforeStart?.Invoke();
-        LevelBall ball = UnityEngine.Object.FindObjectsOfType<LevelBall>().First(b => b.name.EndsWith(level.ToString("000")));
+        Func<LevelBall> find = () => UnityEngine.Object.FindObjectsOfType<LevelBall>().FirstOrDefault(b => b.name.EndsWith(level.ToString("000")) && b.btnLevelBall.interactable);
+        RunUntil(() => find() != null);
+        LevelBall ball = find();
         Assert.True(ball.btnLevelBall.Press());
         EngineLoop.RunFor(1f);
         Call("LevelInfoPopup.GameStartButton_Lobby");
