@@ -2916,7 +2916,7 @@ public class GameManager : Singleton<GameManager>
         return true;
     }
 
-    void SettingFenceData (string fenceData)
+    public void SettingFenceData (string fenceData)
     {
         if (fenceData != null)
         {

@@ -46,9 +46,6 @@ public class GamePlay : Singleton<GamePlay>
     private const int TUTO_COLOR_PAPER = 5;
     private const int TUTO_SHIELD_COLOR_PAPER = 6;
 
-    private static readonly char[] SEPARATOR_FENCE = { ':' };
-    private static readonly char[] SEPARATOR_FENCE_IN = { '&' };
-
     protected GamePlay()
     {
     }
@@ -159,7 +156,7 @@ public class GamePlay : Singleton<GamePlay>
         }
 
         SetDropAddList(info.block_data_add);
-        SetFenceData(info.fence_data);
+        Singleton<GameManager>.Instance.SettingFenceData(info.fence_data);
 
         List<BlockDataObject> blocks = string.IsNullOrEmpty(info.block_data) ? null : parser.ConvertTextToBlockDataObjectList(info.block_data);
         List<TileDataObject> tiles = string.IsNullOrEmpty(info.tile_data) ? null : parser.ConvertTextToTileDataObjectList(info.tile_data);
@@ -283,33 +280,6 @@ public class GamePlay : Singleton<GamePlay>
                 drop.obstacleType = (HexaObjectDefine.ObstacleType)data.obstacleType;
                 drop.modeIndex = data.modeIndex;
                 gameManager.dropAddList[j].Add(drop);
-            }
-        }
-    }
-
-    // Cells that may not be swapped (fence_data: groups joined by ':', cells by '&').
-    void SetFenceData(string fenceData)
-    {
-        GameManager gameManager = Singleton<GameManager>.Instance;
-
-        if (gameManager.fenceDataList == null)
-        {
-            gameManager.fenceDataList = new List<string>();
-        }
-        gameManager.fenceDataList.Clear();
-
-        if (string.IsNullOrEmpty(fenceData))
-        {
-            return;
-        }
-
-        string[] groups = fenceData.Split(SEPARATOR_FENCE, System.StringSplitOptions.RemoveEmptyEntries);
-        for (int i = 0; i < groups.Length; i++)
-        {
-            string[] cells = groups[i].Split(SEPARATOR_FENCE_IN, System.StringSplitOptions.RemoveEmptyEntries);
-            for (int j = 0; j < cells.Length; j++)
-            {
-                gameManager.fenceDataList.Add(cells[j]);
             }
         }
     }
