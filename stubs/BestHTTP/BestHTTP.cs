@@ -1,7 +1,6 @@
 // Stand-in for BestHTTP (HTTPRequest / HTTPResponse), written from the game's calls; real HTTP through System.Net.Http.
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
@@ -116,7 +115,7 @@ namespace BestHTTP
 			{
 				// Facebook's profile pictures come from the sign-in stand-in
 				byte[] picture = Facebook.Unity.FBStandIn.GraphPicture(uri);
-				if (!IsLoopback(uri) && picture == null)
+				if (!(uri.IsAbsoluteUri && uri.IsLoopback) && picture == null)
 				{
 					throw new HttpRequestException("outside address not reached: " + uri.Host);
 				}
@@ -212,20 +211,6 @@ namespace BestHTTP
 		}
 
 		/// <summary>Only this machine's loopback addresses are reached; any other host ends in Error.</summary>
-		private static bool IsLoopback(Uri target)
-		{
-			if (target == null || !target.IsAbsoluteUri)
-			{
-				return false;
-			}
-			if (string.Equals(target.Host, "localhost", StringComparison.OrdinalIgnoreCase))
-			{
-				return true;
-			}
-			IPAddress address;
-			return IPAddress.TryParse(target.IdnHost.Trim('[', ']'), out address) && IPAddress.IsLoopback(address);
-		}
-
 		private static bool FindConnectTimeout(Exception e)
 		{
 			for (Exception x = e; x != null; x = x.InnerException)

@@ -82,7 +82,7 @@ namespace UnityEngine
             List<KeyValuePair<string, string>> headers, CancellationToken cancel)
         {
             // Only this machine is reached: the game's fixed outside addresses are not called.
-            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri target) || !(target.IsLoopback || target.Host == "localhost"))
+            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri target) || !target.IsLoopback)
                 throw new HttpRequestException("outside address not reached: " + url);
             using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(string.IsNullOrEmpty(method) ? "GET" : method), url))
             {
