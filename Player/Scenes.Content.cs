@@ -36,6 +36,8 @@ public static partial class Scenes
         Length("UINoticePopup.listSlots", 3);
         Length("UIOptimovePopup.listPackageImgText", 5);
         Length("ReviewPopup.listStarts", 5);
+        // the rate button shows once a star is chosen
+        PrefabSetup("ReviewPopup", go => go.GetComponent<ReviewPopup>().buttonRate.gameObject.SetActive(false));
     }
 
     // The rewards of a welcome back box (ImageTextPair is plain data the prefab holds): icon, count, lock and its level.

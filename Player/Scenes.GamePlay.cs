@@ -34,6 +34,17 @@ public static partial class Scenes
         Length("ItemShopPopup.ItemImage", 8);
         Length("ItemShopPopup.fromPositions", 3);
         Length("GameVariables.ItemShop", 3);
+        // the names of the items it sells: the three boosters, as the lobby's shop has them, and the five in-game tools
+        PrefabSetup("ItemShopPopup", go =>
+        {
+            ItemShopPopup shop = go.GetComponent<ItemShopPopup>();
+            SetBoosterNameKeys(shop, "Move", "UFO", "TURTLE");
+            SetLobbyKey(shop, "strID_PUNCH_Name", "Popup_Title_Item_PunchGun");
+            SetLobbyKey(shop, "strID_SHOVEL_Name", "Popup_Title_Item_SandShovel");
+            SetLobbyKey(shop, "strID_DART_Name", "Popup_Title_Item_Dart");
+            SetLobbyKey(shop, "strID_NETGUN_Name", "Popup_Title_Item_NetGun");
+            SetLobbyKey(shop, "strID_SCISSORS_Name", "Popup_Title_Item_Scissors");
+        });
 
         // Blocks: the HexaObject with its attribute, move controller and selector on one object, its sprites on
         // children, a collider for InputManager's raycasts.
@@ -94,6 +105,9 @@ public static partial class Scenes
         // the animated and drawn parts the managers get components of
         UIManager ui = Object.FindObjectOfType<UIManager>();
         Add<Animator>(ui.object1);
+        // the tutorial window and the item popup are kept with their Switch off until shown, as a popup's prefab is
+        Object.FindObjectOfType<TutorialManager>().Switch.SetActive(false);
+        Object.FindObjectOfType<ItemUsePopup>().Switch.SetActive(false);
         // the prefabs the game's helper object hands to the pools
         GameUtils utils = GameUtils.Instance;
         utils.PREFAB_DUMMY_BLOCK = PrefabOf(utils.PREFAB_DUMMY_BLOCK, "FX_DummyBlock");

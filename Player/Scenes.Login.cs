@@ -15,7 +15,7 @@ public static partial class Scenes
         // the consent popups: COPPA's birth month and year wheels (rows made from goPrefabItem; the month wheel is
         // endless), GDPR's accept toggle and OK button
         Prefab("CoppaPopup2", "CoppaPopup2", "goPrefabItem=CoppaScrollItem", "scrollMonth:UnityEngine.UI.Extensions.UI_InfiniteScroll",
-            "btnON:Text", "btnOFF:Text");
+            "btnON:Text", "btnON:Button", "btnOFF:Text");
     }
 
     // What the consent popups' prefabs hold beside their placeholders: the wheels scroll their row lists, a row is
@@ -27,6 +27,7 @@ public static partial class Scenes
         // the OK button (OnClickOK) and its greyed form while no month and year are chosen
         ((GameObject)LoginField(coppa, "btnON")).GetComponent<Text>().text = "OK";
         ((GameObject)LoginField(coppa, "btnOFF")).GetComponent<Text>().text = "OK";
+        Add<CoppaOKButton>((GameObject)LoginField(coppa, "btnON"));
         foreach (string wheel in new[] { "Month", "Year" })
         {
             var scroll = (ScrollRect)LoginField(coppa, "scroll" + wheel);
@@ -36,6 +37,15 @@ public static partial class Scenes
         var okOn = (GameObject)LoginField(gdpr, "goButtonOK_On");
         gdpr.BtnOK_On.transform.SetParent(okOn.transform, false);
         okOn.SetActive(false);
+    }
+
+    // The OK button as the editor wires it: its click calls OnClickOK of the popup it is on (each copy wires its own).
+    class CoppaOKButton : MonoBehaviour
+    {
+        void Awake()
+        {
+            GetComponent<Button>().onClick.AddListener(GetComponentInParent<CoppaPopup2>().OnClickOK);
+        }
     }
 
     // The title scene: the language manager (kept for the whole run) with the embedded language files, and the

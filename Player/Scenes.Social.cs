@@ -29,6 +29,7 @@ public static partial class Scenes
         Prefab("InGameAskLifePopup", With(inviteRow, "InGameAskLifePopup", "PopupTween"));
         Prefab("SendLifePopup", "PrefabItemsSendLife:SendLifeItem", "~PrefabItemsSendLife", "SendLifePopup", "PopupTween");
         Prefab("MessagePopup", With(ShareButton("shareButtonScript"), "PrefabItemsMessages:MessageItem", "~PrefabItemsMessages", "MessagePopup", "PopupTween"));
+        Prefab("InGameMessagePopup", "PrefabItemsMessages:MessageItem", "~PrefabItemsMessages", "InGameMessagePopup", "PopupTween");
 
         // the level info popup's friend list (its prefab is in the Lobby part): the row it copies is not shown itself;
         // the button under the list signs in to Facebook or opens the invites

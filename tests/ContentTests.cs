@@ -311,7 +311,9 @@ public class ContentTests : IDisposable
         Login();
         Call("Lobby.TestClickReview");
         Assert.Equal(POPUP_DEFINE.POPUP_REVIEW, POPUP_DEFINE.POPUP_STATE);
+        Assert.Null(Commands.FindActive("buttonRate"));
         Call("ReviewPopup.OnStarClick", "4");
+        Assert.NotNull(Commands.FindActive("buttonRate"));
         Call("ReviewPopup.OnRateItClick");
         Assert.Equal(0, POPUP_DEFINE.POPUP_STATE);
         Assert.Equal(5, (int)ServerUser["rate"]);

@@ -141,7 +141,7 @@ public class LoginTests : IDisposable
         EventSystem.Drag(Commands.FindActive("scrollMonth"), Vector2.zero, new Vector2(0f, 120f));
         EngineLoop.RunFor(3f);
         Assert.NotNull(Commands.FindActive("btnON"));
-        Commands.Call("CoppaPopup2.OnClickOK", new string[0]);
+        Assert.Equal("clicked btnON", Commands.Click("btnON"));
         EngineLoop.RunFor(1f);
 
         // GDPR: OK shows once the terms are ticked

@@ -147,6 +147,7 @@ public class PlayTests : IDisposable
         Assert.Equal("20", MoveManager.Instance.MoveCountText.text);
         Assert.Contains("game_start", GameServerHost.Server.ReceivedCommands);
         Assert.Contains("board: level 1, moves 20, score 0", Commands.Show());
+        Assert.False(TutorialManager.Instance.Switch.activeSelf || ItemUsePopup.Instance.Switch.activeSelf);
     }
 
     // 11. A drag goes through InputManager's raycast to a swap; the match goes, blocks drop and refill; a drag that
@@ -219,6 +220,7 @@ public class PlayTests : IDisposable
 
         Call("UIManager.UseItem", "2");
         Assert.True(IsOpen<ItemShopPopup>());
+        Assert.Equal("Punch Gun", Popup<ItemShopPopup>().ItemNameText.text);
         Call("ItemShopPopup.BuyItem", "1");
         EngineLoop.RunFor(3f);
         Assert.Equal(coins - 10, (int)User["coin"]);

@@ -237,6 +237,29 @@ public class SocialTests : IDisposable
         Assert.Single(Network.messageList);
     }
 
+    // In a level the message box (popup 10, which DropManager opens) lists the messages too; an accepted life counts.
+    [Fact]
+    public void InALevelTheMessageBoxGivesALife()
+    {
+        SignInWithFacebook(() =>
+        {
+            string alice = AddFacebookPlayer("1001");
+            AddFacebookPlayer("1000");
+            SendAs(alice, "message_send", "\"recvURL\":\"1000\",\"message_type\":1,\"message_form\":1");
+        });
+        WaitFor(() => Commands.Click("btnLevelBall") == "clicked btnLevelBall");
+        EngineLoop.RunFor(1f);
+        Commands.Call("LevelInfoPopup.GameStartButton_Lobby", new string[0]);
+        WaitFor(() => SceneManager.ActiveSceneName == "GamePlay" && TimelineManager.Instance.currentEventTypeRxProp.Value == TimelineManager.EventType.ReadyInput);
+        Assert.Equal(4, Singleton<LifeManager>.Instance.life);
+
+        POPUP_DEFINE.Add(POPUP_DEFINE.POPUP_MESSAGE);
+        EngineLoop.RunFor(3f);
+        Commands.Call("MessageItem.OnPressMessageButton", new string[0]);
+        EngineLoop.RunFor(2f);
+        Assert.Equal(5, Singleton<LifeManager>.Instance.life);
+    }
+
     // 25. Sharing from the share popup goes through the share stand-in; a completed share earns the reward once
     // (set_claim_hwshare), a cancelled one nothing.
     [Theory]
