@@ -35,6 +35,15 @@ public class EventsTests : IDisposable
         EngineLoop.RunFor(8f);
     }
 
+    // The app started again on the same device: the saved guest logs in by itself.
+    static void StartAgain()
+    {
+        World.Restart();
+        SceneManager.LoadScene(Scenes.First);
+        RunUntil(() => SceneManager.ActiveSceneName == "Lobby");
+        EngineLoop.RunFor(8f);
+    }
+
     static string CaUid
     {
         get { return Singleton<NetworkManager>.Instance.userInfo.ca_uid; }
@@ -226,6 +235,12 @@ public class EventsTests : IDisposable
         Assert.False(POPUP_DEFINE.IsContain(POPUP_DEFINE.POPUP_LEAGUEREWARD));
         Assert.Equal(130, (int)ServerUser["coin"]);
         Assert.True((bool)ServerUser["league_history"].Single()["claimed"]);
+
+        // the next start finds the user in the league: its button and rank, no rejoin popup
+        StartAgain();
+        Assert.True(Singleton<Lobby>.Instance.leagueButton.gameObject.activeSelf);
+        Assert.Equal("# 1", Singleton<Lobby>.Instance.leagueRankingText.text);
+        Assert.False(POPUP_DEFINE.IsContain(POPUP_DEFINE.POPUP_LEAGUEREJOIN) || POPUP_DEFINE.POPUP_STATE == POPUP_DEFINE.POPUP_LEAGUEREJOIN);
     }
 
     // 27. Below the league's level the server has no league for the user: no button, no joining.
@@ -287,7 +302,8 @@ public class EventsTests : IDisposable
         Assert.False((bool)again["success"]);
     }
 
-    // 29. With no challenge running, or short of the goal, there is no button, popup or gift card.
+    // 29. With no challenge running, or short of the goal, there is no button, popup or gift card; a guest registered
+    // during the challenge keeps its level goals on the next start.
     [Fact]
     public void WithoutARunningChallengeOrShortOfTheGoalNoGiftCardIsGiven()
     {
@@ -301,6 +317,13 @@ public class EventsTests : IDisposable
         Assert.NotNull(Commands.FindActive("goChallengeButton"));
         Assert.DoesNotContain("set_ev_amazon_reward", GameServerHost.Server.ReceivedCommands);
         Assert.Empty(ServerUser["amazon_rewards"]);
+
+        StartAgain();
+        Singleton<PopupManager>.Instance.Showpopup(POPUP_DEFINE.POPUP_AWS_CHALLENGE_PROGRESS);
+        EngineLoop.RunFor(2f);
+        UIAwsChallengeProgress rows = Popup<AwsChallengeProgressPopup>().GetComponentInChildren<UIAwsChallengeProgress>();
+        Assert.True(rows.rowLv100.gameObject.activeSelf);
+        Assert.Equal("39/150", TextOf(rows.rowLv100, "txtProgress"));
     }
 
     // 30. Play moves the quests, the clear popup lists them, the quest popup claims them and opens the quest box.

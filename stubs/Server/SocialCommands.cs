@@ -227,7 +227,10 @@ namespace GameServerStandIn
             }
             else if (user.league_week == Week())
             {
+                answer["message"] = "already joined league";
                 answer["join_league_type"] = user.league_type;
+                answer["league_available"] = "Y";
+                answer["join_available"] = "N";
             }
             else
             {
@@ -354,7 +357,7 @@ namespace GameServerStandIn
             long start = (long)Week() * 7 * 86400;
             return new JObject
             {
-                ["is_new_member"] = c.user.connect_count <= 1 ? 1 : 0,
+                ["is_new_member"] = c.user.reg_time >= start ? 1 : 0,
                 ["start_date"] = DateTimeOffset.FromUnixTimeSeconds(start).UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
                 ["end_date"] = DateTimeOffset.FromUnixTimeSeconds(WeekEnd() - 1).UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
                 ["remain_time"] = AmazonChallenge ? (int)(WeekEnd() - Now()) : -1,
