@@ -291,6 +291,11 @@ public class PlayTests : IDisposable
         Call("LevelClearPopup.NextButton");
         RunUntil(() => SceneManager.ActiveSceneName == "Lobby");
         Assert.Equal("Lobby", SceneManager.ActiveSceneName);
+        // on the map the picture moves on to level 3: its ball opens and it is the level the lobby starts
+        Func<bool> opened = () => UnityEngine.Object.FindObjectsOfType<LevelBall>().Any(b => b.name.EndsWith("003") && b.btnLevelBall.interactable);
+        RunUntil(opened, 10f);
+        Assert.True(opened());
+        Assert.Equal(3, GameGlobalData.NowPlayLevel);
     }
 
     // ---- the rules the jobs rest on ----

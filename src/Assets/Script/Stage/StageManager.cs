@@ -117,7 +117,7 @@ public class StageManager : Singleton<StageManager>
     /// </summary>
     IEnumerator MoveNextLevel()
     {
-        int nextLevel = Singleton<NetworkManager>.Instance.userInfo.game_level;
+        int nextLevel = Singleton<NetworkManager>.Instance.userInfo.game_level + 1;
         int nextStage = LevelToStage(nextLevel);
 
         yield return new WaitForSeconds(0.5f);
@@ -148,6 +148,7 @@ public class StageManager : Singleton<StageManager>
 
         // the cleared level is no longer the current one: redraw the balls with the new progress
         GameGlobalData.isClearLevel = false;
+        Singleton<NetworkManager>.Instance.userInfo.game_level = nextLevel;
         if (stageRectOcclusion != null)
         {
             stageRectOcclusion.RefreshAll();
@@ -203,11 +204,6 @@ public class StageManager : Singleton<StageManager>
     static int GetPictureLevel()
     {
         int level = Singleton<NetworkManager>.Instance.userInfo.game_level;
-        if (GameGlobalData.isClearLevel && level > 1)
-        {
-            level -= 1;
-        }
-
         if (GameGlobalData.GameMaxLevel > 0)
         {
             level = Mathf.Min(level, GameGlobalData.GameMaxLevel);
