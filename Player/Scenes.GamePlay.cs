@@ -75,6 +75,9 @@ public static partial class Scenes
             "frameNoLeague/0:", "frameNoLeague/1:", "frameNoLeague/2:Text",
             "friendRankView/PrefabItemsFriendRanking:ListItemsFriendRank");
         Prefab("LevelFailPopup", "LevelFailPopup", "PopupTween", "friendRankView/PrefabItemsFriendRanking:ListItemsFriendRank");
+        // the level's title on the end popups
+        PrefabSetup("LevelClearPopup", go => SetLobbyKey(go.GetComponent<LevelClearPopup>(), "strID_Level", "Popup_Title_Level"));
+        PrefabSetup("LevelFailPopup", go => SetLobbyKey(go.GetComponent<LevelFailPopup>(), "strID_Level", "Popup_Title_Level"));
     }
 
     static string[] With(string[] list, params string[] more)
@@ -99,6 +102,10 @@ public static partial class Scenes
         utils.PREFAB_DUMMY_BLOCK = PrefabOf(utils.PREFAB_DUMMY_BLOCK, "FX_DummyBlock");
         utils.PREFAB_BLOCK_SPECIAL_GLOW = PrefabOf(utils.PREFAB_BLOCK_SPECIAL_GLOW, "FX_BlockSpecialGlow");
         utils.PREFAB_ONE_TRY_IN_GAME = PrefabOf(utils.PREFAB_ONE_TRY_IN_GAME, "FX_OneTryInGame");
+        // the tutorial's character names
+        TutorialManager tutorial = Object.FindObjectOfType<TutorialManager>();
+        SetLobbyKey(tutorial, "strID_Bunny", "Common_Character_Name_Bunny");
+        SetLobbyKey(tutorial, "strID_Teddy", "Common_Character_Name_Teddy");
     }
 
     // A prefab reference of a scene object: the table's prefab in place of the blank placeholder child.

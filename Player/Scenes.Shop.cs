@@ -49,6 +49,14 @@ public static partial class Scenes
         Prefab("FX_GachaBallOpen", "GachaBallItem");
         Prefab("FX_GachaBallCardIdle", "GachaBallCard");
 
+        // the rewarded ad popups' descriptions
+        PrefabSetup("AdRewardPopup", go =>
+        {
+            foreach (string reward in new[] { "Item", "Heart", "Coin" })
+                SetLobbyKey(go.GetComponent<AdRewardPopup>(), "strID_Reward_" + reward, "Popup_Description_RewardAd_" + reward);
+        });
+        PrefabSetup("AdExhaustedPopup", go => SetLobbyKey(go.GetComponent<AdExhaustedPopup>(), "strID_desc", "Popup_Description_RewardAd_Exhausted"));
+
         // the booster offered for an ad (or coins) on the level's start slide
         Prefab("InGameStartBooster", "InGameStartBoosterAD");
 

@@ -29,6 +29,13 @@ public static partial class Scenes
         Prefab("InGameAskLifePopup", With(inviteRow, "InGameAskLifePopup", "PopupTween"));
         Prefab("SendLifePopup", "PrefabItemsSendLife:SendLifeItem", "~PrefabItemsSendLife", "SendLifePopup", "PopupTween");
         Prefab("MessagePopup", With(ShareButton("shareButtonScript"), "PrefabItemsMessages:MessageItem", "~PrefabItemsMessages", "MessagePopup", "PopupTween"));
+        // a message row says what the friend asked for or sent
+        PrefabSetup("MessagePopup", go =>
+        {
+            MessageItem row = go.GetComponentInChildren<MessageItem>(true);
+            SetLobbyKey(row, "strID_LifeRequest", "Popup_Description_Message_Box_Life_Reques_Api_Script");
+            SetLobbyKey(row, "strID_LifeReceive", "Popup_Description_Message_Box_Life_Send_Api_Script");
+        });
 
         // the level info popup's friend list (its prefab is in the Lobby part): the row it copies is not shown itself;
         // the button under the list signs in to Facebook or opens the invites

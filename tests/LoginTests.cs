@@ -185,6 +185,14 @@ public class LoginTests : IDisposable
         Assert.Equal("손님으로 시작", label.text);
         Assert.Equal(pack, File.ReadAllText(Path.Combine(Application.persistentDataPath, "ko.txt")));
         Assert.Equal("ko", PlayerPrefs.GetString(GameConstant.LOCALE_CODE, ""));
+
+        // keys the pack lacks take the built-in texts: the lobby and a level's info show no key as it is
+        Commands.Click("guestLoginButton");
+        RunUntil(() => SceneManager.ActiveSceneName == "Lobby");
+        Commands.Call("Lobby.GameStart", new[] { "1" });
+        EngineLoop.RunFor(2f);
+        Assert.Equal("Level 1", Commands.FindActive("txtTitle").GetComponent<Text>().text);
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text.Contains("_"));
     }
 
     [Fact]
