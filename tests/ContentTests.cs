@@ -82,6 +82,18 @@ public class ContentTests : IDisposable
         EngineLoop.RunFor(3f);
     }
 
+    // Level 1 started from the lobby and quit from its pause popup: back in the lobby.
+    static void PlayAndQuit()
+    {
+        Call("Lobby.GameStart", "1");
+        Call("LevelInfoPopup.CloseToPlay");
+        RunUntil(() => SceneManager.ActiveSceneName == "GamePlay" && TimelineManager.Instance.currentEventTypeRxProp.Value == TimelineManager.EventType.ReadyInput);
+        Call("UIManager.PauseButton");
+        Call("InGameOptionPopup.GameQuit");
+        RunUntil(() => SceneManager.ActiveSceneName == "Lobby");
+        EngineLoop.RunFor(5f);
+    }
+
     // The server's answer to one command of this user, as the client would send it.
     static JObject Send(string cmd, JObject p = null)
     {
@@ -252,7 +264,8 @@ public class ContentTests : IDisposable
         Assert.False((bool)Send("set_notice_reward", new JObject { ["nid"] = 1 })["success"]);
     }
 
-    // 35. The targeted free gift opens at login; claiming it pays its coins once; the next run does not show it again.
+    // 35. The targeted free gift opens at login; claiming it pays its coins once; the next run does not show it at
+    // login, but after the offer's number of plays (show_playcount 2).
     [Fact]
     public void TheTargetedGiftIsShownOnceAndPaysOnce()
     {
@@ -270,6 +283,10 @@ public class ContentTests : IDisposable
 
         Relaunch(0);
         Assert.Equal(0, POPUP_DEFINE.POPUP_STATE);
+        PlayAndQuit();
+        Assert.Equal(0, POPUP_DEFINE.POPUP_STATE);
+        PlayAndQuit();
+        Assert.Equal(POPUP_DEFINE.POPUP_OPTIMOVE_TARGETING, POPUP_DEFINE.POPUP_STATE);
     }
 
     // A targeted package is bought through the store: unpaid, the purchase fails and nothing is granted.

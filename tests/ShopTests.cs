@@ -87,6 +87,25 @@ public class ShopTests : IDisposable
         EngineLoop.RunFor(4f);
     }
 
+    // until the level's board takes input
+    static void WaitForBoardInput()
+    {
+        for (int i = 0; i < 40 && !(SceneManager.ActiveSceneName == "GamePlay" && TimelineManager.Instance.currentEventTypeRxProp.Value == TimelineManager.EventType.ReadyInput); i++)
+            EngineLoop.RunFor(0.5f);
+    }
+
+    // Level 4 started from the lobby and quit from its pause popup: back in the lobby.
+    static void PlayAndQuit()
+    {
+        Call("Lobby.GameStart", "4");
+        Call("LevelInfoPopup.CloseToPlay");
+        WaitForBoardInput();
+        Call("UIManager.PauseButton");
+        Call("InGameOptionPopup.GameQuit");
+        for (int i = 0; i < 40 && SceneManager.ActiveSceneName != "Lobby"; i++)
+            EngineLoop.RunFor(0.5f);
+    }
+
     // 17. Buying from the coin shop goes to the store, which answers unpaid: the purchase-failed popup, nothing
     // granted. Once the store pays (the test's own call), the coins and the bundle reach the user and the server.
     [Fact]
@@ -152,7 +171,14 @@ public class ShopTests : IDisposable
     [Fact]
     public void TheEventSaleCountsDownGrantsTheFreePackageAndCompletes()
     {
-        LoginAs("{\"game_level\": 16}", "HEXA_SERVER_EVENT_SALE", "7200");
+        LoginAs("{\"game_level\": 16, \"gacha_count\": 1}", "HEXA_SERVER_EVENT_SALE", "7200");
+        // the sale's curtain comes back after its group's number of plays (group a: 2)
+        PlayAndQuit();
+        Assert.False(IsOpen<EventSalePopup>());
+        PlayAndQuit();
+        Assert.True(IsOpen<EventSalePopup>());
+        Call("EventSalePopup.Close");
+        Call("LeagueInformPopup.Close");
         Lobby lobby = Singleton<Lobby>.Instance;
         Assert.True(lobby.uiSaleBtn.gameObject.activeSelf);
         Assert.True(lobby.uiSaleBtn.Btn.Press());
@@ -229,6 +255,12 @@ public class ShopTests : IDisposable
         AdsStandIn.NoFill = true;
         LoginAs("{\"game_level\": 8, \"reg_time\": " + HoursAgo(2) + "}");
         Call("Lobby.GameStart", "4");
+        Call("LevelInfoPopup.CloseToPlay");
+        // the ad table's play_count 2: no booster on the first start, one on the retry
+        WaitForBoardInput();
+        Assert.Null(UnityEngine.Object.FindObjectOfType<InGameStartBoosterAD>());
+        Call("UIManager.PauseButton");
+        Call("InGameOptionPopup.ReStart");
         Call("LevelInfoPopup.CloseToPlay");
         for (int i = 0; i < 20 && !IsOpen<AdExhaustedPopup>(); i++)
             EngineLoop.RunFor(0.5f);

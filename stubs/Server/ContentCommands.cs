@@ -139,7 +139,7 @@ namespace GameServerStandIn
             int offerLeft = offer != null ? (int)(WeekEnd() - Now()) : 0;
             r["ev_optimove_expose_info"] = new JObject
             {
-                ["pack_remain_time"] = offerLeft, ["is_view"] = user.optimove_views > 0 ? 1 : 0, ["show_playcount"] = 0, ["is_once"] = 1,
+                ["pack_remain_time"] = offerLeft, ["is_view"] = user.optimove_views > 0 ? 1 : 0, ["show_playcount"] = 2, ["is_once"] = 1,
                 ["is_before_coinshop"] = 0,
             };
             r["ev_optimove_expose_list"] = offer != null ? new JArray(offer.DeepClone()) : new JArray();

@@ -78,13 +78,13 @@ namespace GameServerStandIn
             SaleCoin(4, 1000, 500, 799, 0), SaleCoin(5, 2200, 1100, 1599, 2));
 
         // ad_type: 3 fail boost, 4 coin, 6 interstitial (play), 7 interstitial (quit), 11 in-game booster (from level 3,
-        // every play: play_count 0); the quests' 1 new quest, 8 skip a quest, 10 twice the medals (from level 7)
+        // every 2nd play: play_count 2); the quests' 1 new quest, 8 skip a quest, 10 twice the medals (from level 7)
         public static readonly JArray Ads = new JArray(
             Ad(1, 3, 1, 5, 0, 0, 1), Ad(2, 3, 1, 5, 0, 0, 1),
             Ad(3, 4, 1, 5, 0, 5, 0),
             Ad(4, 6, 0, 10, 0, 0, 3), Ad(5, 6, 0, 10, 0, 0, 5),
             Ad(6, 7, 0, 10, 0, 0, 0), Ad(7, 7, 0, 10, 0, 0, 0),
-            Ad(8, 11, 1, 3, 0, 3, 0),
+            Ad(8, 11, 1, 3, 0, 3, 2),
             Ad(9, 1, 1, 7, 0, 3, 0), Ad(10, 8, 1, 7, 0, 3, 0), Ad(11, 10, 1, 7, 0, 3, 0));
 
         // reward of the fail / booster ads: rid is an item iid

@@ -65,9 +65,16 @@ public class LoadingPopup : PopupSingleton<LoadingPopup>
     }
 
     // The server hears of the level and its start boosters first (also on a retry from the game scene); its answer
-    // may bring newer level data.
+    // may bring newer level data. Every level started is counted: the event sale, the targeted offer, the booster ad
+    // and the review come after a number of plays, and the app events tell the plays of the session.
     public static void SendLevelStart(bool isTreasureLevel, System.Action onStarted)
     {
+        Singleton<EventSaleManager>.Instance.IncreasePlayCount();
+        Singleton<MetaContentsManager>.Instance.optimoveManager.IncreasePlayCount();
+        Singleton<MetaContentsManager>.Instance.ingameAdBoosterManager.IncreasePlayCount();
+        GameGlobalData.sessionPlayCount++;
+        GameGlobalData.review_currentPlayCount++;
+
         List<int> boosters = TakeStartBoosters();
         if (isTreasureLevel)
         {
