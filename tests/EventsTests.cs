@@ -120,6 +120,7 @@ public class EventsTests : IDisposable
         Call("TreasureBoxLevelInfoPopup.LevelStartButton");
         PlayToTheEnd();
         RunUntil(() => IsOpen<LevelTreasureClearPopup>());
+        EngineLoop.RunFor(1f);
 
         Assert.Contains("game_start_tbox", GameServerHost.Server.ReceivedCommands);
         Assert.Contains("game_end_tbox", GameServerHost.Server.ReceivedCommands);
@@ -152,6 +153,7 @@ public class EventsTests : IDisposable
         Application.Offline = true;
         PlayToTheEnd();
         RunUntil(() => IsOpen<LevelTreasureClearPopup>());
+        EngineLoop.RunFor(1f);
         Call("LevelTreasureClearPopup.Close");
 
         Assert.Equal(5, (int)ServerUser["game_level_tbox"]);

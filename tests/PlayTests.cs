@@ -7,8 +7,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Jobs 10-16: a level played in the GamePlay scene, from the lobby to its end, on the levels that ship with the game
-// (level 1: colours, collect 10 red; 2: obstacles and specials, collect 3 wood; 3: the tutorial level; 4: no move at
-// the start and 3 moves for 40 blue).
+// (level 1: colours, collect 10 red; 2: obstacles and specials, collect 3 wood and the teddy; 3: the tutorial level;
+// 4: no move at the start and 3 moves for 40 blue).
 public class PlayTests : IDisposable
 {
     public void Dispose()
@@ -192,8 +192,8 @@ public class PlayTests : IDisposable
         Assert.True(ScoreManager.Instance.currentScore >= lastScore + 3000 * (20 - moves));
     }
 
-    // 13. Obstacles act by their scripts: the boomerang and TNT set off together break the wood around them (the goal)
-    // and the grass.
+    // 13. Obstacles act by their scripts: the boomerang and TNT set off together break the wood around them (a goal)
+    // and the grass; the teddy stays under its slime until a blast clears the slime, which frees it (the other goal).
     [Fact]
     public void SpecialsBreakTheObstaclesAroundThem()
     {
@@ -202,11 +202,18 @@ public class PlayTests : IDisposable
         Assert.Equal(HexaObjectDefine.ObstacleLayerType.Jandi_1, Block(6, 5).hexaObjectAttribute.obstacleLayerType);
 
         Drag(4, 4, 5, 4);
-        RunUntil(() => GameGlobalData.INGAME_STATE == GameGlobalData.FINALE);
 
         Assert.Equal(0, GoalManager.Instance.colCount[0]);
         Assert.DoesNotContain("WoodBlock", Row(3));
         Assert.Equal(HexaObjectDefine.ObstacleLayerType.None, Block(6, 5).hexaObjectAttribute.obstacleLayerType);
+        Assert.Equal(HexaObjectDefine.ObstacleLayerType.Pack_1, Block(2, 7).hexaObjectAttribute.obstacleLayerType);
+        Assert.Equal(1, GoalManager.Instance.colCount[1]);
+
+        Drag(4, 5, 4, 6);
+        RunUntil(() => GameGlobalData.INGAME_STATE == GameGlobalData.FINALE);
+
+        Assert.Equal(0, GoalManager.Instance.colCount[1]);
+        Assert.Equal(1, GameGlobalData.quest_bear_remove);
     }
 
     // 14. An in-game item: none left opens the shop, one bought for coins (item_buy), then used on a block (item_use)

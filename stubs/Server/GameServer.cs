@@ -255,7 +255,7 @@ namespace GameServerStandIn
             }
         }
 
-        /// <summary>Replaces the level table with the game's level data (see LevelTable.Load).</summary>
+        /// <summary>Puts the game's level data in the level table, in place of the levels of the same gid (see LevelTable.Load).</summary>
         public void LoadLevels(string levelsJson)
         {
             lock (sync)

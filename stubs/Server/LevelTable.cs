@@ -9,22 +9,23 @@ namespace GameServerStandIn
 {
     /// <summary>
     /// Levels in the client's GameInfo_Json shape (gid, block_data, tile_data, drop_rate, collect_data, moves,
-    /// star_point_1..3 ...) and their sub levels (SubGameInfo_Json). Starts with the levels the game ships;
-    /// Load replaces them with other level data.
+    /// star_point_1..3 ...) and their sub levels (SubGameInfo_Json). Starts with the levels the game ships and the
+    /// new levels of NewLevels.json; Load puts other level data in place of the levels of the same gid.
     /// </summary>
     public sealed class LevelTable
     {
         private readonly List<JObject> levels = new List<JObject>();
         private readonly List<JObject> subLevels = new List<JObject>();
 
-        /// <summary>The levels the game ships (Resources/InitData/GameLevelData): the same boards, goals, moves and stars.</summary>
+        /// <summary>The levels the game ships (Resources/InitData/GameLevelData): the same boards, goals, moves and stars;
+        /// then the new levels.</summary>
         public LevelTable()
         {
             // 1: plain colours, collect red
             levels.Add(MakeLevel(1, 20, "1^1^0:10", "ROYG",
                 "ROYGROY", "YGROYGR", "ROYGRRY", "YGROYGR", "ROYGROY", "YGROYGR", "ROYGROY"));
-            // 2: obstacles and specials on the board, collect the wood blocks
-            levels.Add(MakeLevel(2, 20, "0^-1^1:3", "ROYG",
+            // 2: obstacles and specials on the board, collect the wood blocks and the teddy
+            levels.Add(MakeLevel(2, 20, "0^-1^1:3_0^-1^3:1", "ROYG",
                 "ROYGROY", "YGRhYGR", "ROWWWOY", "YGSbtGR", "RcYGRgY", "YGRuJGR", "RTYNROY"));
             // 3: the tutorial level, collect green
             levels.Add(MakeLevel(3, 15, "1^4^0:6", "ROYG",
@@ -32,6 +33,12 @@ namespace GameServerStandIn
             // 4: no move at the start (a shuffle first), few moves for a big goal
             levels.Add(MakeLevel(4, 3, "1^5^0:40", "ROYGB",
                 "ROYGBRO", "OYGBROY", "YGBROYG", "GBROYGB", "BROYGBR", "ROYGBRO", "OYGBROY"));
+            // 5-7: a tile, a splash and a bring-down level that the game does not ship (NewLevels.json, in the
+            // newLevelsInfo shape), which game_init_v2 sends as new levels
+            using (StreamReader reader = new StreamReader(typeof(LevelTable).Assembly.GetManifestResourceStream("NewLevels.json")))
+            {
+                Load(reader.ReadToEnd());
+            }
         }
 
         public int Count
@@ -40,9 +47,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Replaces the table. Takes the level data as the client reads it: a JSON array holding one
-        /// {"gameRankList": [...], "subGameList": [...]} (the GameLevelData text), that object alone,
-        /// a {"game": [...], "game_sub": [...]} object (newLevelsInfo) or a plain array of levels.
+        /// Puts levels in the table, in place of those of the same gid. Takes the level data as the client reads it: a
+        /// JSON array holding one {"gameRankList": [...], "subGameList": [...]} (the GameLevelData text), that object
+        /// alone, a {"game": [...], "game_sub": [...]} object (newLevelsInfo) or a plain array of levels.
         /// </summary>
         public void Load(string json)
         {
@@ -70,8 +77,13 @@ namespace GameServerStandIn
                 throw new FormatException("no levels in the level data");
             }
 
-            levels.Clear();
-            subLevels.Clear();
+            HashSet<int> gids = new HashSet<int>();
+            foreach (JObject level in game)
+            {
+                gids.Add(GameServer.Int(level, "gid"));
+            }
+            levels.RemoveAll(level => gids.Contains(GameServer.Int(level, "gid")));
+            subLevels.RemoveAll(level => gids.Contains(GameServer.Int(level, "gid")));
             foreach (JObject level in game)
             {
                 levels.Add(level);
@@ -157,7 +169,8 @@ namespace GameServerStandIn
 
         // ---- the shipped levels ----
         // A board row per y (from 1), a cell per x (from 1): R O Y G B P K normal colours 1..7; W wood, J jack in the
-        // box, T teddy, S shield, N button; h v t b rockets, TNT, boomerang (red); u UFO; c red with clay; g grass.
+        // box, T teddy under slime, S shield, N button; h v t b rockets, TNT, boomerang (red); u UFO; c red with clay;
+        // g grass.
         // Blocks drop in at the top row; every column drops the level's colours alike.
 
         private const string Colours = "ROYGBPK";
@@ -185,7 +198,7 @@ namespace GameServerStandIn
                     {
                         case 'W': blocks.Add(Block(0, -1, 1, bx, by, 0)); break;
                         case 'J': blocks.Add(Block(0, -1, 2, bx, by, 0)); break;
-                        case 'T': blocks.Add(Block(0, -1, 3, bx, by, 0)); break;
+                        case 'T': blocks.Add(Block(0, -1, 3, bx, by, 3)); break;
                         case 'S': blocks.Add(Block(0, -1, 4, bx, by, 0)); break;
                         case 'N': blocks.Add(Block(0, -1, 9, bx, by, 0)); break;
                         case 'b': blocks.Add(Block(2, 1, 0, bx, by, 0)); break;
