@@ -198,8 +198,16 @@ public class ContentTests : IDisposable
         RunUntil(() => SceneManager.ActiveSceneName == "GamePlay" && UnityEngine.Object.FindObjectOfType<FxOneTryBooster>() != null);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<FxOneTryBooster>());
 
-        JObject clear = Send("game_end", new JObject { ["gid"] = 2, ["score"] = 4000, ["result"] = "success" });
-        Assert.Equal(2, (int)clear["oneClearResult"]["ev_oneclear_result"]["step"]);
+        // the boomerang and TNT set off together clear it; back in the lobby the gauge steps up to the second stop
+        RunUntil(() => TimelineManager.Instance.currentEventTypeRxProp.Value == TimelineManager.EventType.ReadyInput);
+        Commands.Touch(new Vector3(0f, 0.02f), new Vector3(0.99f, 0.02f));
+        RunUntil(() => PopupSingleton<LevelClearPopup>.Instance.Switch.activeSelf);
+        EngineLoop.RunFor(5f);
+        Call("LevelClearPopup.Close");
+        RunUntil(() => POPUP_DEFINE.POPUP_STATE == POPUP_DEFINE.STATE.POPUP_ONE_CLEAR);
+        EngineLoop.RunFor(2f);
+        Assert.Equal(0.66f, UnityEngine.Object.FindObjectOfType<UIOneClearPopup>().GetComponentInChildren<UnityEngine.UI.Slider>().value);
+        Assert.Equal(2, (int)ServerUser["oneclear_step"]);
         JObject fail = Send("game_end", new JObject { ["gid"] = 3, ["score"] = 100, ["result"] = "fail" });
         Assert.Equal(0, (int)fail["oneClearResult"]["ev_oneclear_result"]["step"]);
     }
