@@ -20,6 +20,7 @@ using UnityEngine.UI;
 //   scene NAME             load a scene
 //   pause / resume [S]     the app goes to the background / comes back (after S seconds away; lists the local
 //                          notifications left scheduled)
+//   offline on / off       the device loses / gets back its network (Application.internetReachability)
 //   quit
 public class Commands
 {
@@ -86,8 +87,12 @@ public class Commands
                         output.WriteLine("notification " + n.Id + " in " + n.TriggerInSeconds + " s: " + n.Text);
                     output.WriteLine(words[0] == "pause" ? "paused" : "resumed");
                     break;
+                case "offline":
+                    Application.Offline = words.Length > 1 && words[1] == "on";
+                    output.WriteLine(Application.Offline ? "offline" : "online");
+                    break;
                 case "help":
-                    output.WriteLine("wait S | show | click NAME | call TYPE.METHOD [ARGS] | tap X Y | drag X1 Y1 X2 Y2 | drag NAME DX DY | scene NAME | pause | resume | quit");
+                    output.WriteLine("wait S | show | click NAME | call TYPE.METHOD [ARGS] | tap X Y | drag X1 Y1 X2 Y2 | drag NAME DX DY | scene NAME | pause | resume | offline on|off | quit");
                     break;
                 default:
                     output.WriteLine("unknown command: " + words[0]);

@@ -11,6 +11,7 @@ public static class Program
     {
         Scenes.Install();
         GameServerHost.EnsureRunning();
+        Application.Offline = Environment.GetEnvironmentVariable("HEXA_OFFLINE") == "1";
 
         string first = args.Length > 0 ? args[0] : Scenes.First;
         SceneManager.LoadScene(first);

@@ -192,7 +192,7 @@ public class LoginTests : IDisposable
     {
         World.LoginAsGuest();
         string caUid = CaUid;
-        Application.Offline = true;
+        new Commands(TextWriter.Null).Run("offline on");
 
         Commands.Click("btnLevelBall");
         EngineLoop.RunFor(1f);
