@@ -178,7 +178,6 @@ public class ShopTests : IDisposable
         PlayAndQuit();
         Assert.True(IsOpen<EventSalePopup>());
         Call("EventSalePopup.Close");
-        Call("LeagueInformPopup.Close");
         Lobby lobby = Singleton<Lobby>.Instance;
         Assert.True(lobby.uiSaleBtn.gameObject.activeSelf);
         Assert.True(lobby.uiSaleBtn.Btn.Press());
