@@ -210,9 +210,12 @@ public class ContentTests : IDisposable
         RunUntil(() => SceneManager.ActiveSceneName == "GamePlay" && UnityEngine.Object.FindObjectOfType<FxOneTryBooster>() != null);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<FxOneTryBooster>());
 
-        // the boomerang and TNT set off together clear it; back in the lobby the gauge steps up to the second stop
+        // the boomerang and TNT set off together break the wood; back in the lobby the gauge steps up to the second stop
         RunUntil(() => TimelineManager.Instance.currentEventTypeRxProp.Value == TimelineManager.EventType.ReadyInput);
         Commands.Touch(new Vector3(0f, 0.02f), new Vector3(0.99f, 0.02f));
+        // and a blast clears the slime on the teddy, the level's other goal: it is cleared
+        RunUntil(() => TimelineManager.Instance.currentEventTypeRxProp.Value == TimelineManager.EventType.ReadyInput);
+        Commands.Touch(CreateManager.Instance.SelectBlockData(4, 5).transform.position, CreateManager.Instance.SelectBlockData(4, 6).transform.position);
         RunUntil(() => PopupSingleton<LevelClearPopup>.Instance.Switch.activeSelf);
         EngineLoop.RunFor(5f);
         Call("LevelClearPopup.Close");
