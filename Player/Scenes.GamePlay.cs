@@ -172,7 +172,7 @@ public static partial class Scenes
         string layer = a.obstacleLayerType.ToString();
         if (layer.StartsWith("Clay")) s += "c" + layer.Substring(5);
         else if (layer.StartsWith("Pack")) s += "p" + layer.Substring(5);
-        else if (layer.StartsWith("Jandi")) s += "g" + layer.Substring(6);
+        else if (layer.StartsWith("Jandi")) s += "g" + (block.GetComponent<Jandi_Block>().jandiIndex + 1);
         return s;
     }
 
@@ -241,7 +241,7 @@ public static partial class Scenes
             }
             sb.AppendLine();
         }
-        sb.AppendLine("cells: R O Y G B P K colours; h v rocket, t TNT, b boomerang (+colour), u UFO; Wd wood, Jk jack, Td teddy, Sh shield, Bt button, Bd bring-down; c p g: clay, pack, grass layer (+step); . empty");
+        sb.AppendLine("cells: R O Y G B P K colours; h v rocket, t TNT, b boomerang (+colour), u UFO; Wd wood, Jk jack, Td teddy, Sh shield, Bt button, Bd bring-down, Bn bunny; c p g: clay, pack, grass layer (+step); . empty");
         return sb.ToString();
     }
 }

@@ -47,11 +47,11 @@ public class LoginTests : IDisposable
         Assert.Equal(CaUid, user.ca_uid);
         Assert.Equal((int)GameServerHost.Server.UserState(CaUid)["coin"], user.coin);
         Assert.Equal(user.coin.ToString(), Singleton<Lobby>.Instance.textCoin.text);
-        // the levels shipped with the game, read from the BZip2 file by ZipUtil, and the three new ones of game_init_v2,
+        // the levels shipped with the game, read from the BZip2 file by ZipUtil, and the four new ones of game_init_v2,
         // saved for the next start
         int shipped = int.Parse(File.ReadAllText(Path.Combine(Resources.Root, "InitData", "GameLevelData_Count.txt")));
-        Assert.Equal(shipped + 3, GameDataManager.LevelData.gameRankList.Count);
-        Assert.Equal(shipped + 3, Singleton<GameDataManager>.Instance.GetCachedLevelDataCount());
+        Assert.Equal(shipped + 4, GameDataManager.LevelData.gameRankList.Count);
+        Assert.Equal(shipped + 4, Singleton<GameDataManager>.Instance.GetCachedLevelDataCount());
 
         // quitting keeps the game data for a start without the server
         Application.Quit();

@@ -8,7 +8,7 @@ using Xunit;
 
 // Jobs 10-16: a level played in the GamePlay scene, from the lobby to its end, on the levels that ship with the game
 // (level 1: colours, collect 10 red; 2: obstacles and specials, collect 3 wood and the teddy; 3: the tutorial level;
-// 4: no move at the start and 3 moves for 40 blue).
+// 4: no move at the start and 3 moves for 40 blue), and level 8 of the server, the bunny under its grass.
 public class PlayTests : IDisposable
 {
     public void Dispose()
@@ -215,6 +215,56 @@ public class PlayTests : IDisposable
 
         Assert.Equal(0, GoalManager.Instance.colCount[1]);
         Assert.Equal(1, GameGlobalData.quest_bear_remove);
+    }
+
+    // 13. The bunny of level 8 (a server level) hides under two layers of grass: a blast beside it shows it, two turns
+    // later it runs under the thickest grass beside it, and clearing that grass catches it (the goal).
+    [Fact]
+    public void TheBunnyShowsRunsAndIsCaughtUnderTheGrass()
+    {
+        Play(8);
+        Assert.Equal("Bunny", Cell(4, 5));
+
+        Drag(5, 4, 4, 4);
+        Assert.Equal(0, Block(4, 5).GetComponent<Jandi_Block>().jandiIndex);
+        Line(2, 1);
+        Line(2, 1);
+
+        HexaObject bunny = Bunny();
+        Assert.NotNull(bunny);
+        Assert.NotEqual(Block(4, 5), bunny);
+        Assert.True(bunny.GetComponent<Jandi_Block>().isBunny);
+        Assert.Equal(1, GoalManager.Instance.colCount[0]);
+        int x = bunny.hexaObjectAttribute.x, y = bunny.hexaObjectAttribute.y;
+        for (int hit = 0; hit < 2; hit++)
+        {
+            if (y == 6)
+                Line(7, 3);
+            else
+                Line(4, x - 1);
+        }
+        Assert.Null(Bunny());
+        Assert.Equal(0, GoalManager.Instance.colCount[0]);
+        RunUntil(() => (int?)User["levels"]["8"]?["clear_count"] == 1);
+        Assert.Equal(1, (int)User["levels"]["8"]["clear_count"]);
+    }
+
+    static HexaObject Bunny()
+    {
+        return Enumerable.Range(1, 7).SelectMany(x => Enumerable.Range(1, 7).Select(y => Block(x, y)))
+            .FirstOrDefault(b => b != null && b.hexaObjectAttribute.obstacleType == HexaObjectDefine.ObstacleType.Bunny);
+    }
+
+    // a line of three made by a swap in row y from column x on: two blue blocks, the third moved down from above it
+    // (once the bunny has done running: no swap is taken before)
+    static void Line(int y, int x)
+    {
+        RunUntil(() => !GameGlobalData.isCheckingTurn, 5f);
+        SetColour(x, y, HexaObjectDefine.ColorType.Blue);
+        SetColour(x + 1, y, HexaObjectDefine.ColorType.Blue);
+        SetColour(x + 2, y, HexaObjectDefine.ColorType.Purple);
+        SetColour(x + 2, y - 1, HexaObjectDefine.ColorType.Blue);
+        Drag(x + 2, y - 1, x + 2, y);
     }
 
     // 14. An in-game item: none left opens the shop, one bought for coins (item_buy), then used on a block (item_use)

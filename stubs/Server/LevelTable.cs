@@ -33,8 +33,8 @@ namespace GameServerStandIn
             // 4: no move at the start (a shuffle first), few moves for a big goal
             levels.Add(MakeLevel(4, 3, "1^5^0:40", "ROYGB",
                 "ROYGBRO", "OYGBROY", "YGBROYG", "GBROYGB", "BROYGBR", "ROYGBRO", "OYGBROY"));
-            // 5-7: a tile, a splash and a bring-down level that the game does not ship (NewLevels.json, in the
-            // newLevelsInfo shape), which game_init_v2 sends as new levels
+            // 5-8: a tile, a splash, a bring-down and a bunny level that the game does not ship (NewLevels.json, in
+            // the newLevelsInfo shape), which game_init_v2 sends as new levels
             using (StreamReader reader = new StreamReader(typeof(LevelTable).Assembly.GetManifestResourceStream("NewLevels.json")))
             {
                 Load(reader.ReadToEnd());

@@ -788,6 +788,7 @@ public class CreateManager : Singleton<CreateManager> {
             hexaObject.hexaObjectAttribute.colorType = HexaObjectDefine.ColorType.None;
             if (obstacleType == HexaObjectDefine.ObstacleType.Bunny)
             {
+                hexaObject.hexaObjectAttribute.obstacleType = obstacleType;
                 Singleton<GameManager>.Instance.BunnyObjects.Add(hexaObject);
             }
         }
