@@ -134,7 +134,8 @@ public static partial class Scenes
 
     static T Add<T>(GameObject go) where T : Component
     {
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
+        T component = go.GetComponent<T>();
+        return component != null ? component : go.AddComponent<T>();
     }
 
     // ---- show: the board of the level being played ----
