@@ -1083,7 +1083,7 @@ public partial class NetworkManager : Singleton<NetworkManager> {
         }
         else
         {
-            if (checkjson.list == null)
+            if (checkjson.list == null || checkjson.list.Count == 0 || checkjson.list[0] == null || checkjson.list[0].GetField("result") == null)
             {
                 SendJsonListError(cmd, retry);
                 GameGlobalData.isResonseWelcomebackOver7days = true;
