@@ -46,6 +46,7 @@ public class MessagePopup : PopupSingleton<MessagePopup>, IEventDynamicScrollRec
     private Button btnPolicyLink;
     [SerializeField]
     private Button btnGDPRClose;
+    private List<IDisposable> listGDPRDisposable = new List<IDisposable>();
 
     [Header("TEST")]
     [SerializeField]
@@ -244,8 +245,12 @@ public class MessagePopup : PopupSingleton<MessagePopup>, IEventDynamicScrollRec
         SetActiveGDPRTopNotice(true);
         SetActiveGDPRInfo(false);
 
+        foreach (IDisposable disposable in listGDPRDisposable)
+            disposable.Dispose();
+        listGDPRDisposable.Clear();
+
         // read more
-        btnReadMore.OnClickAsObservable().First()
+        listGDPRDisposable.Add(btnReadMore.OnClickAsObservable().First()
             .Subscribe(_ => {
                 SetActiveGDPRTopNotice(false);
                 SetActiveGDPRInfo(true);
@@ -257,22 +262,22 @@ public class MessagePopup : PopupSingleton<MessagePopup>, IEventDynamicScrollRec
                     Singleton<NetworkManager>.Instance.UploadGDPRStatus(Dorteria.GDPR.GDPR_STATUS.ACCEPTED);
 
                 Singleton<FacebookManager>.Instance.SendAppEventPolicyUpdate(APPEVT_POPUP_OPEN);
-            });
+            }));
 
         // open PP url
-        btnPolicyLink.OnClickAsObservable()
+        listGDPRDisposable.Add(btnPolicyLink.OnClickAsObservable()
             .Subscribe(_ =>
             {
                 Application.OpenURL(GameConstant.urlPolicy);
                 Singleton<FacebookManager>.Instance.SendAppEventPolicyUpdate(APPEVT_POPUP_URL_LINK);
-            });
+            }));
 
         // close
-        btnGDPRClose.OnClickAsObservable().First()
+        listGDPRDisposable.Add(btnGDPRClose.OnClickAsObservable().First()
             .Subscribe(_ => {
                 Singleton<FacebookManager>.Instance.SendAppEventPolicyUpdate(APPEVT_POPUP_CLOSE);
                 SetActiveGDPRInfo(false);
-            });
+            }));
     }
 
     public void SetActiveGDPRTopNotice(bool bActive)
