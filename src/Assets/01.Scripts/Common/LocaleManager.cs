@@ -551,7 +551,7 @@ public class LocaleManager : Singleton<LocaleManager>
 
         using (WWW www = new WWW(url))
         {
-            yield return www;
+            yield return null;
             while (www.isDone == false)
             {
                 if (elapsedTime >= timeout)
