@@ -462,8 +462,8 @@ public class UIManager : Singleton<UIManager>
 	public void ShowPunchGunAnimation()
 	{
 		isShowAni = true;
-		object1.GetComponent<Animator>().enabled = true;
 		StopPunchGunAnimation();
+		object1.GetComponent<Animator>().enabled = true;
 	}
 
 	public void StopPunchGunAnimation()
