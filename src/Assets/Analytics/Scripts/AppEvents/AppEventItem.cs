@@ -179,9 +179,9 @@ namespace AppEvents
                 {
                     json[_key] = new JSONNumber(Convert.ToDouble(kv.Value));
                 }
-                catch (Exception _exc)
+                catch (Exception)
                 {
-                    throw _exc;
+                    json[_key] = new JSONString(kv.Value.ToString());
                 }
             }
         }
