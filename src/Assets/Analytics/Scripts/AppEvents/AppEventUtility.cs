@@ -71,9 +71,9 @@ namespace AppEvents {
 
 			yield return _req.SendWebRequest();
 			#if UNITY_2017_1_OR_NEWER
-			if(_req.isNetworkError)
+			if(_req.isNetworkError || _req.isHttpError)
 			#else
-			if(_req.isError)
+			if(_req.isError || _req.responseCode >= 400)
 			#endif
 			{
 				if (errorCallback != null) {
