@@ -26,10 +26,12 @@ public partial class FacebookManager : Singleton<FacebookManager>
 			FB.LogInWithReadPermissions (perms, (ILoginResult result) => {
 				if (result.Error == null) {
 					FB.API ("/me/permissions", HttpMethod.GET, delegate(IGraphResult response) {
+						bool answered = false;
 						if (response.Error == null) {
 							FBPermission parsedData = ParsingPermissions (response.RawResult);
 							foreach (FBPermissionStatusPair pair in parsedData.data) {
 								if (pair.permission == "user_friends") {
+									answered = true;
 									if (pair.status == "granted") {
 										Permission_User_Friends = true;
 										SendAppEvent_AddFriendsAccepted (scene);
@@ -42,6 +44,9 @@ public partial class FacebookManager : Singleton<FacebookManager>
 									break;
 								}
 							}
+						}
+						if (!answered) {
+							observer.OnNext (false);
 						}
 					});	
 				} else {
