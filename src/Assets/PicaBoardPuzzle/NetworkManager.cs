@@ -295,6 +295,7 @@ public partial class NetworkManager : Singleton<NetworkManager> {
 			OnFail();
 
 
+			ShowLoadingAnimation(false, false);
 			return;
 		}, "8888_COIN_BUY");
 	
