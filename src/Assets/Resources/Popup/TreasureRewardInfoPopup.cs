@@ -117,7 +117,7 @@ public class TreasureRewardInfoPopup : PopupSingleton<TreasureRewardInfoPopup>
 
 
 					Objx [1].GetComponent<RectTransform> ().anchoredPosition = new Vector2 (-76.0f, -121.0f);
-					Objx [3].GetComponent<RectTransform> ().anchoredPosition = new Vector2 (-54.6f, -121.0f);
+					Objx [3].GetComponent<RectTransform> ().anchoredPosition = new Vector2 (54.6f, -121.0f);
 
 				} else if (count == 3) {
 					Objx [1].SetActive (true);
@@ -292,7 +292,7 @@ public class TreasureRewardInfoPopup : PopupSingleton<TreasureRewardInfoPopup>
 
 
 					Objx [1].GetComponent<RectTransform> ().anchoredPosition = new Vector2 (-76.0f, -121.0f);
-					Objx [3].GetComponent<RectTransform> ().anchoredPosition = new Vector2 (-54.6f, -121.0f);
+					Objx [3].GetComponent<RectTransform> ().anchoredPosition = new Vector2 (54.6f, -121.0f);
 
 				} else if (count == 3) {
 					Objx [1].SetActive (true);
