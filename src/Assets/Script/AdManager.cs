@@ -122,7 +122,7 @@ public class AdManager : Singleton<AdManager>
         {
             OnInterstitialComplete();
         }
-        interstitial.LoadAd(CreateAdRequest());
+        RequestInterstitial();
         MonoBehaviour.print("HandleInterstitialClosed event received");
     }
 
