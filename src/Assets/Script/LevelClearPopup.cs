@@ -169,7 +169,7 @@ public class LevelClearPopup : PopupSingleton<LevelClearPopup>, IEventDynamicScr
                 DefaultFrame.SetActive(true);
                 GoldFrame.SetActive(false);
             }
-            else if (starPoint == 3)
+            else if (ScoreManager.Instance.currentScore >= GameGlobalData.star_point_3)
             {
                 //커맨더 레벨이 현재 플레이 레벨에서는 표시 X
                 if (GameGlobalData.NowPlayLevel == NetworkManager.Instance.userInfo.game_level)
@@ -447,7 +447,7 @@ public class LevelClearPopup : PopupSingleton<LevelClearPopup>, IEventDynamicScr
 
                     socreText = frameInlcudeLeague.GetChild(2).GetComponent<Text>();
 
-                    int tempHonorPoint = 0;
+                    tempHonorPoint = 0;
                     bool _noEarnMedal = false;
 
                     if (NetworkManager.Instance.leagueHonorPointInfo.Find(Item => Item.clear_type == 0) != null) //  미션 실패시 획득 1
@@ -489,7 +489,7 @@ public class LevelClearPopup : PopupSingleton<LevelClearPopup>, IEventDynamicScr
                                                 {
                                                     for (int i = 0; i < (starPoint - prevStarPoint); i++)
                                                     {
-                                                        tempHonorPoint += NetworkManager.Instance.leagueHonorPointInfo.Find(Item => Item.clear_type == prevStarPoint + 1).honor_point;
+                                                        tempHonorPoint += NetworkManager.Instance.leagueHonorPointInfo.Find(Item => Item.clear_type == prevStarPoint + 1 + i).honor_point;
                                                     }
 
                                                     if (LifeManager.Instance.isMedalBuff == 1)
@@ -1048,8 +1048,6 @@ public class LevelClearPopup : PopupSingleton<LevelClearPopup>, IEventDynamicScr
         isTween = false;
         Switch.SetActive(false);
 
-        NetworkManager.Instance.userInfo.league_honor_point += tempHonorPoint;
-        NetworkManager.Instance.userInfo.league_honor_point += tempHonorBuffPoint;
         tempHonorPoint = 0;
         tempHonorBuffPoint = 0;
 
