@@ -49,6 +49,10 @@ public class WelcomeBackOver7DaysInformPopup : PopupSingleton<WelcomeBackOver7Da
 
     POPUP_DEFINE.POPUP_STATE = popupID;
     InitPopup();
+    if (POPUP_DEFINE.POPUP_STATE != popupID)
+    {
+      return;
+    }
 
     Switch.SetActive(true);
     GameUtils.ShowPopupBlocker(true);
