@@ -42,6 +42,10 @@ public class WelcomeBackOver7DaysRewardPopup : PopupSingleton<WelcomeBackOver7Da
     isTween = true;
     POPUP_DEFINE.POPUP_STATE = popupID;
     InitPopup();
+    if (POPUP_DEFINE.POPUP_STATE != popupID)
+    {
+      return;
+    }
 
     Switch.SetActive(true);
     GameUtils.ShowPopupBlocker(true);
