@@ -25,6 +25,7 @@ public class WelcomeBackPopup : PopupSingleton<WelcomeBackPopup>
     }   
     POPUP_DEFINE.POPUP_STATE = (int)POPUP_DEFINE.POPUP_TYPE.WELCOMEBACK;
     InitPopup();
+    if (ui == null) return;
     Switch.SetActive(true);
     GameUtils.ShowPopupBlocker(true);
 
