@@ -997,6 +997,9 @@ public class CreateManager : Singleton<CreateManager> {
         DropObjectType tempType = null;
 
         DropObjectType testType = null;
+        HexaObjectDefine.BlockType revertBlockType = HexaObjectDefine.BlockType.None;
+        HexaObjectDefine.ObstacleType revertObstacleType = HexaObjectDefine.ObstacleType.None;
+        HexaObjectDefine.ColorType revertColorType = HexaObjectDefine.ColorType.None;
 
         bool isChange = false;
         bool isRevert = false;
@@ -1030,6 +1033,9 @@ public class CreateManager : Singleton<CreateManager> {
                         {
                             isRevert = true;
                             testType = tempType;
+                            revertBlockType = tempType.blockType;
+                            revertObstacleType = tempType.obstacleType;
+                            revertColorType = tempType.colorType;
 
                             tempType.blockType = HexaObjectDefine.BlockType.None;
                             tempType.obstacleType = HexaObjectDefine.ObstacleType.BringDown_1;
@@ -1062,6 +1068,9 @@ public class CreateManager : Singleton<CreateManager> {
                     {
                         isRevert = true;
                         testType = tempType;
+                        revertBlockType = tempType.blockType;
+                        revertObstacleType = tempType.obstacleType;
+                        revertColorType = tempType.colorType;
 
                         tempType.blockType = HexaObjectDefine.BlockType.None;
                         tempType.obstacleType = HexaObjectDefine.ObstacleType.BringDown_1;
@@ -1101,7 +1110,9 @@ public class CreateManager : Singleton<CreateManager> {
 
         if(isRevert == true)
         {
-            tempType = testType;
+            testType.blockType = revertBlockType;
+            testType.obstacleType = revertObstacleType;
+            testType.colorType = revertColorType;
         }
     }
 
