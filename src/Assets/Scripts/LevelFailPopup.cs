@@ -355,6 +355,9 @@ public class LevelFailPopup : PopupSingleton<LevelFailPopup>
 		Singleton<NetworkManager>.Instance.userInfo.league_honor_point += tempHonorPoint;
 		Singleton<NetworkManager>.Instance.userInfo.league_honor_point += tempHonorBuffPoint;
 
+		tempHonorPoint = 0;
+		tempHonorBuffPoint = 0;
+
 		POPUP_DEFINE.POPUP_STATE = (int) PopupDefine.PopUpIndex.NONE;
 
 		if (friendRankView != null) friendRankView.OnClose();
