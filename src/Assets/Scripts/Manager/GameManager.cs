@@ -1634,7 +1634,6 @@ public class GameManager : Singleton<GameManager>
 				{
 					if (NetworkManager.Instance.userInfo.game_level <= int.Parse(NetworkManager.Instance.gameOptionList.Find(Item => Item.option_id == "skip_success_popup_level").option_value)) 
 					{
-						NetworkManager.Instance.GameResult(true, ScoreManager.Instance.currentScore, GameGlobalData.NowPlayLevel, GameGlobalData.remainMoveCount, addMoveCnt, item1Cnt, item2Cnt, item3Cnt, item4Cnt, item5Cnt, 0, 0);
 
 						string levelTxt = string.Empty;
 
@@ -3045,7 +3044,7 @@ public class GameManager : Singleton<GameManager>
         
             if (randomLayerList.Count < 100)
             {
-                for (int i = 0; i < (100 - randomLayerList.Count); i++)
+                for (int i = randomLayerList.Count; i < 100; i++)
                 {
                     HexaObjectDefine.ObstacleLayerType _layerType =  HexaObjectDefine.ObstacleLayerType.None;
                     randomLayerList.Add(_layerType);
