@@ -47,8 +47,8 @@ public partial class MatchManager : Singleton<MatchManager>
                     matchList.Add(rightTopBlock);
                     var right2 = ObjectUtils.Instance.GetPositionType(right1.x,
                         right1.y, ObjectUtils.PositionType.RightDown);
-                    var right3 = ObjectUtils.Instance.GetPositionType(right1.x,
-                        right1.y, ObjectUtils.PositionType.RightDown);
+                    var right3 = right2 != null ? ObjectUtils.Instance.GetPositionType(right2.x,
+                        right2.y, ObjectUtils.PositionType.RightDown) : null;
                     if (right2 != null && right3 != null)
                     {
                         var rightDownBlock = CreateManager.Instance.SelectBlockData(right2.x, right2.y);
@@ -117,8 +117,8 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
                     var left1 = ObjectUtils.Instance.GetPositionType(right1.x,
                         right1.y, ObjectUtils.PositionType.LeftTop);
-                    var left2 = ObjectUtils.Instance.GetPositionType(right1.x,
-                        right1.y, ObjectUtils.PositionType.LeftTop);
+                    var left2 = left1 != null ? ObjectUtils.Instance.GetPositionType(left1.x,
+                        left1.y, ObjectUtils.PositionType.LeftTop) : null;
                     if (left1 != null && left2 != null)
                     {
                         var leftBlock1 = CreateManager.Instance.SelectBlockData(left1.x, left1.y);
@@ -235,8 +235,8 @@ public partial class MatchManager : Singleton<MatchManager>
                     matchList.Add(downBlock);
                     var rightDown1 = ObjectUtils.Instance.GetPositionType(down1.x,
                         down1.y, ObjectUtils.PositionType.RightDown);
-                    var rightDown2 = ObjectUtils.Instance.GetPositionType(down1.x,
-                        down1.y, ObjectUtils.PositionType.RightDown);
+                    var rightDown2 = rightDown1 != null ? ObjectUtils.Instance.GetPositionType(rightDown1.x,
+                        rightDown1.y, ObjectUtils.PositionType.RightDown) : null;
                     if (rightDown1 != null && rightDown2 != null)
                     {
                         var rightDownBlock1 = CreateManager.Instance.SelectBlockData(rightDown1.x, rightDown1.y);
@@ -270,8 +270,8 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
                     var rightTop1 = ObjectUtils.Instance.GetPositionType(down1.x,
                         down1.y, ObjectUtils.PositionType.RightTop);
-                    var rightTop2 = ObjectUtils.Instance.GetPositionType(down1.x,
-                        down1.y, ObjectUtils.PositionType.RightTop);
+                    var rightTop2 = rightTop1 != null ? ObjectUtils.Instance.GetPositionType(rightTop1.x,
+                        rightTop1.y, ObjectUtils.PositionType.RightTop) : null;
                     if (rightTop1 != null && rightTop2 != null)
                     {
                         var rightTopBlock1 = CreateManager.Instance.SelectBlockData(rightTop1.x, rightTop1.y);
@@ -305,8 +305,8 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
                     var leftDown1 = ObjectUtils.Instance.GetPositionType(down1.x,
                         down1.y, ObjectUtils.PositionType.LeftDown);
-                    var leftDown2 = ObjectUtils.Instance.GetPositionType(down1.x,
-                        down1.y, ObjectUtils.PositionType.LeftDown);
+                    var leftDown2 = leftDown1 != null ? ObjectUtils.Instance.GetPositionType(leftDown1.x,
+                        leftDown1.y, ObjectUtils.PositionType.LeftDown) : null;
                     if (leftDown1 != null && leftDown2 != null)
                     {
                         var leftDownBlock1 = CreateManager.Instance.SelectBlockData(leftDown1.x, leftDown1.y);
@@ -340,8 +340,8 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
                     var leftTop1 = ObjectUtils.Instance.GetPositionType(down1.x,
                         down1.y, ObjectUtils.PositionType.LeftTop);
-                    var leftTop2 = ObjectUtils.Instance.GetPositionType(down1.x,
-                        down1.y, ObjectUtils.PositionType.LeftTop);
+                    var leftTop2 = leftTop1 != null ? ObjectUtils.Instance.GetPositionType(leftTop1.x,
+                        leftTop1.y, ObjectUtils.PositionType.LeftTop) : null;
                     if (leftTop1 != null && leftTop2 != null)
                     {
                         var leftTopBlock1 = CreateManager.Instance.SelectBlockData(leftTop1.x, leftTop1.y);
@@ -457,8 +457,8 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
                     var rightTop1 = ObjectUtils.Instance.GetPositionType(rightDown.x,
                         rightDown.y, ObjectUtils.PositionType.RightTop);
-                    var rightTop2 = ObjectUtils.Instance.GetPositionType(rightDown.x,
-                        rightDown.y, ObjectUtils.PositionType.RightTop);
+                    var rightTop2 = rightTop1 != null ? ObjectUtils.Instance.GetPositionType(rightTop1.x,
+                        rightTop1.y, ObjectUtils.PositionType.RightTop) : null;
                     if (rightTop1 != null && rightTop2 != null)
                     {
                         var rightTopBlock1 = CreateManager.Instance.SelectBlockData(rightTop1.x, rightTop1.y);
@@ -527,8 +527,8 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
                     var leftDown1 = ObjectUtils.Instance.GetPositionType(rightDown.x,
                         rightDown.y, ObjectUtils.PositionType.LeftDown);
-                    var leftDown2 = ObjectUtils.Instance.GetPositionType(rightDown.x,
-                        rightDown.y, ObjectUtils.PositionType.LeftDown);
+                    var leftDown2 = leftDown1 != null ? ObjectUtils.Instance.GetPositionType(leftDown1.x,
+                        leftDown1.y, ObjectUtils.PositionType.LeftDown) : null;
                     if (leftDown1 != null && leftDown2 != null)
                     {
                         var leftDownBlock1 = CreateManager.Instance.SelectBlockData(leftDown1.x, leftDown1.y);
@@ -593,7 +593,7 @@ public partial class MatchManager : Singleton<MatchManager>
             var leftDown = ObjectUtils.Instance.GetPositionType(data.x,
                 data.y, ObjectUtils.PositionType.LeftDown);
             var rightDown1 = ObjectUtils.Instance.GetPositionType(data.x,
-                data.y, ObjectUtils.PositionType.LeftDown);
+                data.y, ObjectUtils.PositionType.RightDown);
             if (leftDown != null && rightDown1 != null)
             {
                 var leftDownBlock = CreateManager.Instance.SelectBlockData(leftDown.x, leftDown.y);
@@ -713,8 +713,8 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
                     var rightDown = ObjectUtils.Instance.GetPositionType(rightDown1.x,
                         rightDown1.y, ObjectUtils.PositionType.RightDown);
-                    var rightDown2_4 = ObjectUtils.Instance.GetPositionType(rightDown1.x,
-                        rightDown1.y, ObjectUtils.PositionType.RightDown);
+                    var rightDown2_4 = rightDown != null ? ObjectUtils.Instance.GetPositionType(rightDown.x,
+                        rightDown.y, ObjectUtils.PositionType.RightDown) : null;
                     if (rightDown != null && rightDown2_4 != null)
                     {
                         var rightDownBlock = CreateManager.Instance.SelectBlockData(rightDown.x, rightDown.y);
