@@ -68,6 +68,7 @@ public class TutorialManager : Singleton<TutorialManager>
             {
                 GameGlobalData.isTutorial = true;
                 GameGlobalData.isTutorialFinished = false;
+                currentOrderId = 1;
                 return;
             }
         }
@@ -657,7 +658,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
     void FingerMove2()
     {
-        IconFinger.GetComponent<SpriteRenderer>().DOFade(0, 0.3f).OnComplete(FingerMove1);
+        IconFinger.GetComponent<SpriteRenderer>().DOFade(0, 0.3f).SetTarget(IconFinger).OnComplete(FingerMove1);
     }
 
     public void CLoseNextStep()
