@@ -445,6 +445,7 @@ public partial class MatchManager : Singleton<MatchManager>
 
             #region RightDown
             DataPos selPositionType_2 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightDown);
+            if (selPositionType_2 != null) selPositionType_2 = ObjectUtils.Instance.GetPositionType(selPositionType_2.x, selPositionType_2.y, ObjectUtils.PositionType.RightDown);
             if (selPositionType_2 != null)
             {
                 HexaObject _selBlock = CreateManager.Instance.SelectBlockData(selPositionType_2.x, selPositionType_2.y);
@@ -561,7 +562,7 @@ public partial class MatchManager : Singleton<MatchManager>
 
 
             DataPos selPositionType_8 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightTop);
-            DataPos selPositionType_9 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightDown);
+            DataPos selPositionType_9 = selPositionType_8 != null ? ObjectUtils.Instance.GetPositionType(selPositionType_8.x, selPositionType_8.y, ObjectUtils.PositionType.RightTop) : null;
 
             if (selPositionType_8 != null && selPositionType_9 != null)
             {
@@ -596,7 +597,7 @@ public partial class MatchManager : Singleton<MatchManager>
             }
 
             DataPos selPositionType_10 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftDown);
-            DataPos selPositionType_11 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftDown);
+            DataPos selPositionType_11 = selPositionType_10 != null ? ObjectUtils.Instance.GetPositionType(selPositionType_10.x, selPositionType_10.y, ObjectUtils.PositionType.LeftDown) : null;
 
             if (selPositionType_10 != null && selPositionType_11 != null)
             {
@@ -697,7 +698,7 @@ public partial class MatchManager : Singleton<MatchManager>
             #endregion
 
             DataPos selPositionType_4 = ObjectUtils.Instance.GetPositionType(selPositionType_3.x, selPositionType_3.y, ObjectUtils.PositionType.RightTop);
-            DataPos selPositionType_5 = ObjectUtils.Instance.GetPositionType(selPositionType_3.x, selPositionType_3.y, ObjectUtils.PositionType.RightTop);
+            DataPos selPositionType_5 = selPositionType_4 != null ? ObjectUtils.Instance.GetPositionType(selPositionType_4.x, selPositionType_4.y, ObjectUtils.PositionType.RightTop) : null;
 
             if (selPositionType_4 != null && selPositionType_5 != null)
             {
@@ -732,7 +733,7 @@ public partial class MatchManager : Singleton<MatchManager>
             }
 
             DataPos selPositionType_6 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightDown);
-            DataPos selPositionType_7 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightDown);
+            DataPos selPositionType_7 = selPositionType_6 != null ? ObjectUtils.Instance.GetPositionType(selPositionType_6.x, selPositionType_6.y, ObjectUtils.PositionType.RightDown) : null;
 
             if (selPositionType_6 != null && selPositionType_7 != null)
             {
@@ -768,7 +769,7 @@ public partial class MatchManager : Singleton<MatchManager>
 
 
             DataPos selPositionType_8 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftTop);
-            DataPos selPositionType_9 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftTop);
+            DataPos selPositionType_9 = selPositionType_8 != null ? ObjectUtils.Instance.GetPositionType(selPositionType_8.x, selPositionType_8.y, ObjectUtils.PositionType.LeftTop) : null;
 
             if (selPositionType_8 != null && selPositionType_9 != null)
             {
@@ -803,7 +804,7 @@ public partial class MatchManager : Singleton<MatchManager>
             }
 
             DataPos selPositionType_10 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftDown);
-            DataPos selPositionType_11 = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftDown);
+            DataPos selPositionType_11 = selPositionType_10 != null ? ObjectUtils.Instance.GetPositionType(selPositionType_10.x, selPositionType_10.y, ObjectUtils.PositionType.LeftDown) : null;
 
             if (selPositionType_10 != null && selPositionType_11 != null)
             {
