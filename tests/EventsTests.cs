@@ -348,6 +348,7 @@ public class EventsTests : IDisposable
         Assert.Equal(30, (int)ServerUser["quests"][2]["process_value"]);
         Assert.Equal(2, Popup<LevelClearPopup>().GetComponentsInChildren<ClearQuestSlot>().Count(q => q.name.EndsWith("(Clone)")));
 
+        EngineLoop.RunFor(1f);
         Call("LevelClearPopup.NextButton");
         RunUntil(() => SceneManager.ActiveSceneName == "Lobby" && IsOpen<QuestPopup>());
         Assert.True(IsOpen<QuestPopup>());

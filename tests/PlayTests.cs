@@ -193,6 +193,20 @@ public class PlayTests : IDisposable
         Assert.True(ScoreManager.Instance.currentScore >= lastScore + 3000 * (20 - moves));
     }
 
+    // 12. A flying special aims at what the goals still need: on level 1, the red blocks.
+    [Fact]
+    public void AFlyingSpecialAimsAtTheGoalColour()
+    {
+        Play(1);
+
+        HexaObjectDefine.ColorType goal = GoalManager.Instance.collectList[0].collectObjectType.colorType;
+        for (int i = 0; i < 5; i++)
+        {
+            DestroyManager.Instance.flyCount = 0;
+            Assert.Equal(goal, ObjectUtils.Instance.GetRandomBlockByFly(Block(4, 4), new List<HexaObject>()).hexaObjectAttribute.colorType);
+        }
+    }
+
     // 13. Obstacles act by their scripts: the boomerang and TNT set off together break the wood around them (a goal)
     // and the grass; the teddy stays under its slime until a blast clears the slime, which frees it (the other goal).
     [Fact]

@@ -19,7 +19,7 @@ public class ObjectUtils : Singleton<ObjectUtils>
 
     public int GetNewblockAbleTopPosY()
     {
-        int result = 0;
+        int result = 9;
         for (int i = 0; i < 9; i++)
         {
             for (int j = 9; j >= 0; j--)
@@ -48,6 +48,8 @@ public class ObjectUtils : Singleton<ObjectUtils>
                     break;
                 }
                 result++;
+                x = positionType.x;
+                y = positionType.y;
             }
             else
             {
@@ -760,7 +762,7 @@ public class ObjectUtils : Singleton<ObjectUtils>
     {
         for (int i = 0; i < Singleton<GoalManager>.Instance.collectList.Count; i++)
         {
-            if (Singleton<GoalManager>.Instance.collectList[i].collectObjectType.blockType != HexaObjectDefine.BlockType.Normal)
+            if (Singleton<GoalManager>.Instance.collectList[i].collectObjectType.blockType != HexaObjectDefine.BlockType.Normal || Singleton<GoalManager>.Instance.collectList[i].collectObjectType.obstacleType == HexaObjectDefine.ObstacleType.None)
             {
                 if (Singleton<GoalManager>.Instance.collectList[i].collectObjectType.blockType == HexaObjectDefine.BlockType.Normal)
                 {
