@@ -784,7 +784,7 @@ public class LevelInfoPopup : PopupSingleton<LevelInfoPopup>
 		if( isTween )
 			return;
 
-		if( Singleton<LifeManager>.Instance.isRocketBuff == 1 ||
+		if( ( Singleton<LifeManager>.Instance.isRocketBuff == 1 && !IsMoveTutorial ) ||
 		    this.uiLevelInfo.uiBoosterMove3.IsLocked )
 		{
 			return;
