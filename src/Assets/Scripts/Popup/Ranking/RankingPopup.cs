@@ -168,7 +168,10 @@ public class RankingPopup : PopupSingleton<RankingPopup> {
 		while(IsWorldRankingLoaded() == false)
 		{
 			yield return null;	
-			if(Application.internetReachability == NetworkReachability.NotReachable)
+			if(Application.internetReachability == NetworkReachability.NotReachable
+				|| (worldCrystalRankingLoaded == false && networkingWorldCrystal == false)
+				|| (worldGoldRankingLoaded == false && networkingWorldGold == false)
+				|| (worldLevelRankingLoaded == false && networkingWorldLevel == false))
 			{
 				connectionLost = true;
 				break;
