@@ -392,7 +392,7 @@ public class PopupManager : Singleton<PopupManager>
         {
             if(GameGlobalData.showNewCoinShop == 0)
             {
-                PopupSingleton<InGameCoinShopPopup>.Instance.Close();
+                PopupSingleton<CoinShopPopup>.Instance.Close();
             }
             else
             {
