@@ -36,6 +36,8 @@ public class NoticePopup : PopupSingleton<NoticePopup>
 
         //info
         InitPopup();
+        if (noticeInfo == null)
+            return;
 
         Switch.SetActive(true);
         GameUtils.ShowPopupBlocker(true);
@@ -49,6 +51,7 @@ public class NoticePopup : PopupSingleton<NoticePopup>
         noticeInfo = GameGlobalData.noticeInfo.listNoticeInfos[noticeIndex];
         if (noticeInfo == null)
         {
+            noticeIndex += 1;
             Close();
             return;
         }
