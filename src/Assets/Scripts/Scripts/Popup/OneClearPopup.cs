@@ -48,19 +48,19 @@ public class OneClearPopup : PopupSingleton<OneClearPopup>
 
     private void InitPopup()
     {
-        ui.BtnClose
+        listDisposable.Add(ui.BtnClose
             .OnClickAsObservable()
             .First()
-            .Subscribe(_ => Close());
+            .Subscribe(_ => Close()));
 
-        ui.BtnOK
+        listDisposable.Add(ui.BtnOK
             .OnClickAsObservable()
             .First()
             .Subscribe(_ =>
             {
                 MoveToLastLevel();
                 Close();
-            });
+            }));
 
         listDisposable.Add(GameGlobalData.oneClearInfo.remainTime
             .Subscribe(sec =>
