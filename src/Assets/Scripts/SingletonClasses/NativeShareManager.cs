@@ -57,7 +57,7 @@ public class NativeShareManager : Singleton<NativeShareManager>
     public void ShareText(System.Action<NativeShare.SharingResult> completeAction)
     {
         string strTitle = string.Empty;
-        string strContext = string.Empty;
+        string strContext = MakeMessageContext();
 
         onComplete = completeAction;
         NativeShare.ShareText(strTitle, strContext, string.Empty);
