@@ -844,11 +844,13 @@ public class LifeManager : Singleton<LifeManager>
     {
         if (initAWSChallenge == false)
         {
+            aws_prevTimeSinceStartUp = Time.realtimeSinceStartup;
             return;
         }
         
         if (GameGlobalData.awsChallengeInfo == null)
         {
+            aws_prevTimeSinceStartUp = Time.realtimeSinceStartup;
             return;
         }
         
