@@ -258,7 +258,9 @@ public class ItemsAllRanking : MonoBehaviour
 		buttonSend.SetActive(false);
 		CheckObj.SetActive(true);
 		
-		Singleton<NetworkManager>.Instance.friendsList.Find(Item => Item.fb_uid == fb_uid).life_remain_time = 12000;
+		var friend = Singleton<NetworkManager>.Instance.friendsList.Find(Item => Item.ca_uid == ca_uid);
+		if (friend != null)
+			friend.life_remain_time = 12000;
 		PopupSingleton<RankingPopup>.Instance.OnSendLifeSuccess(ca_uid, 12000);
 	}
 
