@@ -972,6 +972,7 @@ public class TreasureBoxLevelInfoPopup : PopupSingleton<TreasureBoxLevelInfoPopu
                 if (FreeTurtleObj.activeSelf)
                 {
                     FreeTurtleObj.SetActive(false);
+                    GameGlobalData.useTurtles = false;
                     InitPopup(nowLevel);
                 }
             }
@@ -989,6 +990,7 @@ public class TreasureBoxLevelInfoPopup : PopupSingleton<TreasureBoxLevelInfoPopu
                 if (FreeUFOObj.activeSelf)
                 {
                     FreeUFOObj.SetActive(false);
+                    GameGlobalData.useUFO = false;
                     InitPopup(nowLevel);
                 }
             }
