@@ -394,7 +394,7 @@ public partial class MatchManager : Singleton<MatchManager>
         List<HexaObject> checkList = new List<HexaObject>();
         HexaObject blockData = CreateManager.Instance.SelectBlockData(data.x, data.y);
         
-        if (blockData != null)
+        if (blockData != null && blockData.hexaObjectAttribute.isRemoveAble)
         {
             ColorType matchColor = blockData.hexaObjectAttribute.colorType;
             if (!(checkList.Contains(blockData)))
