@@ -278,6 +278,9 @@ public partial class FacebookManager : Singleton<FacebookManager>
 
         ItemList_Json item = Singleton<NetworkManager>.Instance.itemList.Find(x => x.iid.Equals(item_id));
 
+        if (item == null)
+            return;
+
         parameters["ITEM_PRICE_IN_COIN"] = item.bundle_1_price;
 
         if (Singleton<Version_TP>.Instance.Device_Text == "iOS")
