@@ -57,6 +57,12 @@ public class EventSalePopup : PopupSingleton<EventSalePopup>
 		POPUP_DEFINE.POPUP_STATE = popupID;
 		GameUtils.ShowPopupBlocker(true);
 		InitPopup();
+
+		if (!isTween)
+		{
+			return;
+		}
+
 		Switch.SetActive(true);
 		Singleton<FacebookManager>.Instance.SendAppEventSpecialPackOpen();
 		ui.Tween.ShowPopup(delegate
@@ -89,14 +95,14 @@ public class EventSalePopup : PopupSingleton<EventSalePopup>
 		if (!GetData())
 		{
 			Debug.LogError("[EventSalePopup] Get sale dat from EventSaleManager failded");
-			Close();
+			TweenCompClose();
 			return;
 		}
 
 		if (!CreatePopup())
 		{
 			Debug.LogError("[EventSalePopup] Create popup failed");
-			Close();
+			TweenCompClose();
 			return;
 		}
 
