@@ -79,7 +79,7 @@ public class LevelRankingInfo
             newData.fb_uid = userInfo.fb_uid;
             newData.star_point = nStarPoint;
 
-            rankingList[nIdx].ranking = new List<GameRank_Json>();
+            rankingList[nIdx].ranking = rankingList[nIdx].ranking ?? new List<GameRank_Json>();
             rankingList[nIdx].ranking.Add(newData);
 
             Singleton<GameDataManager>.Instance.ADdStarPointToList(nIdx, nStarPoint);
