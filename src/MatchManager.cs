@@ -786,6 +786,9 @@ public partial class MatchManager : Singleton<MatchManager>
 							allMatched = true;
                             resultType = new Data_SpecialMatch();
 
+                            resultType.sourceBlocks = new List<HexaObject>();
+
+                            resultType.sourceBlocks.AddRange(currentMatchList);
                             
 							resultType.posX = data.x;
 
