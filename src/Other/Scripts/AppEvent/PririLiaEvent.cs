@@ -256,6 +256,7 @@ public class PririLiaEvent : AppEventModule
             if (ev.timestamp >= (lastTimeEventOccured + this.contextualSessionTolerance)) {
                 CreateSessionID();
             }
+            lastTimeEventOccured = ev.timestamp;
         }
     }
 
