@@ -9,8 +9,16 @@ public class Despawner : MonoBehaviour
     public float lifeTime;
 
     private float SAFETY_QUIT_TIME = 10.0f;
+    private bool started;
+
+    void OnEnable()
+    {
+        if (started) Start();
+    }
+
     void Start()
     {
+        started = true;
         if (lifeTime > 0)
         {
             StartCoroutine(timer(lifeTime, () =>
