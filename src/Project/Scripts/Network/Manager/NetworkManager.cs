@@ -233,7 +233,7 @@ public partial class NetworkManager : Singleton<NetworkManager>
                                 {
                                     Singleton<Lobby>.Instance.CheckTbox();
 
-                                    if (GameGlobalData.isCheckQuestPopup == false)
+                                    if (GameGlobalData.isCheckQuestPopup == true)
                                     {
                                         GameGlobalData.isCheckQuestPopup = true;
                                         Singleton<Lobby>.Instance.CheckQuestPopup();
@@ -290,7 +290,7 @@ public partial class NetworkManager : Singleton<NetworkManager>
                 {
                     Singleton<Lobby>.Instance.CheckTbox();
 
-                    if (GameGlobalData.isCheckQuestPopup == false)
+                    if (GameGlobalData.isCheckQuestPopup == true)
                     {
                         GameGlobalData.isCheckQuestPopup = true;
                         Singleton<Lobby>.Instance.CheckQuestPopup();
@@ -598,9 +598,12 @@ public partial class NetworkManager : Singleton<NetworkManager>
                 {
                     if (jsonObj.list[0]["message"].str == "no league")
                     {
-                        Singleton<Lobby>.Instance.CheckTbox();
+                        if (IsLobbyScene())
+                        {
+                            Singleton<Lobby>.Instance.CheckTbox();
+                        }
 
-                        if (GameGlobalData.isCheckQuestPopup == false)
+                        if (IsLobbyScene() && GameGlobalData.isCheckQuestPopup == false)
                         {
                             GameGlobalData.isCheckQuestPopup = true;
                             Singleton<Lobby>.Instance.CheckQuestPopup();
@@ -663,7 +666,7 @@ public partial class NetworkManager : Singleton<NetworkManager>
                 {
                     Singleton<Lobby>.Instance.CheckTbox();
 
-                    if (GameGlobalData.isCheckQuestPopup == false)
+                    if (GameGlobalData.isCheckQuestPopup == true)
                     {
                         GameGlobalData.isCheckQuestPopup = true;
                         Singleton<Lobby>.Instance.CheckQuestPopup();
@@ -887,7 +890,7 @@ public partial class NetworkManager : Singleton<NetworkManager>
                                 {
                                     Singleton<Lobby>.Instance.CheckTbox();
 
-                                    if (GameGlobalData.isCheckQuestPopup == false)
+                                    if (GameGlobalData.isCheckQuestPopup == true)
                                     {
                                         GameGlobalData.isCheckQuestPopup = true;
                                         Singleton<Lobby>.Instance.CheckQuestPopup();
@@ -929,7 +932,7 @@ public partial class NetworkManager : Singleton<NetworkManager>
                                 {
                                     Singleton<Lobby>.Instance.CheckTbox();
 
-                                    if (GameGlobalData.isCheckQuestPopup == false)
+                                    if (GameGlobalData.isCheckQuestPopup == true)
                                     {
                                         GameGlobalData.isCheckQuestPopup = true;
                                         Singleton<Lobby>.Instance.CheckQuestPopup();
@@ -995,7 +998,7 @@ public partial class NetworkManager : Singleton<NetworkManager>
                 {
                     Singleton<Lobby>.Instance.CheckTbox();
 
-                    if (GameGlobalData.isCheckQuestPopup == false)
+                    if (GameGlobalData.isCheckQuestPopup == true)
                     {
                         GameGlobalData.isCheckQuestPopup = true;
                         Singleton<Lobby>.Instance.CheckQuestPopup();
