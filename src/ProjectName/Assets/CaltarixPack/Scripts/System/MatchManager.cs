@@ -41,7 +41,7 @@ public partial class MatchManager : Singleton<MatchManager>
                     tempMatchList.Add(downx2Block);
 
                     DataPos rightTop = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightTop);
-                    DataPos x2RightTop = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightTop);
+                    DataPos x2RightTop = rightTop != null ? ObjectUtils.Instance.GetPositionType(rightTop.x, rightTop.y, ObjectUtils.PositionType.RightTop) : null;
 
                     HexaObject rightTopBlock;
                     HexaObject x2RightTopBlock;
@@ -78,7 +78,7 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
 
                     DataPos rightDown = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightDown);
-                    DataPos x2RightDown = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightDown);
+                    DataPos x2RightDown = rightDown != null ? ObjectUtils.Instance.GetPositionType(rightDown.x, rightDown.y, ObjectUtils.PositionType.RightDown) : null;
 
                     HexaObject rightDownBlock;
                     HexaObject x2RightDownBlock;
@@ -115,7 +115,7 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
 
                     DataPos leftTop = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftTop);
-                    DataPos x2LeftTop = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftTop);
+                    DataPos x2LeftTop = leftTop != null ? ObjectUtils.Instance.GetPositionType(leftTop.x, leftTop.y, ObjectUtils.PositionType.LeftTop) : null;
 
                     HexaObject leftTopBlock;
                     HexaObject x2LeftTopBlock;
@@ -152,7 +152,7 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
 
                     DataPos leftDown = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftDown);
-                    DataPos x2LeftDown = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftDown);
+                    DataPos x2LeftDown = leftDown != null ? ObjectUtils.Instance.GetPositionType(leftDown.x, leftDown.y, ObjectUtils.PositionType.LeftDown) : null;
 
                     if (leftDown != null && x2LeftDown != null)
                     {
@@ -214,7 +214,7 @@ public partial class MatchManager : Singleton<MatchManager>
             tempMatchList.Add(currentBlock);
 
             DataPos leftDown = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftDown);
-            DataPos x2LeftDown = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftDown);
+            DataPos x2LeftDown = leftDown != null ? ObjectUtils.Instance.GetPositionType(leftDown.x, leftDown.y, ObjectUtils.PositionType.LeftDown) : null;
 
             if (leftDown != null && x2LeftDown != null)
             {
@@ -262,7 +262,7 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
 
                     DataPos rightDown = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightDown);
-                    DataPos x2RightDown = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightDown);
+                    DataPos x2RightDown = rightDown != null ? ObjectUtils.Instance.GetPositionType(rightDown.x, rightDown.y, ObjectUtils.PositionType.RightDown) : null;
 
                     HexaObject rightDownBlock;
                     HexaObject x2RightDownBlock;
@@ -333,7 +333,7 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
 
                     DataPos leftTop = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftTop);
-                    DataPos x2LeftTop = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftTop);
+                    DataPos x2LeftTop = leftTop != null ? ObjectUtils.Instance.GetPositionType(leftTop.x, leftTop.y, ObjectUtils.PositionType.LeftTop) : null;
 
                     if (leftTop != null && x2LeftTop != null)
                     {
@@ -395,7 +395,7 @@ public partial class MatchManager : Singleton<MatchManager>
             tempMatchList.Add(currentBlock);
 
             DataPos leftTop = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftTop);
-            DataPos x2LeftTop = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftTop);
+            DataPos x2LeftTop = leftTop != null ? ObjectUtils.Instance.GetPositionType(leftTop.x, leftTop.y, ObjectUtils.PositionType.LeftTop) : null;
 
             if (leftTop != null && x2LeftTop != null)
             {
@@ -409,7 +409,7 @@ public partial class MatchManager : Singleton<MatchManager>
                     tempMatchList.Add(x2LeftTopBlock);
 
                     DataPos rightTop = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightTop);
-                    DataPos x2RightTop = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.RightTop);
+                    DataPos x2RightTop = rightTop != null ? ObjectUtils.Instance.GetPositionType(rightTop.x, rightTop.y, ObjectUtils.PositionType.RightTop) : null;
 
                     if (rightTop != null && x2RightTop != null)
                     {
@@ -512,7 +512,7 @@ public partial class MatchManager : Singleton<MatchManager>
                     }
 
                     DataPos leftDown = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftDown);
-                    DataPos x2LeftDown = ObjectUtils.Instance.GetPositionType(data.x, data.y, ObjectUtils.PositionType.LeftDown);
+                    DataPos x2LeftDown = leftDown != null ? ObjectUtils.Instance.GetPositionType(leftDown.x, leftDown.y, ObjectUtils.PositionType.LeftDown) : null;
 
                     if (leftDown != null && x2LeftDown != null)
                     {
