@@ -50,6 +50,7 @@ public class QuestContinuePopup : PopupSingleton<QuestContinuePopup>
     /// </summary>
     public bool IsNeedToShow()
     {
+        needToShowValue = -1;
         bool isNeedActive = this.initPopup();
         if (isNeedActive)
             needToShowValue = 1;
