@@ -640,6 +640,7 @@ public class DestroyManager : Singleton<DestroyManager>
                 }
                 if (listBlocksA.Contains(tHexaObj) == false && tHexaObj.isDeleting == false)
                 {
+                    checkDeleteColorTile(tHexaObj, block.hexaObjectAttribute.colorType);
                     listBlocksA.Add(tHexaObj);
                     if (tHexaObj.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.HorizontalRocket)
                     {
@@ -1748,6 +1749,14 @@ public class DestroyManager : Singleton<DestroyManager>
                 _deleteList.Add(TBlock);
                 MatchManager.Instance.effectSpecialList.Add(1);
                 DeleteImmediately1(block);
+            }
+            else
+            {
+                DeleteImmediately1(block);
+                if (!isNotDrop)
+                {
+                    GameGlobalData.isDropStart = true;
+                }
             }
         }
         else if (block.hexaObjectAttribute.blockType == HexaObjectDefine.BlockType.TNT)
