@@ -173,7 +173,8 @@ public class GameDataManager : Singleton<GameDataManager> {
 		}
 		else {
 			Debug.LogErrorFormat("UpdateNewLevelData mismatch : {0}, {1}", gameLevelInfo.gameRankList.Count, newLevelInfo.game.Count);
-			newLevelInfo.game.RemoveRange(0, (gameLevelInfo.gameRankList.Count - firstNewLevel) + 1);
+			int overlapCount = Mathf.Clamp((lastCachedLevel - firstNewLevel) + 1, 0, newLevelInfo.game.Count);
+			newLevelInfo.game.RemoveRange(0, overlapCount);
 			SaveUpdatedLevelDataToFile(newLevelInfo);
 			gameLevelInfo.gameRankList.AddRange(newLevelInfo.game);
 		}
