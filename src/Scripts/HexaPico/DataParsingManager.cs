@@ -240,7 +240,7 @@ public class DataParsingManager  : Singleton<DataParsingManager>{
 
 		List<List<DropRateObject>> dropBlockList = new List<List<DropRateObject>>();
 
-		string[] dropPointDataSet = data.Split ( SEPARATOR_OF_DROPPOINT, System.StringSplitOptions.RemoveEmptyEntries );
+		string[] dropPointDataSet = data.Split ( SEPARATOR_OF_DROPPOINT, System.StringSplitOptions.None );
 		
 		for( int i=0; i<dropPointDataSet.Length; ++i ) {
 
