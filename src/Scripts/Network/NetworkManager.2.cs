@@ -33,9 +33,9 @@ public partial class NetworkManager : Singleton<NetworkManager> {
             json.AddField("params", jParams);
             var network = Post(json);
             network.WhereSuccess()
-                    .Subscribe(json => {
-                        if(!json.IsNull && json.list[0] != null) {
-                            var result = JsonUtility.FromJson<ResultAmazonRewardInfo>(json.list[0].ToString());
+                    .Subscribe(res => {
+                        if(!res.IsNull && res.list[0] != null) {
+                            var result = JsonUtility.FromJson<ResultAmazonRewardInfo>(res.list[0].ToString());
                             if(result != null) {
                                 PopupSingleton<AwsChallengeRewardPopup>.Instance.Info = new AwsChallengeRewardPopup.PopupInfo(moment, result.reward_notification_url);
                                 observer.OnNext(true);
