@@ -720,12 +720,16 @@ public partial class NetworkManager : Singleton<NetworkManager> {
 
             if (null == tex)
             {
-                _mResponseImgDelegate(www.textureNonReadable);
+                _mResponseImgDelegate(Singleton<ImageManager>.Instance.textureDefaultPic);
             }
             else
             {
                 _mResponseImgDelegate(tex);
             }
+        }
+        else
+        {
+            _mResponseImgDelegate(Singleton<ImageManager>.Instance.textureDefaultPic);
         }
     }
 
@@ -760,7 +764,7 @@ public partial class NetworkManager : Singleton<NetworkManager> {
         var request = new HTTPRequest(new Uri(url), HTTPMethods.Get,
             (req, res) =>
             {
-                if (res.IsSuccess)
+                if (res != null && res.IsSuccess)
                 {
                     using (BinaryWriter stream = new BinaryWriter(
                             new FileStream(Application.persistentDataPath + "/" + uid, 
@@ -771,6 +775,10 @@ public partial class NetworkManager : Singleton<NetworkManager> {
                     }
 
                     _mResponseImgDelegate(res.DataAsTexture2D);
+                }
+                else
+                {
+                    _mResponseImgDelegate(Singleton<ImageManager>.Instance.textureDefaultPic);
                 }
             }
         );
@@ -885,7 +893,7 @@ public partial class NetworkManager : Singleton<NetworkManager> {
                         }
 
                         //현재 처치수 랭킹을을 하기 위해선 단순 총 처치수 랭킹을 하지 말고 챔피언 포인트 순으로 해야 한다.
-                        if (rankKey == "world_rank_game_level" && res.list[i].keys[k] == "rank_champ_point")
+                        if (rankKey == "magic_world_rank_game_level" && res.list[i].keys[k] == "rank_champ_point")
                         {
                             championPoint = res.list[i].list[k].ToString();
                         }
