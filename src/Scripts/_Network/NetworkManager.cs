@@ -389,6 +389,7 @@ public partial class NetworkManager : Singleton<NetworkManager>
                 if (offLineSendPot == 1 && GameGlobalData.CURRENT_SCENE == GameGlobalData.MAIN_SCENE) {
                     Login.Instance.StartWithPreviousGameInitData();
                 }
+                if (onComplete != null) { onComplete(false); }
             });
     }
 
@@ -499,7 +500,10 @@ public partial class NetworkManager : Singleton<NetworkManager>
                 if (onComplete != null) { onComplete(true); }
                 ShowLoadingAnimation(false, false);
             },
-            OnFailedInitGameData , "8888_GAME_INIT");
+            delegate (int errorCode) {
+                OnFailedInitGameData(errorCode);
+                if (onComplete != null) { onComplete(false); }
+            }, "8888_GAME_INIT");
     }
 
     void OnFailedInitGameData(int errorCode) {
