@@ -293,7 +293,7 @@ public partial class MatchManager : Singleton<MatchManager> {
                         continue;
                     }
 
-                    if (!targetBlockList2.Contains(c1)) {
+                    if (!targetBlockList2.Contains(c1) && !c1.isDeleting) {
                         checkDeleteColorTile(c1, stripeBlock.hexaObjectAttribute.colorType, movedBlock.hexaObjectAttribute.colorType);
 
                         targetBlockList2.Add(c1);
