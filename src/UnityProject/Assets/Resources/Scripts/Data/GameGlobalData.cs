@@ -853,6 +853,7 @@ public class NoticeInfo : BaseInfo {
         {
             noticeExist.Value = false;
             Singleton<LifeManager>.Instance.OnTicking -= OnTick;
+            initalized.Value = false;
         }
     }
 }
