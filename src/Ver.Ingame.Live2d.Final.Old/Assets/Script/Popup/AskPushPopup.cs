@@ -21,6 +21,7 @@ public class AskPushPopup : PopupSingleton<AskPushPopup>
 	[SerializeField] private PopupTween Tween;
 
 	private bool	isTween = false;
+	private IDisposable[]	buttonSubscriptions = new IDisposable[0];
     public	Action	OnCloseCallBack;
 
 	public Type		popupType	= Type.LEVEL_CLEAR;
@@ -46,9 +47,13 @@ public class AskPushPopup : PopupSingleton<AskPushPopup>
 		this.ui.SetActiveLastLevelClear(this.popupType == Type.LAST_LEVEL_CLEAR);
 		this.ui.SetActiveNoMoreLife(this.popupType == Type.NO_MORE_LIFE);
 
-		this.ui.YesButton.OnClickAsObservable().First().Subscribe(_ => this.OnYes());
-		this.ui.LaterButton.OnClickAsObservable().First().Subscribe(_ => this.OnClose());
-		this.ui.CloseButton.OnClickAsObservable().First().Subscribe(_ => this.OnClose());
+		foreach (IDisposable subscription in this.buttonSubscriptions)
+			subscription.Dispose();
+		this.buttonSubscriptions = new IDisposable[] {
+			this.ui.YesButton.OnClickAsObservable().First().Subscribe(_ => this.OnYes()),
+			this.ui.LaterButton.OnClickAsObservable().First().Subscribe(_ => this.OnClose()),
+			this.ui.CloseButton.OnClickAsObservable().First().Subscribe(_ => this.OnClose()),
+		};
 	}
 
 
