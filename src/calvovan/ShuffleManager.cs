@@ -247,7 +247,7 @@ public class ShuffleManager : Singleton<ShuffleManager>
             }
         }
 
-        if(specialCount < 2) 
+        if(specialCount < 2 && !(shufflAbleSpecialBlocks.Count == 1 && shufflAbleSpecialBlocks[0].hexaObjectAttribute.blockType == BlockType.UFO)) 
         {
             ableChange = false;
         }
