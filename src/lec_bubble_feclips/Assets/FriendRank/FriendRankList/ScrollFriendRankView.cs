@@ -135,8 +135,20 @@ public class ScrollFriendRankView : MonoBehaviour, IEventDynamicScrollRect {
 		if (listItem.Count <= index)
 			return null;
 
+		string fb_uid = listItem[index].fb_uid;
+		ListItemsFriendRank rankItem = replaceObj.GetComponent<ListItemsFriendRank>();
+		if (fb_uid == "Oris" || fb_uid == "Pete" || fb_uid == "Gretel" || fb_uid == "Coco" || fb_uid == "Andrew")
+		{
+			rankItem.SetItem(index + 1, fb_uid, fb_uid, listItem[index].nBestScore, listItem[index].star_point, false);
+			return replaceObj;
+		}
+
 		UserInfo_Jons user_Info = Singleton<NetworkManager>.Instance.GetUserInfoByFBUid(listItem[index].fb_uid);
-		replaceObj.GetComponent<ListItemsFriendRank>().SetItem(index + 1, listItem[index].fb_uid, user_Info.fname, listItem[index].nBestScore, listItem[index].star_point, false);
+		bool isMe = user_Info != null && user_Info.ca_uid == Singleton<NetworkManager>.Instance.userInfo.ca_uid;
+		if (user_Info == null || (isMe && !Singleton<FacebookManager>.Instance.isFBLogin))
+			rankItem.SetItem(index + 1, "Joyce", "You", listItem[index].nBestScore, listItem[index].star_point, true);
+		else
+			rankItem.SetItem(index + 1, fb_uid, user_Info.fname, listItem[index].nBestScore, listItem[index].star_point, isMe);
 
 		return replaceObj;
 	}
