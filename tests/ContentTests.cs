@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 31-36: welcome back, Mother's day, one clear, notices, targeted offers and cross promotion, review.
+// Welcome back, Mother's day, one clear, notices, targeted offers and cross promotion, review.
 // Each event is switched on through the server stand-in's settings before the guest logs in.
 public class ContentTests : IDisposable
 {
@@ -102,7 +102,7 @@ public class ContentTests : IDisposable
         return (JObject)JArray.Parse(Server.Handle(new JArray(new JObject { ["cmd"] = cmd, ["params"] = p }).ToString()))[0];
     }
 
-    // 31. Back after five days: the welcome back gift (an hour of free lives, the turtle buff), once. Back after
+    // Back after five days: the welcome back gift (an hour of free lives, the turtle buff), once. Back after
     // fifteen: the first comeback box opens and pays; the same day only its inform popup comes, with the next box.
     [Fact]
     public void AUserBackAfterDaysGetsTheWelcomeBackGiftAndTheComebackBoxOnce()
@@ -169,7 +169,7 @@ public class ContentTests : IDisposable
         Assert.Equal(0, POPUP_DEFINE.POPUP_STATE);
     }
 
-    // 32. The Mother's day popup (which no part of the game opens) claims the event's gift: its coins, once; the
+    // The Mother's day popup (which no part of the game opens) claims the event's gift: its coins, once; the
     // lobby's own welcome back popup for the same gift is then refused by the server.
     [Fact]
     public void TheMothersDayPopupClaimsTheEventsCoinsOnce()
@@ -191,7 +191,7 @@ public class ContentTests : IDisposable
         Assert.False((bool)Send("set_ev_welcomeback_reward")["success"]);
     }
 
-    // 33. While the one clear event runs, a player with one clear in a row sees the steps' boosters; OK opens the
+    // While the one clear event runs, a player with one clear in a row sees the steps' boosters; OK opens the
     // level, which starts with the step's rocket. A clear of the next level counts up, a failure starts over.
     [Fact]
     public void OneClearShowsItsStepsAndTheNextLevelStartsWithTheBooster()
@@ -247,7 +247,7 @@ public class ContentTests : IDisposable
         };
     }
 
-    // 34. A forced notice opens at login and its reward (coins) is granted once; the next notice follows in the same
+    // A forced notice opens at login and its reward (coins) is granted once; the next notice follows in the same
     // popup; one the server has closed meanwhile gives nothing.
     [Fact]
     public void NoticesAreShownAndTheirRewardIsGrantedOnce()
@@ -275,7 +275,7 @@ public class ContentTests : IDisposable
         Assert.False((bool)Send("set_notice_reward", new JObject { ["nid"] = 1 })["success"]);
     }
 
-    // 35. The targeted free gift opens at login; claiming it pays its coins once; the next run does not show it at
+    // The targeted free gift opens at login; claiming it pays its coins once; the next run does not show it at
     // login, but after the offer's number of plays (show_playcount 2).
     [Fact]
     public void TheTargetedGiftIsShownOnceAndPaysOnce()
@@ -313,7 +313,7 @@ public class ContentTests : IDisposable
         Assert.Equal(30, (int)ServerUser["coin"]);
     }
 
-    // 35. Cross promotion: the list comes from the server stand-in; back in the lobby its icon shows, the popup
+    // Cross promotion: the list comes from the server stand-in; back in the lobby its icon shows, the popup
     // counts an impression and its store button a hit and opens the store page.
     [Fact]
     public void CrossPromotionShowsThePromotedAppAndOpensItsStorePage()
@@ -331,7 +331,7 @@ public class ContentTests : IDisposable
         Assert.Equal(new[] { "impression HP", "hit HP" }, Server.PromotionLog);
     }
 
-    // 36. The review popup (here through the lobby's review button) asks for stars: five are sent (action_rate) and
+    // The review popup (here through the lobby's review button) asks for stars: five are sent (action_rate) and
     // the store page opens; the popup is not asked again by the game once written.
     [Fact]
     public void TheReviewPopupSendsTheRatingAndOpensTheStore()

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 26-30: treasure map, league, trophy contest, Amazon challenge, quests. Each test sets its user up through the
+// Treasure map, league, trophy contest, Amazon challenge, quests. Each test sets its user up through the
 // server stand-in's settings (HEXA_SERVER_NEW_USER and the event switches) before the guest logs in.
 public class EventsTests : IDisposable
 {
@@ -112,7 +112,7 @@ public class EventsTests : IDisposable
             "\"" + gid + "\": {\"best_score\": 4000, \"stars\": 3, \"play_count\": 1, \"clear_count\": 1}")) + "}";
     }
 
-    // 26. The fifth treasure level: started from the map, cleared by play, its box's coins granted, the map ended.
+    // The fifth treasure level: started from the map, cleared by play, its box's coins granted, the map ended.
     [Fact]
     public void TheLastTreasureLevelClearedGrantsTheBoxAndEndsTheMap()
     {
@@ -148,7 +148,7 @@ public class EventsTests : IDisposable
         Assert.False(GameGlobalData.isTreasureMap);
     }
 
-    // 26. Offline at the fifth level's clear, the box waits behind the connection popup and comes once it answers.
+    // Offline at the fifth level's clear, the box waits behind the connection popup and comes once it answers.
     [Fact]
     public void TheTreasureBoxLostOfflineComesThroughTheConnectionPopup()
     {
@@ -179,7 +179,7 @@ public class EventsTests : IDisposable
         Assert.Equal("x20", TextOf(Popup<TreasureRewardPopup>(), "IconText1[0]"));
     }
 
-    // 26. Quitting a treasure level loses the map's progress and its life; below level 20 the map stays shut.
+    // Quitting a treasure level loses the map's progress and its life; below level 20 the map stays shut.
     [Fact]
     public void AQuitTreasureLevelStartsTheMapOverAndTheMapOpensOnlyFromItsLevel()
     {
@@ -210,7 +210,7 @@ public class EventsTests : IDisposable
         Assert.False(Popup<TreasureOpenPopup>().Switch.activeSelf);
     }
 
-    // 27. A user whose league week is over gets its reward once at login, sees the result, and joins the next week.
+    // A user whose league week is over gets its reward once at login, sees the result, and joins the next week.
     [Fact]
     public void LeagueWeekEndGrantsTheRewardOnceAndTheUserJoinsTheNextWeek()
     {
@@ -245,7 +245,7 @@ public class EventsTests : IDisposable
         Assert.False(POPUP_DEFINE.IsContain(POPUP_DEFINE.POPUP_LEAGUEREJOIN) || POPUP_DEFINE.POPUP_STATE == POPUP_DEFINE.POPUP_LEAGUEREJOIN);
     }
 
-    // 27. Below the league's level the server has no league for the user: no button, no joining.
+    // Below the league's level the server has no league for the user: no button, no joining.
     [Fact]
     public void BelowTheLeagueLevelThereIsNoLeague()
     {
@@ -259,7 +259,7 @@ public class EventsTests : IDisposable
         Assert.Equal(-1, (int)ServerUser["league_week"]);
     }
 
-    // 28. The trophy contest popup sends the player to the stage map at the first stage without all its crystals.
+    // The trophy contest popup sends the player to the stage map at the first stage without all its crystals.
     [Fact]
     public void TheTrophyContestOpensTheMapAtTheFirstStageToWinCrystalsIn()
     {
@@ -275,7 +275,7 @@ public class EventsTests : IDisposable
         Assert.True(Singleton<Lobby>.Instance.map.@switch.activeSelf);
     }
 
-    // 29. A challenge member past level 50 gets the gift card once, sees it, and the progress rows follow the levels.
+    // A challenge member past level 50 gets the gift card once, sees it, and the progress rows follow the levels.
     [Fact]
     public void TheAmazonChallengeGivesItsGiftCardAtTheGoalAndShowsTheProgress()
     {
@@ -304,7 +304,7 @@ public class EventsTests : IDisposable
         Assert.False((bool)again["success"]);
     }
 
-    // 29. With no challenge running, or short of the goal, there is no button, popup or gift card; a guest registered
+    // With no challenge running, or short of the goal, there is no button, popup or gift card; a guest registered
     // during the challenge keeps its level goals on the next start.
     [Fact]
     public void WithoutARunningChallengeOrShortOfTheGoalNoGiftCardIsGiven()
@@ -328,7 +328,7 @@ public class EventsTests : IDisposable
         Assert.Equal("39/150", TextOf(rows.rowLv100, "txtProgress"));
     }
 
-    // 30. Play moves the quests, the clear popup lists them, the quest popup claims them and opens the quest box.
+    // Play moves the quests, the clear popup lists them, the quest popup claims them and opens the quest box.
     [Fact]
     public void QuestsFollowPlayAndAreClaimedWithTheirBox()
     {
@@ -370,7 +370,7 @@ public class EventsTests : IDisposable
         Assert.Equal(60, Singleton<NetworkManager>.Instance.userInfo.coin);
     }
 
-    // 30. A quit level with quest progress asks first; the quest box waits for claims and no claim leaves no box.
+    // A quit level with quest progress asks first; the quest box waits for claims and no claim leaves no box.
     [Fact]
     public void QuittingWithQuestProgressAsksFirstAndNothingUndoneIsClaimed()
     {

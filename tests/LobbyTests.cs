@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 5-9: the Lobby scene (stage map, level info and start, lives, options, item shop).
+// The Lobby scene (stage map, level info and start, lives, options, item shop).
 public class LobbyTests : IDisposable
 {
     public void Dispose()
@@ -68,7 +68,7 @@ public class LobbyTests : IDisposable
         EngineLoop.RunFor(2f);
     }
 
-    // 5. The map shows the stage's fifteen balls: open up to the player's level, the hard level marked, the rest
+    // The map shows the stage's fifteen balls: open up to the player's level, the hard level marked, the rest
     // locked; coins and lives are counted; dragging the map and the mini map's home button move between stages.
     [Fact]
     public void StageMapShowsTheOpenLevelsAndMovesBetweenStages()
@@ -96,7 +96,7 @@ public class LobbyTests : IDisposable
         Assert.Equal(1, stages.stageRectOcclusion.CurrentStage);
     }
 
-    // 6. A locked ball does not open; an open one shows its goals, a start booster can be chosen, and Play spends a
+    // A locked ball does not open; an open one shows its goals, a start booster can be chosen, and Play spends a
     // life, tells the server (game_start, which takes the booster) and loads the level.
     [Fact]
     public void ChoosingALevelShowsItsGoalsAndPlayStartsIt()
@@ -136,7 +136,7 @@ public class LobbyTests : IDisposable
         Relaunch();
     }
 
-    // 7. Lives come back over time, the shop refills them for coins (life_buy) and says when they are full.
+    // Lives come back over time, the shop refills them for coins (life_buy) and says when they are full.
     [Fact]
     public void LivesRefillOverTimeAndAreBoughtWithCoins()
     {
@@ -194,7 +194,7 @@ public class LobbyTests : IDisposable
         Assert.Equal("Lobby", SceneManager.ActiveSceneName);
     }
 
-    // 8. Music and sound switch off, the switch is kept for the next start; the language changes.
+    // Music and sound switch off, the switch is kept for the next start; the language changes.
     [Fact]
     public void OptionsSwitchMusicAndSoundOffAndKeepIt()
     {
@@ -215,7 +215,7 @@ public class LobbyTests : IDisposable
         Assert.DoesNotContain(SoundCommon.LOBBY_BGM, AudioController.StandInPlaying);
     }
 
-    // 9. A start booster the player has none of opens the item shop; a bundle is bought with coins on the server
+    // A start booster the player has none of opens the item shop; a bundle is bought with coins on the server
     // (item_buy); a bundle dearer than the coins leads to the coin shop instead.
     [Fact]
     public void ItemShopSellsBoostersForCoins()

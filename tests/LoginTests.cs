@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1-4: start and log in, consent, language, offline play and sync.
+// Start and log in, consent, language, offline play and sync.
 public class LoginTests : IDisposable
 {
     public void Dispose()

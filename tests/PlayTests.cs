@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 10-16: a level played in the GamePlay scene, from the lobby to its end, on the levels that ship with the game
+// A level played in the GamePlay scene, from the lobby to its end, on the levels that ship with the game
 // (level 1: colours, collect 10 red; 2: obstacles and specials, collect 3 wood and the teddy; 3: the tutorial level;
 // 4: no move at the start and 3 moves for 40 blue), and level 8 of the server, the bunny under its grass.
 public class PlayTests : IDisposable
@@ -130,9 +130,9 @@ public class PlayTests : IDisposable
         return count;
     }
 
-    // ---- one test a job ----
+    // ---- a level from its start to its end ----
 
-    // 10. The board, goals and moves of level 1 come from the shipped level data (the server's copy agrees).
+    // The board, goals and moves of level 1 come from the shipped level data (the server's copy agrees).
     [Fact]
     public void TheBoardIsBuiltFromTheLevelData()
     {
@@ -150,7 +150,7 @@ public class PlayTests : IDisposable
         Assert.False(TutorialManager.Instance.Switch.activeSelf || ItemUsePopup.Instance.Switch.activeSelf);
     }
 
-    // 11. A drag goes through InputManager's raycast to a swap; the match goes, blocks drop and refill; a drag that
+    // A drag goes through InputManager's raycast to a swap; the match goes, blocks drop and refill; a drag that
     // makes no match swaps back and costs nothing.
     [Fact]
     public void ADragSwapsMatchesDropsAndRefills()
@@ -169,7 +169,7 @@ public class PlayTests : IDisposable
         Assert.False(Enumerable.Range(1, 7).Any(y => Enumerable.Range(1, 7).Any(x => ObjectUtils.Instance.isStreak_1(x, y))));
     }
 
-    // 12. Playing the hints to the goal: a move spends one, the red count goes down, the score goes up; the moves left
+    // Playing the hints to the goal: a move spends one, the red count goes down, the score goes up; the moves left
     // at the goal turn into score (finale).
     [Fact]
     public void MovesAreSpentGoalsCountDownAndTheScoreRises()
@@ -193,7 +193,7 @@ public class PlayTests : IDisposable
         Assert.True(ScoreManager.Instance.currentScore >= lastScore + 3000 * (20 - moves));
     }
 
-    // 12. A flying special aims at what the goals still need: on level 1, the red blocks.
+    // A flying special aims at what the goals still need: on level 1, the red blocks.
     [Fact]
     public void AFlyingSpecialAimsAtTheGoalColour()
     {
@@ -207,7 +207,7 @@ public class PlayTests : IDisposable
         }
     }
 
-    // 13. Obstacles act by their scripts: the boomerang and TNT set off together break the wood around them (a goal)
+    // Obstacles act by their scripts: the boomerang and TNT set off together break the wood around them (a goal)
     // and the grass; the teddy stays under its slime until a blast clears the slime, which frees it (the other goal).
     [Fact]
     public void SpecialsBreakTheObstaclesAroundThem()
@@ -231,7 +231,7 @@ public class PlayTests : IDisposable
         Assert.Equal(1, GameGlobalData.quest_bear_remove);
     }
 
-    // 13. The bunny of level 8 (a server level) hides under two layers of grass: a blast beside it shows it, two turns
+    // The bunny of level 8 (a server level) hides under two layers of grass: a blast beside it shows it, two turns
     // later it runs under the thickest grass beside it, and clearing that grass catches it (the goal).
     [Fact]
     public void TheBunnyShowsRunsAndIsCaughtUnderTheGrass()
@@ -281,7 +281,7 @@ public class PlayTests : IDisposable
         Drag(x + 2, y - 1, x + 2, y);
     }
 
-    // 14. An in-game item: none left opens the shop, one bought for coins (item_buy), then used on a block (item_use)
+    // An in-game item: none left opens the shop, one bought for coins (item_buy), then used on a block (item_use)
     // without spending a move; too few coins leads to the coin shop.
     [Fact]
     public void AnItemIsBoughtAndUsedOnTheBoard()
@@ -320,7 +320,7 @@ public class PlayTests : IDisposable
         Assert.DoesNotContain(UnityEngine.Debug.Errors, e => e.Contains("IndexOutOfRange"));
     }
 
-    // 15. The tutorial of level 3: its first step waits for Next, its second lets only the shown swap through.
+    // The tutorial of level 3: its first step waits for Next, its second lets only the shown swap through.
     [Fact]
     public void TheTutorialShowsItsStepsAndLimitsTheSwap()
     {
@@ -342,7 +342,7 @@ public class PlayTests : IDisposable
         Assert.False(TutorialManager.Instance.Switch.activeSelf);
     }
 
-    // 16. Level 2 cleared: the clear popup with its stars, game_end reaches the server, which opens the next level.
+    // Level 2 cleared: the clear popup with its stars, game_end reaches the server, which opens the next level.
     [Fact]
     public void AClearedLevelShowsItsStarsAndTheServerOpensTheNextLevel()
     {
@@ -371,7 +371,7 @@ public class PlayTests : IDisposable
         Assert.Equal(3, GameGlobalData.NowPlayLevel);
     }
 
-    // ---- the rules the jobs rest on ----
+    // ---- the rules under play ----
 
     // A line of three and a 2x2 square match (ObjectUtils.isStreak_1); two in a row do not.
     [Fact]

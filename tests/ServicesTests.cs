@@ -12,7 +12,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 37-41: app events, push, customer support, the map-tool start and the pool test scene.
+// App events, push, customer support, the map-tool start and the pool test scene.
 public class ServicesTests : IDisposable
 {
     private GameServer analyticsServer;
@@ -32,7 +32,7 @@ public class ServicesTests : IDisposable
         get { return Singleton<NetworkManager>.Instance.userInfo.ca_uid; }
     }
 
-    // 37. The game's app events reach Facebook, AppsFlyer, the analytics stream and the server (appevent).
+    // The game's app events reach Facebook, AppsFlyer, the analytics stream and the server (appevent).
     [Fact]
     public void AppEventsReachTheAnalyticsStandInsAndTheServer()
     {
@@ -59,7 +59,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(1, (int)GameServerHost.Server.UserState(CaUid)["logs"]["appevent:04. Tutorial: Level 1-1 Start"]);
     }
 
-    // 37. Events that cannot reach the stream are kept on the device and sent once it answers.
+    // Events that cannot reach the stream are kept on the device and sent once it answers.
     [Fact]
     public void EventsThatCouldNotBeSentAreCachedAndSentLater()
     {
@@ -80,7 +80,7 @@ public class ServicesTests : IDisposable
         Assert.Equal("-", PlayerPrefs.GetString("AE_CACHED_DATA_0"));
     }
 
-    // 38. The local notifications left for the time away hold what is true then, and go when the player is back.
+    // The local notifications left for the time away hold what is true then, and go when the player is back.
     [Fact]
     public void LocalNotificationsAreScheduledInTheBackgroundAndCancelledOnReturn()
     {
@@ -110,7 +110,7 @@ public class ServicesTests : IDisposable
         Assert.Empty(push.StandInScheduled);
     }
 
-    // 38. The push question keeps the player's answer; the server's push settings are read (get_push_setting).
+    // The push question keeps the player's answer; the server's push settings are read (get_push_setting).
     [Fact]
     public void AskPushPopupKeepsTheAnswer()
     {
@@ -141,7 +141,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(new[] { 1, 2 }, iosPush.settings.result.Select(s => s.nid));
     }
 
-    // 39. The support request carries the player's data to the support site; offline it is not sent.
+    // The support request carries the player's data to the support site; offline it is not sent.
     [Fact]
     public void SupportRequestCarriesTheUsersData()
     {
@@ -164,7 +164,7 @@ public class ServicesTests : IDisposable
         Assert.Null(Application.LastOpenedURL);
     }
 
-    // 40. The map-tool scene asks the server for a level and opens GamePlay with it; with no server it stays.
+    // The map-tool scene asks the server for a level and opens GamePlay with it; with no server it stays.
     [Fact]
     public void MapToolSceneOpensGamePlayWithTheServersLevel()
     {
@@ -190,7 +190,7 @@ public class ServicesTests : IDisposable
         Assert.NotNull(CreateManager.Instance.SelectTileData(1, 1));
     }
 
-    // 41. The pool test buttons spawn from the "poolmanager" pool and put everything back.
+    // The pool test buttons spawn from the "poolmanager" pool and put everything back.
     [Fact]
     public void PoolTestButtonsSpawnAndDespawn()
     {

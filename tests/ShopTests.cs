@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 17-20: coin shops and purchases, the event sale, rewarded ads, the gacha. Each test sets its user up through
+// Coin shops and purchases, the event sale, rewarded ads, the gacha. Each test sets its user up through
 // the server stand-in's settings before the guest logs in.
 public class ShopTests : IDisposable
 {
@@ -106,7 +106,7 @@ public class ShopTests : IDisposable
             EngineLoop.RunFor(0.5f);
     }
 
-    // 17. Buying from the coin shop goes to the store, which answers unpaid: the purchase-failed popup, nothing
+    // Buying from the coin shop goes to the store, which answers unpaid: the purchase-failed popup, nothing
     // granted. Once the store pays (the test's own call), the coins and the bundle reach the user and the server.
     [Fact]
     public void CoinShopPurchasesEndUnpaidUntilTheStorePays()
@@ -143,7 +143,7 @@ public class ShopTests : IDisposable
         Assert.True((long)ServerUser["unlimited_life_until"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 7000);
     }
 
-    // 17. The coin sale: a player of the sale's level back after six hours away is told of the running sale
+    // The coin sale: a player of the sale's level back after six hours away is told of the running sale
     // (get_coin_sale); its popup leads to the classic coin shop's sale list at the store's sale prices.
     [Fact]
     public void ACoinSaleIsShownToAPlayerBackAfterHoursAway()
@@ -165,7 +165,7 @@ public class ShopTests : IDisposable
         Assert.Equal("$1.99", TextOf("coinPriceText2_Sale"));
     }
 
-    // 18. The event sale runs when the server says so: its time left counts down on the engine clock, the free
+    // The event sale runs when the server says so: its time left counts down on the engine clock, the free
     // package is granted at once, the paid ones go through the store, and all three bought give the complete popup,
     // whose reward is a free premium gacha.
     [Fact]
@@ -217,7 +217,7 @@ public class ShopTests : IDisposable
         Assert.Equal(0, (int)ServerUser["free_premium_gacha"]);
     }
 
-    // 19. A rewarded ad offered when the coin shop closes gives the ad's coin and tells the server (coin_view_ad);
+    // A rewarded ad offered when the coin shop closes gives the ad's coin and tells the server (coin_view_ad);
     // the day's last view offers no further one.
     [Fact]
     public void WatchingTheCoinShopsAdGivesItsCoinAndTheDaysLimitEndsTheOffers()
@@ -247,7 +247,7 @@ public class ShopTests : IDisposable
         Assert.False(IsOpen<CoinShopADPopup>());
     }
 
-    // 19. With no ad to be had, the booster offered on a level's start slide says so (AdExhaustedPopup).
+    // With no ad to be had, the booster offered on a level's start slide says so (AdExhaustedPopup).
     [Fact]
     public void WithNoAdFilledTheLevelStartBoosterShowsTheExhaustedPopup()
     {
@@ -272,7 +272,7 @@ public class ShopTests : IDisposable
         Assert.Equal(0, Count("game_booster_view_ad"));
     }
 
-    // 20. The gacha: the free draw shows its ball and prize; a coin draw spends its (first-time sale) price; with too
+    // The gacha: the free draw shows its ball and prize; a coin draw spends its (first-time sale) price; with too
     // few coins the draw is refused and the coin shop opens instead.
     [Fact]
     public void GachaDrawsShowTheirPrizeSpendTheirCostAndRefuseTooFewCoins()

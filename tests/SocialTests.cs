@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 21-25: Facebook sign-in, rankings, invites, messages and lives between friends, share.
+// Facebook sign-in, rankings, invites, messages and lives between friends, share.
 // The signed-in Facebook user is the sign-in stand-in's tester "1000" with friends "1001" (Alice) and "1002" (Bob).
 public class SocialTests : IDisposable
 {
@@ -17,7 +17,7 @@ public class SocialTests : IDisposable
         NativeShare.StandInReset();
     }
 
-    // 21. Signing in through FBLoginPopup links the guest to the Facebook user (id, name, friends) on the server;
+    // Signing in through FBLoginPopup links the guest to the Facebook user (id, name, friends) on the server;
     // logging out in the options returns to guest.
     [Fact]
     public void FacebookLoginFromThePopupLinksTheUserAndLogoutReturnsToGuest()
@@ -71,7 +71,7 @@ public class SocialTests : IDisposable
         Assert.True(PopupSingleton<FBLoginPopup>.Instance.Switch.activeSelf);
     }
 
-    // 22. The ranking popup shows the world ranking (get_world_rank) and the friends' ranking, each with the user's
+    // The ranking popup shows the world ranking (get_world_rank) and the friends' ranking, each with the user's
     // own row, and the friends' pictures from the picture service.
     [Fact]
     public void RankingPopupShowsWorldAndFriendsWithTheUsersOwnRow()
@@ -123,7 +123,7 @@ public class SocialTests : IDisposable
         Assert.False(ranking.uiRanking.viewLevelTab.gameObject.activeSelf);
     }
 
-    // 23. Invites go to the friends chosen through the sign-in stand-in's app request and to the server (message_invite);
+    // Invites go to the friends chosen through the sign-in stand-in's app request and to the server (message_invite);
     // with nobody chosen nothing is sent.
     [Fact]
     public void InvitesGoThroughTheAppRequestAndNobodyChosenIsRefused()
@@ -150,7 +150,7 @@ public class SocialTests : IDisposable
         Assert.False(PopupSingleton<InvitePopup>.Instance.buttonInvite.interactable);
     }
 
-    // 24. A friend's life gift and life request arrive (message_get, fetched by the lobby); accepting the gift gives a
+    // A friend's life gift and life request arrive (message_get, fetched by the lobby); accepting the gift gives a
     // life (message_receipt), answering the request sends a life back (message_send); sending lives to friends from
     // the send-life popup and the ranking row reaches them (message_send, social_life).
     [Fact]
@@ -260,7 +260,7 @@ public class SocialTests : IDisposable
         Assert.Equal(5, Singleton<LifeManager>.Instance.life);
     }
 
-    // 25. Sharing from the share popup goes through the share stand-in; a completed share earns the reward once
+    // Sharing from the share popup goes through the share stand-in; a completed share earns the reward once
     // (set_claim_hwshare), a cancelled one nothing.
     [Theory]
     [InlineData(NativeShare.SharingResult.Shared, 10)]
