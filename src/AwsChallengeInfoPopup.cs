@@ -65,16 +65,15 @@ public class AwsChallengeInfoPopup : PopupSingleton<AwsChallengeInfoPopup>
 
   void UpdateUIState(UI_STATE newState)
   {
+    ui.SetActiveSoldoutLv30           (GameGlobalData.awsChallengeReamin.level30_remain.Value <= 0);
+    ui.SetActiveSoldoutLv100          (GameGlobalData.awsChallengeReamin.level100_remain.Value <= 0);
+    ui.SetActiveSoldoutTreasure       (GameGlobalData.awsChallengeReamin.treasurehunt_remain.Value <= 0);
     if(currentUIState == newState)
       return;
     currentUIState = newState;
     ui.SetActiveDescLv30              (currentUIState == UI_STATE.NEW_MEMBER);
     ui.SetActiveDescLv100             (currentUIState == UI_STATE.NEW_MEMBER);
     ui.SetActiveDescTreasure          (true);
-
-    ui.SetActiveSoldoutLv30           (GameGlobalData.awsChallengeReamin.level30_remain.Value <= 0);
-    ui.SetActiveSoldoutLv100          (GameGlobalData.awsChallengeReamin.level100_remain.Value <= 0);
-    ui.SetActiveSoldoutTreasure       (GameGlobalData.awsChallengeReamin.treasurehunt_remain.Value <= 0);
   }
 
   void TweenComp()

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using GameServerStandIn;
 using Newtonsoft.Json.Linq;
+using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -302,6 +303,18 @@ public class EventsTests : IDisposable
         // asked again, the server gives nothing more
         JObject again = Server("set_ev_amazon_reward", new JObject { ["moment_id"] = "level50" });
         Assert.False((bool)again["success"]);
+
+        // the info popup opened again after the client's own ask was refused shows the level goal sold out
+        Call("AwsChallengeProgressPopup.Close");
+        Singleton<PopupManager>.Instance.Showpopup(POPUP_DEFINE.POPUP_AWS_CHALLENGE_INFO);
+        EngineLoop.RunFor(2f);
+        Assert.Null(Commands.FindActive("goSoldoutLv30"));
+        Call("AwsChallengeInfoPopup.Close");
+        Singleton<NetworkManager>.Instance.ReqAmazonRewardInfo(AWSChallenge.MOMENT_TYPE.level30).Subscribe();
+        EngineLoop.RunFor(2f);
+        Singleton<PopupManager>.Instance.Showpopup(POPUP_DEFINE.POPUP_AWS_CHALLENGE_INFO);
+        EngineLoop.RunFor(2f);
+        Assert.NotNull(Commands.FindActive("goSoldoutLv30"));
     }
 
     // With no challenge running, or short of the goal, there is no button, popup or gift card; a guest registered
