@@ -753,12 +753,12 @@ public class InputManager : Singleton<InputManager>
 
 	private void UseSissorItem(HexaObject block, bool isTutorial = false)
 	{
-		Singleton<TimelineManager>.Instance.SetEventType(TimelineManager.EventType.Item_Use);
 		TileObject tileObject = Singleton<CreateManager>.Instance.SelectTileData(block.hexaObjectAttribute.x, block.hexaObjectAttribute.y);
 		if (!tileObject.isPaperTile)
 		{
 			return;
 		}
+		Singleton<TimelineManager>.Instance.SetEventType(TimelineManager.EventType.Item_Use);
 		tileObject.isDeleteColor = true;
 		Observable.Timer(TimeSpan.FromSeconds(SCISSORS_SOUND_DELAY)).Subscribe(delegate
 		{
