@@ -341,10 +341,10 @@ public class InGameAskLifePopup : PopupSingleton<InGameAskLifePopup>, IEventDyna
                     {
                         invitableFriends.RemoveAt(i);
                         toggleInvitableFriends.Remove(invitableFriendsUID[resultIdx]);
-                        resultIdx++;
                         break;
                     }
                 }
+                resultIdx++;
             }
 
             //  초대 가능한 친구가 0명이면 그냥 창닫기
